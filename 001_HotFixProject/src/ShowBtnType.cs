@@ -1,0 +1,8 @@
+/// <summary>
+/// Used to choose which button a view shows.
+/// </summary>
+public enum ShowBtnType
+{
+    Bag,
+    Task,
+}
