@@ -1,9 +1,7 @@
-using Assets.Scripts.HotFix_Project.Page.GamePage;
 using SkillBridge.Message;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
-using Message;
 
 public class ShowSeleteButtonLayer : BaseUiForms
 {

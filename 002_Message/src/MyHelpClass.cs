@@ -120,7 +120,7 @@ public class MyHelpClass : MonoBehaviour
         bool IsRepeat = false;
         while (i < length)
         {
-            var randomValue = Random.Range(minValue, maxValue);
+            var randomValue = UnityEngine.Random.Range(minValue, maxValue);
 
             if (i >= 1)
             {
@@ -170,7 +170,7 @@ public class MyHelpClass : MonoBehaviour
         bool IsRepeat = false;
         while (i < objArr.Length)
         {
-            var randomValue = Random.Range(0, objArr.Length);
+            var randomValue = UnityEngine.Random.Range(0, objArr.Length);
             var T1 = objArr[randomValue];
             
             if (i >= 1)

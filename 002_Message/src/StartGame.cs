@@ -1,7 +1,3 @@
-using Assets.Scripts.DalleNix.Utilities;
-using Assets.Scripts.HotFix_Project.CommonNet;
-using Assets.Scripts.HotFix_Project.Page.ModPage;
-using Network;
 using Newtonsoft.Json;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,0 +1,52 @@
+// Plain stand-in for the game server, written for this project: reads the tables under
+// Assets/Json (JSON objects keyed by id), found by walking up from the current directory.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Web.Script.Serialization;
+
+namespace GameServer
+{
+    public static class Tables
+    {
+        static readonly JavaScriptSerializer json = new JavaScriptSerializer { MaxJsonLength = int.MaxValue };
+
+        public static string JsonDir()
+        {
+            foreach (var start in new[] { Environment.CurrentDirectory, AppDomain.CurrentDomain.BaseDirectory })
+                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                    if (Directory.Exists(Path.Combine(dir.FullName, "Assets", "Json")))
+                        return Path.Combine(dir.FullName, "Assets", "Json");
+            return null;
+        }
+
+        /// <summary>The rows of Assets/Json/{name}.json by id; empty when the file is missing.</summary>
+        public static Dictionary<int, Dictionary<string, object>> Load(string name)
+        {
+            var result = new Dictionary<int, Dictionary<string, object>>();
+            string dir = JsonDir(), file = dir == null ? null : Path.Combine(dir, name + ".json");
+            if (file == null || !File.Exists(file)) return result;
+            if (json.DeserializeObject(File.ReadAllText(file)) is Dictionary<string, object> rows)
+                foreach (var row in rows)
+                    if (row.Value is Dictionary<string, object> fields && int.TryParse(row.Key, out int id))
+                        result[id] = fields;
+            return result;
+        }
+
+        public static int Int(Dictionary<string, object> row, string key) =>
+            row.TryGetValue(key, out object v) && v != null ? Convert.ToInt32(v) : 0;
+
+        public static bool Bool(Dictionary<string, object> row, string key) =>
+            row.TryGetValue(key, out object v) && v is bool b && b;
+
+        /// <summary>A list of objects, given inline or as a string holding JSON (like MapDefine.Content).</summary>
+        public static List<Dictionary<string, object>> List(Dictionary<string, object> row, string key)
+        {
+            row.TryGetValue(key, out object v);
+            if (v is string s && s.Trim().Length > 0) v = json.DeserializeObject(s);
+            return (v as IEnumerable)?.OfType<Dictionary<string, object>>().ToList() ?? new List<Dictionary<string, object>>();
+        }
+    }
+}

@@ -1,0 +1,138 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>J32–J34: the main assembly's own tools, run on the engine stand-in's frame loop.</summary>
+    public class MainAssemblyTests
+    {
+        public MainAssemblyTests()
+        {
+            PlayerLoop.Reset();
+            new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        }
+
+        const string EditorScene = @"{""name"": ""Editor"", ""components"": {""MapCreator"": {""Canvas"": ""Canvas"", ""MapBlockList"": ""Palette"",
+  ""ButtonPrefab"": ""ButtonPrefab"", ""MapBlockPrefab"": ""Block"", ""IDText"": ""T"", ""PosText"": ""T"", ""IconText"": ""T"", ""DepthText"": ""T"",
+  ""NpcsText"": ""T"", ""ItemsText"": ""T"", ""IsTransferText"": ""T"", ""TransferMapIdText"": ""T"", ""TransferMapBlockIdText"": ""T"",
+  ""IsTransferInputField"": ""TransferMapInput"", ""TransferMapBlockIdInputField"": ""TransferBlockInput"", ""IsGlobalTransfer"": ""Global""}},
+ ""children"": [{""name"": ""Canvas"", ""components"": {""Canvas"": {}}}, {""name"": ""Palette""}, {""name"": ""T"", ""components"": {""Text"": {}}},
+  {""name"": ""ButtonPrefab"", ""active"": false, ""components"": {""Image"": {}, ""Button"": {}}},
+  {""name"": ""Block"", ""components"": {""SpriteRenderer"": {}, ""BoxCollider2D"": {}, ""Map"": {}}},
+  {""name"": ""TransferMapInput"", ""components"": {""InputField"": {}}}, {""name"": ""TransferBlockInput"", ""components"": {""InputField"": {}}},
+  {""name"": ""Global"", ""components"": {""Toggle"": {}}}, {""name"": ""NpcInputField"", ""components"": {""InputField"": {}}},
+  {""name"": ""ItemInputField"", ""components"": {""InputField"": {}}}, {""name"": ""MapDataInput"", ""components"": {""InputField"": {}}}]}";
+
+        static void ClickWorld(float x, float y)
+        {
+            Input.simulatedMousePosition = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
+            PlayerLoop.Step(1f / 60f);
+            Input.SimulateMouseButton(0, true);
+            PlayerLoop.Step(1f / 60f);
+            Input.SimulateMouseButton(0, false);
+            PlayerLoop.Step(1f / 60f);
+        }
+
+        static string Field(string name) => GameObject.Find(name).GetComponent<InputField>().text;
+
+        [Fact]
+        public void MapEditor_PlacesTilesAndRestoresThemFromItsJson()
+        {
+            var editorObject = ViewLoader.FromJson(EditorScene);
+            editorObject.transform.Find("Block").position = new Vector3(100, 100, 0);
+            var editor = editorObject.GetComponent<MapCreator>();
+            editor.MapBlocks = new[] { "grass", "water" }.Select(k => Addressables.LoadAssetAsync<Sprite>(k).WaitForCompletion()).ToArray();
+            PlayerLoop.Step(1f / 60f);
+
+            editor.MapBlockList.GetChild(0).GetComponent<Button>().onClick.Invoke();
+            ClickWorld(2.06f, 0.92f);
+            GameObject.Find("NpcInputField").GetComponent<InputField>().text = "7";
+            GameObject.Find("ItemInputField").GetComponent<InputField>().text = "9";
+            editor.ButtonOnClick(0);
+            editor.ButtonOnClick(2);
+            editor.IsTransferInputField.text = "3";
+            editor.TransferMapBlockIdInputField.text = "4";
+            editor.OnTransferMapIdChange();
+            editor.MapBlockList.GetChild(1).GetComponent<Button>().onClick.Invoke();
+            ClickWorld(0, 0);
+
+            editor.OutMapData();
+            string exported = Field("MapDataInput");
+            var blocks = JsonConvert.DeserializeObject<List<MapBlockInfo>>(exported);
+            Assert.Equal(2, blocks.Count);
+            Assert.Equal(new[] { "grass", "water" }, blocks.Select(b => b.Icon));
+            Assert.Equal("(2.06, 0.92, 0.00)", blocks[0].Pos);
+            Assert.Equal(new[] { 7 }, blocks[0].Npcs);
+            Assert.Equal(new[] { 9 }, blocks[0].Items);
+            Assert.True(blocks[0].IsTransfer);
+            Assert.Equal(3, blocks[0].TransferMapDefineId);
+            Assert.Equal(4, blocks[0].TransferMapBlockId);
+            Assert.Empty(blocks[1].Npcs);
+
+            editor.ClearAllBlock();
+            PlayerLoop.Step(1f / 60f);
+            Assert.False(Physics2D.Raycast(new Vector2(2.06f, 0.92f), Vector2.zero, 0));
+            editor.InPutMapData();
+            PlayerLoop.Step(1f / 60f);
+            var restored = Physics2D.Raycast(new Vector2(2.06f, 0.92f), Vector2.zero, 0);
+            Assert.Equal("grass", restored.collider.GetComponent<SpriteRenderer>().sprite.name);
+            editor.OutMapData();
+            Assert.Equal(exported, Field("MapDataInput"));
+        }
+
+        [Fact]
+        public void UiForms_PopUpShowsWithTranslucentMaskAndClosingRemovesIt()
+        {
+            UiManager.Instance.ShowUIForms("ChengJIuForm");
+            var form = GameObject.Find("ChengJIuForm(Clone)");
+            Assert.Equal("PopUp", form.transform.parent.name);
+            var mask = GameObject.Find("Zhezhao");
+            Assert.Equal(0.5f, mask.GetComponent<Image>().color.a);
+
+            bool clicked = false;
+            new GameObject("OkButton").transform.SetParent(form.transform, false);
+            form.GetComponent<BaseUiForms>().AddListener("OkButton", go => clicked = true);
+            PlayerInput.Click("OkButton");
+            Assert.True(clicked);
+
+            UiManager.Instance.CloseUIFroms("ChengJIuForm");
+            Assert.False(form.activeSelf);
+            Assert.False(mask.activeSelf);
+        }
+
+        enum Sample { [Description("描述")] Described, Plain }
+
+        [Fact]
+        public void Helpers_GiveDistinctValuesDescriptionsAndScreenTests()
+        {
+            Assert.Equal(new[] { 3, 4, 5, 6, 7 }, MyHelpClass.GetIntArr(5, 3, 8).OrderBy(i => i));
+            Assert.Equal(new[] { "a", "b", "c" }, MyHelpClass.GetObjArr("a", "b", "c").OrderBy(s => s));
+            Assert.Equal("描述", EnumUtil.GetEnumDescription(Sample.Described));
+            Assert.Equal("Plain", EnumUtil.GetEnumDescription(Sample.Plain));
+            Assert.True(Singleton<GameUtil>.Instance.InScreen(new Vector3(1, 1, 0)));
+            Assert.False(Singleton<GameUtil>.Instance.InScreen(new Vector3(100, 0, 0)));
+        }
+
+        [Fact]
+        public void DropdownSample_ShowsTheSelectionOrAsksForOne()
+        {
+            var sample = ViewLoader.FromJson(@"{""name"": ""Sample"", ""components"": {""DropdownSample"": {""text"": ""Text"",
+              ""dropdownWithoutPlaceholder"": ""A"", ""dropdownWithPlaceholder"": ""B""}}, ""children"": [{""name"": ""Text"", ""components"": {""TextMeshProUGUI"": {}}},
+              {""name"": ""A"", ""components"": {""TMP_Dropdown"": {""value"": 1}}}, {""name"": ""B"", ""components"": {""TMP_Dropdown"": {""value"": -1}}}]}");
+            var text = sample.transform.Find("Text").GetComponent<TMPro.TextMeshProUGUI>();
+            sample.GetComponent<DropdownSample>().OnButtonClick();
+            Assert.Equal("Error: Please make a selection", text.text);
+            sample.transform.Find("B").GetComponent<TMPro.TMP_Dropdown>().value = 2;
+            sample.GetComponent<DropdownSample>().OnButtonClick();
+            Assert.Equal("Selected values:\n1 - 2", text.text);
+        }
+    }
+}
