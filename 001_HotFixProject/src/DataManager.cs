@@ -1,4 +1,3 @@
-using Ghost;
 using LitJson;
 using System;
 using System.Collections.Generic;

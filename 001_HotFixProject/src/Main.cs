@@ -1,4 +1,3 @@
-using Common.Data;
 using HotFix_Project;
 using HotFix_Project.Manager;
 using HotFix_Project.Services;

@@ -186,7 +186,7 @@ namespace HotFix_Project.Manager
         {
             List<ChatMessage> messages = new List<ChatMessage>();
             messages.Add(new ChatMessage() { Channel = ChatChannel.System,
-                Message = message, FromName = "系统",ToId=toId, Time=TimeUtil.timestamp});
+                Message = message, FromName = "系统",ToId=toId, Time=(long)TimeUtil.timestamp});
             AddMessage(ChatChannel.System, messages);
         }
         /// <summary>

@@ -1,4 +1,3 @@
-using Bright.Serialization;
 using DG.Tweening;
 using HotFix_Project.Model;
 using HotFix_Project.Services;

@@ -57,7 +57,7 @@ namespace HotFix_Project.Model
                 //可能没背包有这个Id的装备，核心数据包里包含这个id的数据就拿出来
                 //备用措施，没有就从核心列表里拿数据
                 Item backupItem = null;
-                ItemManager.Instance.Items.TryGetValue(itemDfid, out backupItem);
+                Manager.ItemManager.Instance.Items.TryGetValue(itemDfid, out backupItem);
                 if (backupItem != null && backupItem.NItemMetadata != null)
                 {
                     NItemMetadata = backupItem.NItemMetadata;
@@ -100,7 +100,7 @@ namespace HotFix_Project.Model
                 //可能没背包有这个Id的装备，核心数据包里包含这个id的数据就拿出来
                 //备用措施，没有就从核心列表里拿数据
                 Item backupItem = null;
-                ItemManager.Instance.Items.TryGetValue(ItemDfid, out backupItem);
+                Manager.ItemManager.Instance.Items.TryGetValue(ItemDfid, out backupItem);
                 if (backupItem != null && backupItem.NItemMetadata != null)
                 {
                     NItemMetadata = backupItem.NItemMetadata;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using HotFix_Project.Config;
 using HotFix_Project.Model;
 using SkillBridge.Message;
 using System;
@@ -135,7 +134,7 @@ namespace HotFix_Project.UI
                 return;
             // Progress is the path walked divided by the full track length, 100 ×
             // CommonDefines[1005]. If that Number is 2, 150 / 200 = 0.75.
-            float value = BattlePlayerInfo.CurrentPathLength / (100f * DataManager.Instance.CommonDefines[1005].Number);
+            float value = (float)(BattlePlayerInfo.CurrentPathLength / (100f * DataManager.Instance.CommonDefines[1005].Number));
             // When progress falls below the shown value, the combatant has acted and its path has
             // reset, so the marker snaps to the start instead of sliding back.
             if (value < this.BattlePlayerSpeedBar.scrollbar.value)

@@ -112,7 +112,7 @@ namespace HotFix_Project.UI
             }
             else
             {
-                foreach (ItemQuality item in Enum.GetValues(typeof(ItemQuality)))//说明全选
+                foreach (ItemQuality item in System.Enum.GetValues(typeof(ItemQuality)))//说明全选
                 {
                     qualities.Add((int)item);
                 }
