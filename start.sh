@@ -19,8 +19,9 @@ if ! listening 20080; then
   pids+=($!)
 fi
 if ! listening 8000; then
-  mono stubs/GameServer/bin/Debug/net48/GameServer.exe >/dev/null 2>&1 &
-  pids+=($!)
+  # a coprocess: the server reads commands on stdin and quits at its end, so its stdin stays open
+  coproc GAMESERVER { exec mono stubs/GameServer/bin/Debug/net48/GameServer.exe >/dev/null 2>&1; }
+  pids+=("$GAMESERVER_PID")
 fi
 await 20080
 await 8000

@@ -1,6 +1,6 @@
 // The player: does the engine's part for StartGame, as Unity and the boot scene do (not project code).
 // It builds the boot scene's objects, runs the frame loop at 60 frames a second of game time, kept to
-// about real time, and runs the commands read on standard input between frames (PlayerInput).
+// about real time, and runs the commands read on standard input between frames, one a frame (PlayerInput).
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -46,7 +46,7 @@ static class Player
         while (true)
         {
             Frame();
-            while (commands.TryTake(out var line)) Command(line);
+            if (commands.TryTake(out var line)) Command(line);
         }
     }
 

@@ -67,7 +67,7 @@ namespace UnityEngine
         static GameObject Dfs(GameObject g, string name, bool self)
         {
             if (!g.activeSelf) return null;
-            if (self && g.name == name) return g;
+            if (self && (g.name == name || g.name == name + "(Clone)")) return g;
             foreach (Transform ch in g.transform) { var r = Dfs(ch.gameObject, name, true); if (r != null) return r; }
             return null;
         }
