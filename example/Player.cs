@@ -9,7 +9,7 @@ using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 
-static class Player
+public static class Player
 {
     const float FrameTime = 1f / 60f;
     static readonly Stopwatch clock = Stopwatch.StartNew();
@@ -23,6 +23,18 @@ static class Player
     }
 
     static void Main()
+    {
+        BuildScene();
+        var commands = new BlockingCollection<string>();
+        new Thread(() => { string l; while ((l = Console.ReadLine()) != null) commands.Add(l); }) { IsBackground = true }.Start();
+        while (true)
+        {
+            Frame();
+            if (commands.TryTake(out var line)) Command(line);
+        }
+    }
+
+    public static void BuildScene()
     {
         // The boot scene. StartGame finds the loading form by name when it wakes, so it comes first.
         var camera = Make("Camera", null, typeof(Camera));
@@ -40,14 +52,6 @@ static class Player
         var boot = new GameObject("GameStart");
         boot.AddComponent<StartGame>();
         boot.AddComponent(Type.GetType("ILRuntimeWapper, Message", true));
-
-        var commands = new BlockingCollection<string>();
-        new Thread(() => { string l; while ((l = Console.ReadLine()) != null) commands.Add(l); }) { IsBackground = true }.Start();
-        while (true)
-        {
-            Frame();
-            if (commands.TryTake(out var line)) Command(line);
-        }
     }
 
     /// <summary>One frame of 1/60 s; sleeps while game time is ahead of real time.</summary>

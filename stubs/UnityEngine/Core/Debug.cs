@@ -20,7 +20,7 @@ namespace UnityEngine
             string prefix = type == LogType.Warning ? "[Warning] " : type == LogType.Error ? "[Error] " : type == LogType.Exception ? "[Exception] " : "";
             if (!unityLogger.logEnabled) return;
             string line = prefix + text;
-            lock (s_lock) Console.Out.WriteLine(line);
+            lock (s_lock) try { Console.Out.WriteLine(line); } catch (Exception) { } // stdout may be closed at exit
             var h = OnLog;
             if (h != null) foreach (Action<string> d in h.GetInvocationList()) { try { d(line); } catch { } }
         }

@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>J1–J7: boot, notice, register, login, intro and create, enter the world, disconnect.</summary>
+    public class AccountTests
+    {
+        static bool Shown(string path) => PlayerInput.Find(path) != null;
+
+        [Fact]
+        public void Boot_DownloadsTheHotFixThenASecondBootTakesTheCachedDll()
+        {
+            var log = new List<string>();
+            System.Action<string> listen = log.Add;
+            Debug.OnLog += listen;
+            try
+            {
+                string data = Game.Boot();
+                Assert.Null(GameObject.Find("LodingForm"));
+                Assert.Contains(log, l => l.Contains("hotresource/HotFix_Project.dll"));
+                Assert.True(System.IO.File.Exists(System.IO.Path.Combine(data, "HotFix_Project.dll")));
+
+                log.Clear();
+                Game.Boot(data);
+                Assert.Contains(log, l => l.Contains("hotresource/md5.json"));
+                Assert.DoesNotContain(log, l => l.Contains("hotresource/HotFix_Project.dll"));
+                Assert.True(Shown("UserNameInputField"));
+            }
+            finally { Debug.OnLog -= listen; }
+        }
+
+        [Fact]
+        public void Notice_ShowsOnTheFirstScreenAndFromItsButton()
+        {
+            Game.Boot();
+            Assert.StartsWith("欢迎来到修仙世界", Game.Text("NoticeText"));
+            Game.Click("ExitButton");
+            Game.Wait(0.1f);
+            Assert.False(Shown("NoticeText"));
+            Game.Click("GongGaoBtn");
+            Assert.True(Shown("NoticeText"));
+            Game.Click("Mask");
+            Game.Wait(0.1f);
+            Assert.False(Shown("NoticeText"));
+        }
+
+        [Fact]
+        public void Register_RefusesUnequalPasswordsAndAnExistingAccount()
+        {
+            Game.Boot();
+            string user = Game.NewName();
+            Game.RegisterAndLogin(user);
+            Game.Boot();
+            Game.Click("EnterGameButton");
+            Game.Shows("账号密码不能为空!");
+            Game.Click("RegistButton");
+            Game.Set("zhaohao", user);
+            Game.Set("mima", "a");
+            Game.Set("querenmima", "b");
+            Game.Click("RegistBtn");
+            Game.Shows("两次输入的密码不同!");
+            Game.Set("querenmima", "a");
+            Game.Click("RegistBtn");
+            Game.Shows("账号已存在");
+        }
+
+        [Fact]
+        public void Login_RefusesAWrongPasswordAndRemembersTheAccount()
+        {
+            string data = Game.Boot();
+            string user = Game.NewName();
+            Game.RegisterAndLogin(user);
+            Game.Boot(data);
+            Game.Set("UserNameInputField", user);
+            Game.Set("PasswordInputField", "wrong");
+            Game.Set("RememberUserNameTog", "on");
+            Game.Click("EnterGameButton");
+            Game.Shows("密码错误");
+            Game.Boot(data);
+            Assert.Equal(user, PlayerInput.Find("UserNameInputField").GetComponent<UnityEngine.UI.InputField>().text);
+        }
+
+        [Fact]
+        public void EnterWorld_AfterTheIntroAndCreatingACharacterShowsItsName()
+        {
+            string name = Game.EnterWorld();
+            Assert.Equal(name, Game.Text("NameText"));
+            Assert.False(Shown("UICharacterSelect"));
+        }
+
+        [Fact]
+        public void Disconnect_ReturnsToLoginWithTheBoxAndLoggingInAgainWorks()
+        {
+            Game.Boot();
+            string user = Game.NewName();
+            Game.RegisterAndLogin(user);
+            Game.Server.DropAll();
+            Game.Until(() => Shown("UILogin") && Shown("UIMessageBox"), "the login screen with the box");
+            Assert.Equal("网络异常", Game.Text("Title"));
+            Game.Click("YESButton");
+            Game.Set("UserNameInputField", user);
+            Game.Set("PasswordInputField", "pw");
+            Game.Click("EnterGameButton");
+            Game.Until(() => Shown("UICharacterSelect"), "UICharacterSelect");
+        }
+    }
+}
