@@ -1,5 +1,6 @@
 // Plain stand-in for the game server, written for this project: the in-memory state (accounts and
 // their characters) and the starting map read from Assets/Json/MapDefine.json.
+using System.Reflection;
 using System.Collections.Generic;
 using System.Linq;
 using SkillBridge.Message;
@@ -50,7 +51,7 @@ namespace GameServer
             properties[15] = properties[38] = 100;     //MaxHP, HP
             properties[16] = properties[39] = 50;      //MaxMP, MP
             properties[33] = 100;                      //速度
-            return new NCharacterInfo
+            var character = new NCharacterInfo
             {
                 characterId = (++nextCharacterId).ToString(),
                 UserDfid = account.UserId,
@@ -66,6 +67,10 @@ namespace GameServer
                 mapBlockId = StartBlockId,
                 passMapIds = new[] { StartMapId },
             };
+            //each area gives its starting things in a static Handlers method named Starting*(NCharacterInfo)
+            foreach (var m in typeof(Handlers).GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+                if (m.Name.StartsWith("Starting")) m.Invoke(null, new object[] { character });
+            return character;
         }
     }
 }
