@@ -45,6 +45,8 @@ namespace HotFix_Project
             Singleton<AuctionService>.Instance.Init();
             Singleton<MapService>.Instance.Init();
             Singleton<FriendService>.Instance.Init();
+            Singleton<ItemService>.Instance.Init();
+            Singleton<EmailService>.Instance.Init();
 
             Singleton<MapManager>.Instance.Init();
 
