@@ -15,25 +15,28 @@ namespace Tests
     /// </summary>
     public class NetworkTests
     {
+        // a client of its own: the game's boots subscribe their handlers on NetClient.Instance
+        readonly NetClient client = new NetClient();
+
         /// <summary>Connects NetClient to a fresh listener on an ephemeral port; returns the server side.</summary>
-        static Socket Connect()
+        Socket Connect()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            NetClient.Instance.Init("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
-            NetClient.Instance.DoConnect(null);
+            client.Init("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            client.DoConnect(null);
             Socket server = listener.AcceptSocket();
             listener.Stop();
-            Pump(() => NetClient.Instance.Connected);
+            Pump(() => client.Connected);
             return server;
         }
 
-        static void Pump(Func<bool> done)
+        void Pump(Func<bool> done)
         {
             var watch = Stopwatch.StartNew();
             while (!done() && watch.ElapsedMilliseconds < 5000)
             {
-                NetClient.Instance.Update();
+                client.Update();
                 Thread.Sleep(5);
             }
         }
@@ -57,7 +60,7 @@ namespace Tests
                 byte[] data = Pack(new NetMessageResponse { userLogin = new UserLoginResponse() });
                 server.Send(data, 0, 3, SocketFlags.None);
                 Thread.Sleep(50);
-                NetClient.Instance.Update();
+                client.Update();
                 server.Send(data, 3, data.Length - 3, SocketFlags.None);
                 Pump(() => login() > 0);
                 Assert.Equal(1, login());
@@ -98,17 +101,17 @@ namespace Tests
         {
             int disconnects = 0;
             NetClient.ConnectEventHandler handler = (result, reason) => disconnects++;
-            NetClient.Instance.OnDisconnect += handler;
+            client.OnDisconnect += handler;
             try
             {
                 Connect().Close();
                 Pump(() => disconnects > 0);
                 Assert.Equal(1, disconnects);
-                Assert.False(NetClient.Instance.Connected);
+                Assert.False(client.Connected);
             }
             finally
             {
-                NetClient.Instance.OnDisconnect -= handler;
+                client.OnDisconnect -= handler;
             }
         }
     }

@@ -1,5 +1,6 @@
 // Stand-in for the AnyThink ad SDK, written for this project: nothing is shown; a rewarded video
-// loads at once and, when shown, plays through and reports the reward and the close to the listener.
+// loads by the next frame (reported then, as the SDK reports on the main thread) and, when shown,
+// plays through and reports the reward and the close to the listener.
 using System.Collections.Generic;
 
 namespace AnyThinkAds.Api
@@ -56,8 +57,11 @@ namespace AnyThinkAds.Api
 
         public void loadVideoAd(string placementId, Dictionary<string, string> pairs)
         {
-            ready.Add(placementId);
-            listener?.onRewardedVideoAdLoaded(placementId);
+            UnityEngine.PlayerLoop.Post(() =>
+            {
+                ready.Add(placementId);
+                listener?.onRewardedVideoAdLoaded(placementId);
+            });
         }
 
         public bool hasAdReady(string placementId) => ready.Contains(placementId);

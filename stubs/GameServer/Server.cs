@@ -65,13 +65,14 @@ namespace GameServer
 
         internal void Remove(Session s) { lock (Sessions) Sessions.Remove(s); }
 
-        /// <summary>Runs the handlers of one request, then sends the response and the queued pushes.</summary>
-        internal void Handle(Session session, NetMessageRequest request)
+        /// <summary>Runs the handlers of one request (or of an answer a client sends in the Response slot),
+        /// then sends the response and the queued pushes.</summary>
+        internal void Handle(Session session, object request)
         {
             var response = new NetMessageResponse();
             lock (State)
             {
-                foreach (var p in typeof(NetMessageRequest).GetProperties())
+                foreach (var p in request.GetType().GetProperties())
                 {
                     object value = p.GetValue(request, null);
                     if (value == null) continue;

@@ -67,6 +67,7 @@ namespace GameServer
                     if (!ReadExactly(body)) break;
                     var message = ProtoBuf.Serializer.Deserialize<NetMessage>(new MemoryStream(body));
                     if (message.Request != null) Server.Handle(this, message.Request);
+                    if (message.Response != null) Server.Handle(this, message.Response);
                 }
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is SocketException || e is ThreadAbortException) { }

@@ -572,10 +572,8 @@ namespace HotFix_Project.Manager
                 MapBlockInfo mapBlockInfo = null;
                 if(MapBlocks.TryGetValue(CurrentSelectMapBlock, out mapBlockInfo))
                 {
-                    // Only sends when both the map and the block differ from the last values sent,
-                    // so a move to another block on the same map, or to the same block id on
-                    // another map, is not reported.
-                    if (CurrentMapDefine.ID != LastSyncMapId && mapBlockInfo.ID != LastSyncBlockId)
+                    // Sends when the map or the block differs from the last values sent.
+                    if (CurrentMapDefine.ID != LastSyncMapId || mapBlockInfo.ID != LastSyncBlockId)
                     {
                         MapService.Instance.SendCharacterMapMoveRequest(CurrentMapDefine.ID, mapBlockInfo.ID);
                         LastSyncCharacterMapPostion = 0;

@@ -266,7 +266,7 @@ namespace HotFix_Project.UI
                 if (battleFinish.BattleType == BattleType.Arena)
                 {
                     AltarFinalAwardPanel.Show(battleFinish, () => {
-                        if (BattleInfo != null)
+                        if (BattleInfo == null)
                         {
                             foreach (var sb in this.AllPos)
                             {

@@ -27,8 +27,6 @@ namespace HotFix_Project.UI
 
         List<GameObject> Buttons = new List<GameObject>();
 
-        public System.Action OnCloseAction;
-
         /// <summary>
         /// Runs only once per instance: a second call returns early, so the click listener and
         /// anchor components are never added twice.
@@ -38,9 +36,8 @@ namespace HotFix_Project.UI
             if (UIGameObject != null)
                 return;
             UIGameObject = uiGameObject;
-            // A click anywhere on the window's root layer (outside a button) closes it and raises
-            // OnCloseAction; a button click instead runs its own action and closes without raising
-            // OnCloseAction.
+            // A click anywhere on the window's root layer (outside a button) closes it; a button
+            // click runs its own action first. Either close raises OnCloseAction.
             UIGameObject.AddComponent<EventTriggerListener>().onClick += OnSeleteButtonLayerClick;
             TaskGroup = MyHelpClass.GetChildGameObject(UIGameObject, "TaskGroup");
             TaskGroup.AddComponent<UI2DanchoredPosition>();
@@ -175,7 +172,6 @@ namespace HotFix_Project.UI
 
         void OnSeleteButtonLayerClick(GameObject gameObject)
         {
-            OnCloseAction?.Invoke();
             Close();
         }
     }

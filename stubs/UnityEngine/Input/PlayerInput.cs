@@ -12,7 +12,8 @@ namespace UnityEngine
 {
     /// <summary>What the player does instead of a screen, mouse and keyboard; used by the player's command loop
     /// and by tests. The active windows are the active children of the layers Normal, Fixed and PopUp (or, with
-    /// none of them, every active root object). A path is a name found depth-first, optionally Window/Name/...</summary>
+    /// none of them, every active root object). A path is a name found depth-first, optionally Window/Name/...; a part
+    /// Name#n takes the n-th match.</summary>
     public static class PlayerInput
     {
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
@@ -58,17 +59,26 @@ namespace UnityEngine
                 else if (c is Toggle to) sb.Append(" [Toggle ").Append(to.isOn ? "on" : "off").Append(']');
                 else if (c is Dropdown d) sb.Append(" [Dropdown ").Append(Q(d.value < d.options.Count ? d.options[d.value].text : "")).Append(']');
                 else if (c is Slider s) sb.Append(" [Slider ").Append(s.value.ToString(Inv)).Append(']');
+                else if (c is Scrollbar sc) sb.Append(" [Scrollbar value ").Append(sc.value.ToString(Inv)).Append(" size ").Append(sc.size.ToString(Inv)).Append(']');
                 else if (c is Button b) sb.Append(b.interactable ? " [Button]" : " [Button disabled]");
             }
             sb.Append('\n');
             foreach (Transform ch in g.transform) if (ch.gameObject.activeSelf) Print(sb, ch.gameObject, depth + 1);
         }
 
-        static GameObject Dfs(GameObject g, string name, bool self)
+        /// <summary>The first active match of a path part, or with "Name#n" the n-th one.</summary>
+        static GameObject Dfs(GameObject g, string part, bool self)
+        {
+            int k = part.LastIndexOf('#'), skip;
+            if (k > 0 && int.TryParse(part.Substring(k + 1), out skip)) { part = part.Substring(0, k); skip--; } else skip = 0;
+            return Dfs(g, part, self, ref skip);
+        }
+
+        static GameObject Dfs(GameObject g, string name, bool self, ref int skip)
         {
             if (!g.activeSelf) return null;
-            if (self && (g.name == name || g.name == name + "(Clone)")) return g;
-            foreach (Transform ch in g.transform) { var r = Dfs(ch.gameObject, name, true); if (r != null) return r; }
+            if (self && (g.name == name || g.name == name + "(Clone)") && skip-- == 0) return g;
+            foreach (Transform ch in g.transform) { var r = Dfs(ch.gameObject, name, true, ref skip); if (r != null) return r; }
             return null;
         }
 

@@ -1,4 +1,5 @@
 using HotFix_Project.Model;
+using HotFix_Project.Services;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,7 +8,8 @@ namespace HotFix_Project.UI.UIProperties
 {
     /// <summary>
     /// Properties tab of the pack window: one text with the character's name and realm, then one
-    /// line per Properties index, labelled with the AffixType of that index.
+    /// line per non-zero Properties index, labelled with the AffixType of that index; the level
+    /// break (突破) and its ad award (on Android after an ad, as in UIBattle) are sent from here.
     /// </summary>
     public class UIProperties : Singleton<UIProperties>
     {
@@ -19,6 +21,21 @@ namespace HotFix_Project.UI.UIProperties
         {
             UIGameObject = uiGameObject;
             PropertiesText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "PropertiesText");
+            MyHelpClass.GetChildCamponent<Button>(UIGameObject, "BreakBtn").onClick.AddListener(UserService.Instance.SendLevelBreakRequest);
+            MyHelpClass.GetChildCamponent<Button>(UIGameObject, "ADBreakBtn").onClick.AddListener(() =>
+            {
+                if (Application.platform != RuntimePlatform.Android)
+                {
+                    UserService.Instance.SendADAwardLevelBreakRequest();
+                    return;
+                }
+                MonoSingleton<ADManager>.Instance.OnRewardAction = () =>
+                {
+                    UserService.Instance.SendADAwardLevelBreakRequest();
+                    MonoSingleton<ADManager>.Instance.OnRewardAction = null;
+                };
+                MonoSingleton<ADManager>.Instance.ShowAD();
+            });
         }
 
         /// <summary>
@@ -32,7 +49,7 @@ namespace HotFix_Project.UI.UIProperties
             // ExpDefine is keyed by level, as in UIMain.
             sb.AppendLine(info.Name + "  " + DataManager.Instance.ExpDefine[info.Level].LevelName);
             for (int i = 0; i < info.Properties.Length; i++)
-                sb.AppendLine(((Enum.AffixType)i).ToString() + "：" + info.Properties[i]);
+                if (info.Properties[i] != 0) sb.AppendLine(((Enum.AffixType)i).ToString() + "：" + info.Properties[i]);
             PropertiesText.text = sb.ToString();
         }
     }

@@ -1,0 +1,211 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>J13–J20: bag, decompose, equipment, forge, properties and alchemy, talents, skills, level break,
+    /// on the starting things of GameServer's Handlers.StartingItems.</summary>
+    public class ItemTests
+    {
+        static bool Shown(string path) => PlayerInput.Find(path) != null;
+
+        /// <summary>Enters the world and opens the pack window, on the tab given.</summary>
+        static void Pack(string tab = null)
+        {
+            Game.EnterWorld();
+            Game.Click("KnapsackBtn");
+            Game.Until(() => Shown("NewUIPacksack"), "the pack window");
+            if (tab != null) Game.Set(tab, "on");
+        }
+
+        /// <summary>The path of the active entry cloned from template under parent that shows the icon, or null.</summary>
+        static string Entry(string parent, string template, string icon)
+        {
+            var p = PlayerInput.Find(parent);
+            var entries = (p == null ? new Transform[0] : p.transform.Cast<Transform>()).Where(t => t.gameObject.activeSelf && t.name == template + "(Clone)").ToList();
+            int n = entries.FindIndex(t => t.GetComponentsInChildren<Image>().Any(i => i.sprite != null && i.sprite.name == icon));
+            return n < 0 ? null : parent + "/" + template + "#" + (n + 1);
+        }
+
+        static string Slot(string icon) => Entry("ItemContent", "ItemPrefab", icon);
+
+        static string Wait(Func<string> find, string what)
+        {
+            string found = null;
+            Game.Until(() => (found = find()) != null, what);
+            return found;
+        }
+
+        /// <summary>Clicks the object, then the n-th button of the menu it opens.</summary>
+        static void Choose(string path, int button)
+        {
+            Game.Click(path);
+            Game.Until(() => Shown("TaskButtonPrefab#" + button), "the menu");
+            Game.Click("TaskButtonPrefab#" + button);
+        }
+
+        [Fact]
+        public void Bag_FiltersShowsInfoWhileHeldUsesCompoundsAndDiscards()
+        {
+            Pack();
+            Game.Set("zhuangbeiToggle", "on");
+            Game.Until(() => Slot("青锋剑") != null && Slot("灵草") == null, "the gear alone");
+
+            Game.Set("xiaohaopinToggle", "on");
+            var pill = PlayerInput.Find(Wait(() => Slot("修为丹"), "the pill")).GetComponent<EventTriggerListener>();
+            var press = new PointerEventData(EventSystem.current);
+            pill.OnPointerDown(press);
+            Game.Until(() => Shown("UIItemInfo"), "the item info");
+            Assert.Contains("修为丹", Game.Text("ItemNameText"));
+            Assert.Equal("服用后修为增加100。", Game.Text("ItemDescriptionText"));
+            pill.OnPointerUp(press);
+            pill.OnPointerClick(press);
+            Game.Until(() => !Shown("UIItemInfo"), "the info closed");
+
+            Choose(Slot("修为丹"), 1);                     //使用: 100 exp reach level 2
+            Game.Shows("恭喜境界提升至炼气二层");
+            Game.Click("YESButton");
+            Game.Until(() => Slot("修为丹") == null, "the pill used up");
+
+            Game.Set("cailiaoToggle", "on");
+            Choose(Wait(() => Slot("灵草"), "the herbs"), 1);   //合成: two herbs make a pill
+            Game.Until(() => Game.Text(Slot("灵草") + "/NumberText") == "2", "two herbs left");
+            Choose(Slot("灵草"), 2);                       //丢弃
+            Game.Until(() => Slot("灵草") == null, "the herbs discarded");
+            Game.Set("xiaohaopinToggle", "on");
+            Wait(() => Slot("修为丹"), "the compounded pill");
+        }
+
+        [Fact]
+        public void Decompose_OneThenSeveral_TheBoxListsTheGains()
+        {
+            Pack();
+            Game.Set("zhuangbeiToggle", "on");
+            Choose(Wait(() => Slot("青锋剑"), "the sword"), 2);  //分解
+            Game.Until(() => Shown("Count") && Game.Text("Title") == "分解获得", "the gains box");
+            Assert.Equal("2", Game.Text("Count"));
+            Game.Click("YESButton");
+            Game.Until(() => !Shown("UIMessageBox"), "the box closed");
+
+            Choose(Wait(() => Slot("布衣"), "the robe"), 3);    //一键分解
+            Game.Until(() => Shown("UIFenJie"), "UIFenJie");
+            Game.Set("Bai", "on");
+            Game.Set("Lan", "on");
+            Game.Click("FenJieBtn");
+            Game.Until(() => Shown("Count") && Game.Text("Title") == "分解获得", "the gains box");
+            Assert.Equal("4", Game.Text("Count"));            //the robe's and the helmet's 精铁, merged
+            Assert.False(Shown("UIFenJie"));
+            Game.Until(() => Slot("布衣") == null && Slot("铁盔") == null && Slot("青锋剑") == null, "no gear left");
+        }
+
+        [Fact]
+        public void Equip_PutsTheSwordInItsSlotThenTakesItOff()
+        {
+            Pack();
+            Game.Set("zhuangbeiToggle", "on");
+            Choose(Wait(() => Slot("青锋剑"), "the sword"), 1);  //装备
+            Game.Until(() => Shown("wuqi/ItemIcon") && Slot("青锋剑") == null, "the sword worn");
+            Game.Shows("装备成功");
+            Choose("wuqi", 1);                                 //卸下
+            Game.Shows("卸下成功");
+            Game.Until(() => !Shown("wuqi/ItemIcon") && Slot("青锋剑") != null, "the sword back in the bag");
+        }
+
+        [Fact]
+        public void Forge_RecastsTheChosenGearsAffixesWithAStone()
+        {
+            Pack("DuanZaoFormTog");
+            Game.Click(Wait(() => Entry("LeftEquipContent", "EquipItemPrefab", "青锋剑"), "the sword"));
+            Assert.Equal("一阶·锋锐 攻击+7", Game.Text("EquipAffix0"));
+            string stone = Entry("RightShiTouContent", "ShiTouItemPrefab", "成长果");
+            Assert.Equal("3", Game.Text(stone + "/CountText"));
+            Game.Click(stone);
+            Game.Click("XiLianButton");
+            Game.Until(() => Game.Text("EquipAffix0").StartsWith("一阶·迅捷 速度+"), "the recast affix");
+            Assert.Equal("2", Game.Text(Entry("RightShiTouContent", "ShiTouItemPrefab", "成长果") + "/CountText"));
+        }
+
+        [Fact]
+        public void PropertiesShowTheCharactersValues_AlchemyMakesAPill()
+        {
+            Pack("PropertiesFormTog");
+            Assert.Equal("属\n性", Game.Text("TitelText"));
+            Assert.Contains("GJ：10", Game.Text("PropertiesText"));
+            Assert.Contains("炼气一层", Game.Text("PropertiesText"));
+
+            Game.Set("LianDanFormTog", "on");
+            Game.Until(() => Shown("PrescriptionItemPrefab"), "the prescription");
+            Assert.Equal("修为丹方", Game.Text("PrescriptionItemPrefab/Text"));
+            Choose("PrescriptionItemPrefab", 1);               //合成
+            Game.Set("ItemFormTog", "on");
+            Game.Set("xiaohaopinToggle", "on");
+            Game.Until(() => Slot("修为丹") != null && Game.Text(Slot("修为丹") + "/NumberText") == "2", "two pills");
+        }
+
+        [Fact]
+        public void Talent_LearntFromTheBagThenUnequipped()
+        {
+            Pack();
+            Game.Set("shujuanToggle", "on");
+            Choose(Wait(() => Slot("金刚心法"), "the book"), 1);  //使用
+            Game.Set("TianFuFormTog", "on");
+            Game.Until(() => Shown("Talent1 (0)/TalentIcon") && Slot("金刚心法") == null, "the talent learnt");
+            Assert.False(Shown("Talent1 (1)/TalentIcon"));
+            Choose("Talent1 (0)", 1);                          //卸下
+            Game.Until(() => !Shown("Talent1 (0)/TalentIcon") && Slot("金刚心法") != null, "the book back in the bag");
+        }
+
+        [Fact]
+        public void Skill_EquipAndUnequip_TalismanInAndOut_UnlockAndConnectASlot()
+        {
+            Pack("SkillFormTog");
+            Func<int> equipped = () => Enumerable.Range(1, 4).Count(i => Shown("EquipSkill" + i + "/SkillIcon"));
+            Func<string> mine = () => Entry("SkillItemContent", "SkillItemPrefab", "青莲剑诀");
+            Wait(mine, "the skill");
+            int before = equipped();
+            Choose(mine(), 1);                                 //放入
+            Game.Until(() => equipped() == before + 1, "the skill equipped");
+            Game.Click(Wait(mine, "the skill"));
+            Assert.Equal("青莲剑诀", Game.Text("SkillNameText"));
+            Assert.Equal("卸\n下", Game.Text("TaskButtonPrefab/Text"));
+            Game.Click("TaskButtonPrefab");
+            Game.Until(() => equipped() == before, "the skill unequipped");
+
+            Game.Set("FuZhouToggle", "on");
+            string talisman = Wait(() => Entry("SkillItemContent", "SkillItemPrefab", "金刚符"), "the talisman");
+            Game.Click("FuZhouBg1");
+            Choose(talisman, 1);                               //放入
+            Game.Until(() => Shown("FuZhouBg1/FuZhouItemIcon"), "the talisman in its slot");
+            Choose("FuZhouBg1", 1);                            //卸下, beside the talisman's info
+            Game.Until(() => !Shown("FuZhouBg1/FuZhouItemIcon") && !Shown("UIItemInfo"), "the talisman out");
+
+            Game.Set("LingShiToggle", "on");
+            Assert.True(Shown("锁链2"));
+            Game.Click("FuZhouBg2");
+            Choose(Wait(() => Entry("SkillItemContent", "SkillItemPrefab", "封印灵石"), "the seal stone"), 1);
+            Game.Until(() => Game.Text(Entry("SkillItemContent", "SkillItemPrefab", "封印灵石") + "/CountText") == "1", "a seal stone spent");
+            Game.Click("FuZhouBg2");
+            Choose(Wait(() => Entry("SkillItemContent", "SkillItemPrefab", "结契灵石"), "the link stone"), 1);
+            Game.Until(() => !Shown("锁链2"), "the second slot connected");
+        }
+
+        [Fact]
+        public void LevelBreak_FailsWithItsEffect_AdsRaiseTheChanceUntilItSucceeds()
+        {
+            Pack("PropertiesFormTog");
+            Game.Click("BreakBtn");
+            Game.Until(() => GameObject.Find("突破失败特效(Clone)") != null, "the failure effect");
+            Game.Click("ADBreakBtn");
+            Game.Shows("恭喜,突破成功率提升10%");
+            for (int i = 0; i < 9; i++) Game.Click("ADBreakBtn");
+            Game.Wait(1.5f);
+            Game.Click("BreakBtn");                            //LevelPercent 0 + 100
+            Game.Until(() => GameObject.Find("突破成功特效(Clone)") != null, "the success effect");
+            Game.Shows("恭喜境界提升至炼气二层");
+        }
+    }
+}

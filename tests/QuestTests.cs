@@ -1,0 +1,171 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>J21–J24: quests (talk, deal, submit, accept, abandon), achievements, dialogue options.</summary>
+    public class QuestTests
+    {
+        static bool Shown(string path) => PlayerInput.Find(path) != null;
+
+        /// <summary>The hot-fix assembly the game downloaded and loaded (the last boot's).</summary>
+        static Assembly Hot => AppDomain.CurrentDomain.GetAssemblies().Last(a => a.GetName().Name == "HotFix_Project" && a.Location == "");
+        static object Get(string type) => Hot.GetType("HotFix_Project." + type).GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
+        static object Call(object o, string name, params object[] args) => o.GetType().GetMethods().First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(o, args);
+        static object Define(string table, int id) => ((IDictionary)Get("DataManager").GetType().GetField(table).GetValue(Get("DataManager")))[id];
+        static object Task(object define) => Activator.CreateInstance(Hot.GetType("HotFix_Project.Model.Task"), define);
+        static void Accept(int id) => Call(Get("Services.TaskService"), "SendQuestAccept", Task(Define("TaskDefine", id)));
+
+        /// <summary>Taps the map-1 block holding the NPC, opens its lower-panel entry and picks the menu entry.</summary>
+        static void Npc(int blockId, string entry)
+        {
+            var blocks = Tables.List(Tables.Load("MapDefine")[1], "Content");
+            PlayerInput.Tap("MapBlock(Clone)#" + (blocks.FindIndex(b => Tables.Int(b, "ID") == blockId) + 1));
+            Game.Until(() => Shown("ItemPrefab"), "the NPC on the lower panel");
+            Game.Click("ItemPrefab");
+            string label = string.Join("\n", entry.ToCharArray());
+            for (int i = 1; ; i++)
+                if (Game.Text("TaskButtonPrefab#" + i + "/Text") == label) { Game.Click("TaskButtonPrefab#" + i); return; }
+        }
+
+        /// <summary>The deal window's bag cell showing that icon.</summary>
+        static string Cell(string icon)
+        {
+            var cells = PlayerInput.Find("BagItemContent").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToList();
+            return "BagItemPrefab#" + (cells.FindIndex(t => t.GetChild(0).GetComponent<Image>().sprite.name == icon) + 1);
+        }
+
+        /// <summary>Once the quest marker shows a quest done, opens the quest window on that row.</summary>
+        static void ShowTask(string row)
+        {
+            Game.Until(() => Shown("TaskBtn/NO"), "the quest marker");
+            Game.Click("TaskBtn");
+            Game.Click(row);
+            Game.Until(() => Shown("FinishBtn"), "the hand-in button");
+        }
+
+        [Fact]
+        public void Task_ShowsItsGoalTalkingToItsNpcFinishesItAndSubmittingGivesTheAward()
+        {
+            Game.EnterWorld();
+            Game.Shows("拜见老樵夫");
+            Game.Click("TaskItemPrefab");
+            Assert.Equal("与老樵夫交谈", Game.Text("TipsContent"));
+            Assert.False(Shown("FinishBtn"));
+            Game.Click("CloseButton");
+
+            Npc(701, "任务");
+            Assert.Equal("你就是新来的修士？", Game.Text("DialogueText"));
+            for (int i = 0; i < 4; i++) Game.Click("UIDialogue");
+            ShowTask("TaskItemPrefab");
+            Assert.Equal("完成", Game.Text("FinishBtn/Text"));
+            Game.Click("FinishBtn");
+            Game.Until(() => Shown("AwardPanelItemPrefab"), "the award");
+            Game.Click("AwardPanelMask");
+            // the Task push redraws the list on the quest left to do; the handed-in one reads 已完成
+            Game.Until(() => { Game.Click("TaskItemPrefab"); return Game.Text("FinishBtn/Text") == "已完成"; }, "已完成");
+
+            // the hand-in pushes updateAchivement: the quest achievement moves on
+            Game.Click("CloseButton");
+            Game.Click("AchivementBtn");
+            Game.Click("PlotBtn");
+            Game.Until(() => Game.Text("JinDuText") == "1/2", "the quest achievement at 1/2");
+        }
+
+        [Fact]
+        public void Accept_RefusesAQuestHeldAndAbandoningFreesIt()
+        {
+            Game.EnterWorld();
+            var log = new List<string>();
+            Action<string> listen = l => { lock (log) log.Add(l); };
+            Debug.OnLog += listen;
+            try
+            {
+                Func<string, int> count = text => { lock (log) return log.Count(l => l.Contains(text)); };
+                Accept(703);
+                Accept(703);
+                Game.Until(() => count("任务接受失败 已接受该任务") == 1 && count("OnTaskAcceptResponse:Success") == 1, "one acceptance and one refusal");
+                var held = Call(Get("Manager.TaskManager"), "GetNTaskInfoByDefineId", 703);
+                Call(Get("Services.TaskService"), "SendQuestAbandon", Task(held));
+                Game.Until(() => count("OnTaskAbandonResponse:Success") == 1, "the abandon");
+                Accept(703);
+                Game.Until(() => count("OnTaskAcceptResponse:Success") == 2, "the quest accepted again");
+            }
+            finally { Debug.OnLog -= listen; }
+        }
+
+        [Fact]
+        public void Deal_WithTooFewItemsShowsTheBoxAndWithEnoughFinishesTheQuest()
+        {
+            Game.EnterWorld();
+            Game.Click("CloseButton");
+            Npc(702, "给予");
+            Assert.Equal("药师", Game.Text("OthersNameText"));
+            Game.Click(Cell("止血草"));
+            Game.Click("QuedingBtn");
+            Assert.Equal(1, PlayerInput.Find("MyDealContent").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+            Game.Click("SuodingBtn");
+            Game.Click("QuedingBtn");
+            Assert.Equal("所需物品不足", Game.Text("UIMessageBox/Content"));
+            Game.Click("YESButton");
+
+            Game.Click("SuodingBtn");
+            Game.Click(Cell("妖兽内丹"));
+            Game.Click("SuodingBtn");
+            Game.Click("QuedingBtn");
+            Game.Until(() => !Shown("UIDeal"), "the deal window closed");
+            ShowTask("TaskItemPrefab#2");
+            Assert.Equal("完成", Game.Text("FinishBtn/Text"));
+        }
+
+        [Fact]
+        public void Achievement_ClaimMarksItDoneAndAddsItsPoints()
+        {
+            Game.EnterWorld();
+            Game.Click("CloseButton");
+            Game.Click("AchivementBtn");
+            Assert.Equal("0", Game.Text("AllAchivmentPoint"));
+            Assert.Equal("初入仙途", Game.Text("TiltleText"));
+            Game.Click("CompleteAchivementButton");
+            Game.Until(() => Game.Text("AllAchivmentPoint") == "10", "the points");
+            Assert.Equal("已完成", Game.Text("AchivementStatusText"));
+            Assert.False(Shown("CompleteAchivementButton"));
+        }
+
+        [Fact]
+        public void Dialogue_RunsLineByLineThenItsAcceptOptionAcceptsTheQuest()
+        {
+            Game.EnterWorld();
+            Game.Click("CloseButton");
+            var manager = Get("UI.UIManager");
+            var ui = manager.GetType().GetMethods().First(m => m.Name == "Show" && m.IsGenericMethodDefinition)
+                .MakeGenericMethod(Hot.GetType("HotFix_Project.UIDialogue")).Invoke(manager, null);
+            // no window offers options: the accept dialogue of quest 703 is run as its TaskDefine names it
+            ui.GetType().GetMethods().First(m => m.Name == "DoDialogue" && m.GetParameters()[1].ParameterType == typeof(DailogDefine))
+                .Invoke(ui, new object[] { null, Define("DailogDefine", 701), null, (Action)(() => Accept(703)), (Action)(() => { }), null });
+            Assert.Equal("老樵夫放下柴担。", Game.Text("DialogueText"));
+            Game.Click("UIDialogue");
+            Assert.Equal("他叹了口气。", Game.Text("DialogueText"));
+            Game.Click("UIDialogue");
+            Assert.Equal("近来村口常有妖兽出没。", Game.Text("DialogueText"));
+            Game.Click("UIDialogue");
+            Assert.Equal("你可愿替我巡视一番？", Game.Text("DialogueText"));
+            Assert.False(Shown("Btn1"));
+            Game.Click("UIDialogue");
+            Assert.Equal("拒绝", Game.Text("Btn2/Text"));
+            Assert.Equal("接受", Game.Text("Btn1/Text"));
+            Game.Click("Btn1");
+            Game.Until(() => !Shown("UIDialogue"), "the dialogue closed");
+            Game.Click("TaskBtn");
+            Game.Set("OtherTaskTog", "on");
+            Game.Shows("巡视村口");
+        }
+    }
+}
