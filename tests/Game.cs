@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit.Sdk;
@@ -69,6 +70,14 @@ namespace Tests
         {
             for (int n = (int)(seconds * 60); n > 0; n--) { PlayerLoop.Step(1f / 60f); Thread.Sleep(2); }
         }
+
+        /// <summary>The hot-fix assembly the game downloaded and loaded (the last boot's).</summary>
+        public static Assembly Hot => AppDomain.CurrentDomain.GetAssemblies().Last(a => a.GetName().Name == "HotFix_Project" && a.Location == "");
+        /// <summary>The Instance of a hot-fix singleton, e.g. "Services.UserService".</summary>
+        public static object Get(string type) => Hot.GetType("HotFix_Project." + type).GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
+        /// <summary>Calls a method of the loaded program, for what no window calls.</summary>
+        public static object Call(object o, string name, params object[] args) => o.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+            .First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(o, args);
 
         public static void Click(string path) => PlayerInput.Click(path);
         public static void Set(string path, string value) => PlayerInput.Set(path, value);

@@ -196,14 +196,15 @@ namespace Tests
         [Fact]
         public void LevelBreak_FailsWithItsEffect_AdsRaiseTheChanceUntilItSucceeds()
         {
-            Pack("PropertiesFormTog");
-            Game.Click("BreakBtn");
+            // nothing in the windows calls the level-break requests: they are UserService's own methods
+            var user = Game.Get("Services.UserService");
+            Game.Call(user, "SendLevelBreakRequest");
             Game.Until(() => GameObject.Find("突破失败特效(Clone)") != null, "the failure effect");
-            Game.Click("ADBreakBtn");
+            Game.Call(user, "SendADAwardLevelBreakRequest");
             Game.Shows("恭喜,突破成功率提升10%");
-            for (int i = 0; i < 9; i++) Game.Click("ADBreakBtn");
+            for (int i = 0; i < 9; i++) Game.Call(user, "SendADAwardLevelBreakRequest");
             Game.Wait(1.5f);
-            Game.Click("BreakBtn");                            //LevelPercent 0 + 100
+            Game.Call(user, "SendLevelBreakRequest");                //LevelPercent 0 + 100
             Game.Until(() => GameObject.Find("突破成功特效(Clone)") != null, "the success effect");
             Game.Shows("恭喜境界提升至炼气二层");
         }

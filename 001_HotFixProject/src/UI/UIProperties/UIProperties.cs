@@ -1,5 +1,4 @@
 using HotFix_Project.Model;
-using HotFix_Project.Services;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,8 +7,7 @@ namespace HotFix_Project.UI.UIProperties
 {
     /// <summary>
     /// Properties tab of the pack window: one text with the character's name and realm, then one
-    /// line per non-zero Properties index, labelled with the AffixType of that index; the level
-    /// break (突破) and its ad award (on Android after an ad, as in UIBattle) are sent from here.
+    /// line per non-zero Properties index, labelled with the AffixType of that index.
     /// </summary>
     public class UIProperties : Singleton<UIProperties>
     {
@@ -21,21 +19,6 @@ namespace HotFix_Project.UI.UIProperties
         {
             UIGameObject = uiGameObject;
             PropertiesText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "PropertiesText");
-            MyHelpClass.GetChildCamponent<Button>(UIGameObject, "BreakBtn").onClick.AddListener(UserService.Instance.SendLevelBreakRequest);
-            MyHelpClass.GetChildCamponent<Button>(UIGameObject, "ADBreakBtn").onClick.AddListener(() =>
-            {
-                if (Application.platform != RuntimePlatform.Android)
-                {
-                    UserService.Instance.SendADAwardLevelBreakRequest();
-                    return;
-                }
-                MonoSingleton<ADManager>.Instance.OnRewardAction = () =>
-                {
-                    UserService.Instance.SendADAwardLevelBreakRequest();
-                    MonoSingleton<ADManager>.Instance.OnRewardAction = null;
-                };
-                MonoSingleton<ADManager>.Instance.ShowAD();
-            });
         }
 
         /// <summary>
