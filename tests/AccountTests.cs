@@ -7,7 +7,6 @@ namespace Tests
     /// <summary>J1–J7: boot, notice, register, login, intro and create, enter the world, disconnect.</summary>
     public class AccountTests
     {
-        static bool Shown(string path) => PlayerInput.Find(path) != null;
 
         [Fact]
         public void Boot_DownloadsTheHotFixThenASecondBootTakesTheCachedDll()
@@ -26,7 +25,7 @@ namespace Tests
                 Game.Boot(data);
                 Assert.Contains(log, l => l.Contains("hotresource/md5.json"));
                 Assert.DoesNotContain(log, l => l.Contains("hotresource/HotFix_Project.dll"));
-                Assert.True(Shown("UserNameInputField"));
+                Assert.True(Game.Shown("UserNameInputField"));
             }
             finally { Debug.OnLog -= listen; }
         }
@@ -38,12 +37,12 @@ namespace Tests
             Assert.StartsWith("欢迎来到修仙世界", Game.Text("NoticeText"));
             Game.Click("ExitButton");
             Game.Wait(0.1f);
-            Assert.False(Shown("NoticeText"));
+            Assert.False(Game.Shown("NoticeText"));
             Game.Click("GongGaoBtn");
-            Assert.True(Shown("NoticeText"));
+            Assert.True(Game.Shown("NoticeText"));
             Game.Click("Mask");
             Game.Wait(0.1f);
-            Assert.False(Shown("NoticeText"));
+            Assert.False(Game.Shown("NoticeText"));
         }
 
         [Fact]
@@ -87,7 +86,7 @@ namespace Tests
         {
             string name = Game.EnterWorld();
             Assert.Equal(name, Game.Text("NameText"));
-            Assert.False(Shown("UICharacterSelect"));
+            Assert.False(Game.Shown("UICharacterSelect"));
         }
 
         [Fact]
@@ -97,13 +96,13 @@ namespace Tests
             string user = Game.NewName();
             Game.RegisterAndLogin(user);
             Game.Server.DropAll();
-            Game.Until(() => Shown("UILogin") && Shown("UIMessageBox"), "the login screen with the box");
+            Game.Until(() => Game.Shown("UILogin") && Game.Shown("UIMessageBox"), "the login screen with the box");
             Assert.Equal("网络异常", Game.Text("Title"));
             Game.Click("YESButton");
             Game.Set("UserNameInputField", user);
             Game.Set("PasswordInputField", "pw");
             Game.Click("EnterGameButton");
-            Game.Until(() => Shown("UICharacterSelect"), "UICharacterSelect");
+            Game.Until(() => Game.Shown("UICharacterSelect"), "UICharacterSelect");
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using GameServer;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -12,29 +11,18 @@ namespace Tests
     /// auto attack, the award or the loss, stopping auto-hunt), altar waves and the ad offer after a failure, ADManager.</summary>
     public class BattleTests
     {
-        static bool Shown(string path) => PlayerInput.Find(path) != null;
         static string Tmp(string path) => PlayerInput.Find(path).GetComponent<TextMeshProUGUI>().text;
 
-        static int Bag(string name, int itemDefineId)
-        {
-            lock (Game.Server.State)
-                return Game.Server.State.Accounts[name].Characters[0].Items.Where(i => i.itemDefineId == itemDefineId).Sum(i => i.Count);
-        }
 
         /// <summary>Taps the block of map 1 with that id: blocks are made in the order of the map's Content.</summary>
-        static void Tap(int blockId)
-        {
-            int n = Tables.List(Tables.Load("MapDefine")[1], "Content").FindIndex(b => Tables.Int(b, "ID") == blockId);
-            PlayerInput.Tap("MapBlock#" + (n + 1));
-        }
 
         /// <summary>The block's monster entry, then 战斗 in its menu.</summary>
         static void Fight(int blockId, string monster)
         {
-            Tap(blockId);
+            Game.TapBlock(1, blockId);
             Game.Click("ItemPrefab");
             Game.Click("TaskButtonPrefab#2");
-            Game.Until(() => Shown("EnemyPosPanrent/Pos1") && Game.Text("EnemyPosPanrent/Pos1/PlayerName") == monster, monster);
+            Game.Until(() => Game.Shown("EnemyPosPanrent/Pos1") && Game.Text("EnemyPosPanrent/Pos1/PlayerName") == monster, monster);
         }
 
         [Fact]
@@ -48,49 +36,49 @@ namespace Tests
             Assert.Equal(name, Game.Text("PlayerPosPanrent/Pos1/PlayerName"));
             Game.Click("SheYaoButton");
             Game.Shows("关闭自动摄妖");
-            Assert.False(Shown("SheYaoButton"));
+            Assert.False(Game.Shown("SheYaoButton"));
 
             Game.Click("EnemyPosPanrent/Pos1");
             var bar = PlayerInput.Find("PlayerSpeedBarPrefab").GetComponent<Scrollbar>();
-            Assert.True(Shown("PlayerSpeedBarPrefab/ImageShowMe"));
+            Assert.True(Game.Shown("PlayerSpeedBarPrefab/ImageShowMe"));
             Game.Until(() => bar.value > 0.9f, "a full speed bar");
             Game.Click("SkillButton1");
-            Game.Until(() => Shown("SkillButton1/Mask"), "the cool-down");
+            Game.Until(() => Game.Shown("SkillButton1/Mask"), "the cool-down");
             Game.Shows("-10");
             Game.Shows("-2");    //the bleeding the skill leaves, ticking
 
             var press = PlayerInput.Find("SkillButton1").GetComponent<EventTriggerListener>();
             press.OnPointerDown(new PointerEventData(EventSystem.current));
-            Game.Until(() => Shown("SkillNameTextPro"), "the skill tooltip");
+            Game.Until(() => Game.Shown("SkillNameTextPro"), "the skill tooltip");
             Assert.Equal("御剑术", Tmp("SkillNameTextPro"));
             Assert.Equal("0/10", Tmp("SkillLvTextPro"));
             Assert.StartsWith("御剑斩击1名敌人，造成100%攻击的伤害，100%几率使其流血，每秒损失2点生命", Tmp("SkillDescriptionTextPro"));
             press.OnPointerUp(new PointerEventData(EventSystem.current));
-            Game.Until(() => !Shown("SkillNameTextPro"), "the tooltip closed");
+            Game.Until(() => !Game.Shown("SkillNameTextPro"), "the tooltip closed");
 
             Game.Click("GuaJiButton");
             Assert.Equal("停止", Game.Text("GuaJiButtonText"));
             Game.Shows("胜利");
             Assert.Equal("获得10点经验", Game.Text("AwardExpText"));
             Assert.Equal("1", Game.Text("AwardItemPrefab/Count"));
-            Assert.Equal(1, Bag(name, 900));
+            Assert.Equal(1, Game.ItemCount(name, 900));
             Game.Click("YESButton");
-            Game.Until(() => !Shown("UIBattle"), "the battle window closed");
+            Game.Until(() => !Game.Shown("UIBattle"), "the battle window closed");
 
             Fight(901, "熊妖");
             Game.Shows("失败");
             Assert.Equal("死亡丢失1经验，请提升实力再来挑战吧", Game.Text("AwardExpText"));
             Game.Click("YESButton");
-            Game.Until(() => !Shown("UIBattle"), "the battle window closed");
+            Game.Until(() => !Game.Shown("UIBattle"), "the battle window closed");
         }
 
         /// <summary>Through the village's portal to 万妖谷, its altar's first wave fought by auto attack, up to the second wave's offer.</summary>
         static void AltarToTheSecondWave()
         {
-            Tap(902);
+            Game.TapBlock(1, 902);
             Game.Shows("您要前往万妖谷吗？");
             Game.Click("YESButton");
-            Game.Until(() => Shown("ItemPrefab") && Game.Text("ItemPrefab/ContentName") == "万妖祭坛", "the altar");
+            Game.Until(() => Game.Shown("ItemPrefab") && Game.Text("ItemPrefab/ContentName") == "万妖祭坛", "the altar");
             Game.Click("ItemPrefab");
             Game.Click("TaskButtonPrefab");
             Game.Shows("第一波");
@@ -107,10 +95,10 @@ namespace Tests
             string name = Game.EnterWorld();
             AltarToTheSecondWave();
             Game.Click("RretreatButton");
-            Game.Until(() => Shown("AltarFinalAwardItemPrefab"), "the altar's award");
-            Assert.Equal(1, Bag(name, 901));
+            Game.Until(() => Game.Shown("AltarFinalAwardItemPrefab"), "the altar's award");
+            Assert.Equal(1, Game.ItemCount(name, 901));
             Game.Click("AltarFinalAwardPanel/CloseButton");
-            Game.Until(() => !Shown("UIBattle"), "the battle window closed");
+            Game.Until(() => !Game.Shown("UIBattle"), "the battle window closed");
         }
 
         [Fact]
@@ -121,9 +109,9 @@ namespace Tests
             Game.Click("ContinueButton");
             Game.Shows("是否观看广告获取以下奖励");
             Assert.Equal("1", Game.Text("AwardItemPrefab/Count"));
-            Assert.Equal(0, Bag(name, 901));
+            Assert.Equal(0, Game.ItemCount(name, 901));
             Game.Click("YESButton");
-            Game.Until(() => Bag(name, 901) == 1, "the claimed award");
+            Game.Until(() => Game.ItemCount(name, 901) == 1, "the claimed award");
         }
 
         [Fact]

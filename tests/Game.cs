@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
+using GameServer;
 using System.Threading;
 using UnityEngine;
 using Xunit.Sdk;
@@ -78,6 +79,31 @@ namespace Tests
         /// <summary>Calls a method of the loaded program, for what no window calls.</summary>
         public static object Call(object o, string name, params object[] args) => o.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
             .First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(o, args);
+
+        public static bool Shown(string path) => PlayerInput.Find(path) != null;
+
+        /// <summary>Taps a block of the current map, found by its id in the map's Content, once the camera rests.</summary>
+        public static void TapBlock(int mapId, int blockId)
+        {
+            for (var at = new Vector3(1e9f, 0, 0); at != Camera.main.transform.position; Wait(0.05f)) at = Camera.main.transform.position;
+            var blocks = Tables.List(Tables.Load("MapDefine")[mapId], "Content");
+            PlayerInput.Tap("MapBlock#" + (blocks.FindIndex(b => Tables.Int(b, "ID") == blockId) + 1));
+            Wait(0.1f);
+        }
+
+        /// <summary>Clicks path, then the n-th button of the UISelectButton menu it opens.</summary>
+        public static void Choose(string path, int button)
+        {
+            Click(path);
+            Until(() => Shown("TaskButtonPrefab#" + button), "the menu");
+            Click("TaskButtonPrefab#" + button);
+        }
+
+        /// <summary>How many of an item define the account's character holds on the server.</summary>
+        public static int ItemCount(string name, int itemDefineId)
+        {
+            lock (Server.State) return Server.State.Accounts[name].Characters[0].Items.Where(i => i.itemDefineId == itemDefineId).Sum(i => i.Count);
+        }
 
         public static void Click(string path) => PlayerInput.Click(path);
         public static void Set(string path, string value) => PlayerInput.Set(path, value);

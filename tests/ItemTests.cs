@@ -11,14 +11,13 @@ namespace Tests
     /// on the starting things of GameServer's Handlers.StartingItems.</summary>
     public class ItemTests
     {
-        static bool Shown(string path) => PlayerInput.Find(path) != null;
 
         /// <summary>Enters the world and opens the pack window, on the tab given.</summary>
         static void Pack(string tab = null)
         {
             Game.EnterWorld();
             Game.Click("KnapsackBtn");
-            Game.Until(() => Shown("NewUIPacksack"), "the pack window");
+            Game.Until(() => Game.Shown("NewUIPacksack"), "the pack window");
             if (tab != null) Game.Set(tab, "on");
         }
 
@@ -41,12 +40,6 @@ namespace Tests
         }
 
         /// <summary>Clicks the object, then the n-th button of the menu it opens.</summary>
-        static void Choose(string path, int button)
-        {
-            Game.Click(path);
-            Game.Until(() => Shown("TaskButtonPrefab#" + button), "the menu");
-            Game.Click("TaskButtonPrefab#" + button);
-        }
 
         [Fact]
         public void Bag_FiltersShowsInfoWhileHeldUsesCompoundsAndDiscards()
@@ -59,22 +52,22 @@ namespace Tests
             var pill = PlayerInput.Find(Wait(() => Slot("修为丹"), "the pill")).GetComponent<EventTriggerListener>();
             var press = new PointerEventData(EventSystem.current);
             pill.OnPointerDown(press);
-            Game.Until(() => Shown("UIItemInfo"), "the item info");
+            Game.Until(() => Game.Shown("UIItemInfo"), "the item info");
             Assert.Contains("修为丹", Game.Text("ItemNameText"));
             Assert.Equal("服用后修为增加100。", Game.Text("ItemDescriptionText"));
             pill.OnPointerUp(press);
             pill.OnPointerClick(press);
-            Game.Until(() => !Shown("UIItemInfo"), "the info closed");
+            Game.Until(() => !Game.Shown("UIItemInfo"), "the info closed");
 
-            Choose(Slot("修为丹"), 1);                     //使用: 100 exp reach level 2
+            Game.Choose(Slot("修为丹"), 1);                     //使用: 100 exp reach level 2
             Game.Shows("恭喜境界提升至炼气二层");
             Game.Click("YESButton");
             Game.Until(() => Slot("修为丹") == null, "the pill used up");
 
             Game.Set("cailiaoToggle", "on");
-            Choose(Wait(() => Slot("灵草"), "the herbs"), 1);   //合成: two herbs make a pill
+            Game.Choose(Wait(() => Slot("灵草"), "the herbs"), 1);   //合成: two herbs make a pill
             Game.Until(() => Game.Text(Slot("灵草") + "/NumberText") == "2", "two herbs left");
-            Choose(Slot("灵草"), 2);                       //丢弃
+            Game.Choose(Slot("灵草"), 2);                       //丢弃
             Game.Until(() => Slot("灵草") == null, "the herbs discarded");
             Game.Set("xiaohaopinToggle", "on");
             Wait(() => Slot("修为丹"), "the compounded pill");
@@ -85,20 +78,20 @@ namespace Tests
         {
             Pack();
             Game.Set("zhuangbeiToggle", "on");
-            Choose(Wait(() => Slot("青锋剑"), "the sword"), 2);  //分解
-            Game.Until(() => Shown("Count") && Game.Text("Title") == "分解获得", "the gains box");
+            Game.Choose(Wait(() => Slot("青锋剑"), "the sword"), 2);  //分解
+            Game.Until(() => Game.Shown("Count") && Game.Text("Title") == "分解获得", "the gains box");
             Assert.Equal("2", Game.Text("Count"));
             Game.Click("YESButton");
-            Game.Until(() => !Shown("UIMessageBox"), "the box closed");
+            Game.Until(() => !Game.Shown("UIMessageBox"), "the box closed");
 
-            Choose(Wait(() => Slot("布衣"), "the robe"), 3);    //一键分解
-            Game.Until(() => Shown("UIFenJie"), "UIFenJie");
+            Game.Choose(Wait(() => Slot("布衣"), "the robe"), 3);    //一键分解
+            Game.Until(() => Game.Shown("UIFenJie"), "UIFenJie");
             Game.Set("Bai", "on");
             Game.Set("Lan", "on");
             Game.Click("FenJieBtn");
-            Game.Until(() => Shown("Count") && Game.Text("Title") == "分解获得", "the gains box");
+            Game.Until(() => Game.Shown("Count") && Game.Text("Title") == "分解获得", "the gains box");
             Assert.Equal("4", Game.Text("Count"));            //the robe's and the helmet's 精铁, merged
-            Assert.False(Shown("UIFenJie"));
+            Assert.False(Game.Shown("UIFenJie"));
             Game.Until(() => Slot("布衣") == null && Slot("铁盔") == null && Slot("青锋剑") == null, "no gear left");
         }
 
@@ -107,12 +100,12 @@ namespace Tests
         {
             Pack();
             Game.Set("zhuangbeiToggle", "on");
-            Choose(Wait(() => Slot("青锋剑"), "the sword"), 1);  //装备
-            Game.Until(() => Shown("wuqi/ItemIcon") && Slot("青锋剑") == null, "the sword worn");
+            Game.Choose(Wait(() => Slot("青锋剑"), "the sword"), 1);  //装备
+            Game.Until(() => Game.Shown("wuqi/ItemIcon") && Slot("青锋剑") == null, "the sword worn");
             Game.Shows("装备成功");
-            Choose("wuqi", 1);                                 //卸下
+            Game.Choose("wuqi", 1);                                 //卸下
             Game.Shows("卸下成功");
-            Game.Until(() => !Shown("wuqi/ItemIcon") && Slot("青锋剑") != null, "the sword back in the bag");
+            Game.Until(() => !Game.Shown("wuqi/ItemIcon") && Slot("青锋剑") != null, "the sword back in the bag");
         }
 
         [Fact]
@@ -138,9 +131,9 @@ namespace Tests
             Assert.Contains("炼气一层", Game.Text("PropertiesText"));
 
             Game.Set("LianDanFormTog", "on");
-            Game.Until(() => Shown("PrescriptionItemPrefab"), "the prescription");
+            Game.Until(() => Game.Shown("PrescriptionItemPrefab"), "the prescription");
             Assert.Equal("修为丹方", Game.Text("PrescriptionItemPrefab/Text"));
-            Choose("PrescriptionItemPrefab", 1);               //合成
+            Game.Choose("PrescriptionItemPrefab", 1);               //合成
             Game.Set("ItemFormTog", "on");
             Game.Set("xiaohaopinToggle", "on");
             Game.Until(() => Slot("修为丹") != null && Game.Text(Slot("修为丹") + "/NumberText") == "2", "two pills");
@@ -151,23 +144,23 @@ namespace Tests
         {
             Pack();
             Game.Set("shujuanToggle", "on");
-            Choose(Wait(() => Slot("金刚心法"), "the book"), 1);  //使用
+            Game.Choose(Wait(() => Slot("金刚心法"), "the book"), 1);  //使用
             Game.Set("TianFuFormTog", "on");
-            Game.Until(() => Shown("Talent1 (0)/TalentIcon") && Slot("金刚心法") == null, "the talent learnt");
-            Assert.False(Shown("Talent1 (1)/TalentIcon"));
-            Choose("Talent1 (0)", 1);                          //卸下
-            Game.Until(() => !Shown("Talent1 (0)/TalentIcon") && Slot("金刚心法") != null, "the book back in the bag");
+            Game.Until(() => Game.Shown("Talent1 (0)/TalentIcon") && Slot("金刚心法") == null, "the talent learnt");
+            Assert.False(Game.Shown("Talent1 (1)/TalentIcon"));
+            Game.Choose("Talent1 (0)", 1);                          //卸下
+            Game.Until(() => !Game.Shown("Talent1 (0)/TalentIcon") && Slot("金刚心法") != null, "the book back in the bag");
         }
 
         [Fact]
         public void Skill_EquipAndUnequip_TalismanInAndOut_UnlockAndConnectASlot()
         {
             Pack("SkillFormTog");
-            Func<int> equipped = () => Enumerable.Range(1, 4).Count(i => Shown("EquipSkill" + i + "/SkillIcon"));
+            Func<int> equipped = () => Enumerable.Range(1, 4).Count(i => Game.Shown("EquipSkill" + i + "/SkillIcon"));
             Func<string> mine = () => Entry("SkillItemContent", "SkillItemPrefab", "青莲剑诀");
             Wait(mine, "the skill");
             int before = equipped();
-            Choose(mine(), 1);                                 //放入
+            Game.Choose(mine(), 1);                                 //放入
             Game.Until(() => equipped() == before + 1, "the skill equipped");
             Game.Click(Wait(mine, "the skill"));
             Assert.Equal("青莲剑诀", Game.Text("SkillNameText"));
@@ -178,19 +171,19 @@ namespace Tests
             Game.Set("FuZhouToggle", "on");
             string talisman = Wait(() => Entry("SkillItemContent", "SkillItemPrefab", "金刚符"), "the talisman");
             Game.Click("FuZhouBg1");
-            Choose(talisman, 1);                               //放入
-            Game.Until(() => Shown("FuZhouBg1/FuZhouItemIcon"), "the talisman in its slot");
-            Choose("FuZhouBg1", 1);                            //卸下, beside the talisman's info
-            Game.Until(() => !Shown("FuZhouBg1/FuZhouItemIcon") && !Shown("UIItemInfo"), "the talisman out");
+            Game.Choose(talisman, 1);                               //放入
+            Game.Until(() => Game.Shown("FuZhouBg1/FuZhouItemIcon"), "the talisman in its slot");
+            Game.Choose("FuZhouBg1", 1);                            //卸下, beside the talisman's info
+            Game.Until(() => !Game.Shown("FuZhouBg1/FuZhouItemIcon") && !Game.Shown("UIItemInfo"), "the talisman out");
 
             Game.Set("LingShiToggle", "on");
-            Assert.True(Shown("锁链2"));
+            Assert.True(Game.Shown("锁链2"));
             Game.Click("FuZhouBg2");
-            Choose(Wait(() => Entry("SkillItemContent", "SkillItemPrefab", "封印灵石"), "the seal stone"), 1);
+            Game.Choose(Wait(() => Entry("SkillItemContent", "SkillItemPrefab", "封印灵石"), "the seal stone"), 1);
             Game.Until(() => Game.Text(Entry("SkillItemContent", "SkillItemPrefab", "封印灵石") + "/CountText") == "1", "a seal stone spent");
             Game.Click("FuZhouBg2");
-            Choose(Wait(() => Entry("SkillItemContent", "SkillItemPrefab", "结契灵石"), "the link stone"), 1);
-            Game.Until(() => !Shown("锁链2"), "the second slot connected");
+            Game.Choose(Wait(() => Entry("SkillItemContent", "SkillItemPrefab", "结契灵石"), "the link stone"), 1);
+            Game.Until(() => !Game.Shown("锁链2"), "the second slot connected");
         }
 
         [Fact]

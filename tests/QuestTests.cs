@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -13,7 +12,6 @@ namespace Tests
     /// <summary>J21–J24: quests (talk, deal, submit, accept, abandon), achievements, dialogue options.</summary>
     public class QuestTests
     {
-        static bool Shown(string path) => PlayerInput.Find(path) != null;
 
         static object Define(string table, int id) => ((IDictionary)Game.Get("DataManager").GetType().GetField(table).GetValue(Game.Get("DataManager")))[id];
         static object Task(object define) => Activator.CreateInstance(Game.Hot.GetType("HotFix_Project.Model.Task"), define);
@@ -22,9 +20,8 @@ namespace Tests
         /// <summary>Taps the map-1 block holding the NPC, opens its lower-panel entry and picks the menu entry.</summary>
         static void Npc(int blockId, string entry)
         {
-            var blocks = Tables.List(Tables.Load("MapDefine")[1], "Content");
-            PlayerInput.Tap("MapBlock(Clone)#" + (blocks.FindIndex(b => Tables.Int(b, "ID") == blockId) + 1));
-            Game.Until(() => Shown("ItemPrefab"), "the NPC on the lower panel");
+            Game.TapBlock(1, blockId);
+            Game.Until(() => Game.Shown("ItemPrefab"), "the NPC on the lower panel");
             Game.Click("ItemPrefab");
             string label = string.Join("\n", entry.ToCharArray());
             for (int i = 1; ; i++)
@@ -41,10 +38,10 @@ namespace Tests
         /// <summary>Once the quest marker shows a quest done, opens the quest window on that row.</summary>
         static void ShowTask(string row)
         {
-            Game.Until(() => Shown("TaskBtn/NO"), "the quest marker");
+            Game.Until(() => Game.Shown("TaskBtn/NO"), "the quest marker");
             Game.Click("TaskBtn");
             Game.Click(row);
-            Game.Until(() => Shown("FinishBtn"), "the hand-in button");
+            Game.Until(() => Game.Shown("FinishBtn"), "the hand-in button");
         }
 
         [Fact]
@@ -54,7 +51,7 @@ namespace Tests
             Game.Shows("拜见老樵夫");
             Game.Click("TaskItemPrefab");
             Assert.Equal("与老樵夫交谈", Game.Text("TipsContent"));
-            Assert.False(Shown("FinishBtn"));
+            Assert.False(Game.Shown("FinishBtn"));
             Game.Click("CloseButton");
 
             Npc(701, "任务");
@@ -63,7 +60,7 @@ namespace Tests
             ShowTask("TaskItemPrefab");
             Assert.Equal("完成", Game.Text("FinishBtn/Text"));
             Game.Click("FinishBtn");
-            Game.Until(() => Shown("AwardPanelItemPrefab"), "the award");
+            Game.Until(() => Game.Shown("AwardPanelItemPrefab"), "the award");
             Game.Click("AwardPanelMask");
             // the Task push redraws the list on the quest left to do; the handed-in one reads 已完成
             Game.Until(() => { Game.Click("TaskItemPrefab"); return Game.Text("FinishBtn/Text") == "已完成"; }, "已完成");
@@ -116,7 +113,7 @@ namespace Tests
             Game.Click(Cell("妖兽内丹"));
             Game.Click("SuodingBtn");
             Game.Click("QuedingBtn");
-            Game.Until(() => !Shown("UIDeal"), "the deal window closed");
+            Game.Until(() => !Game.Shown("UIDeal"), "the deal window closed");
             ShowTask("TaskItemPrefab#2");
             Assert.Equal("完成", Game.Text("FinishBtn/Text"));
         }
@@ -132,7 +129,7 @@ namespace Tests
             Game.Click("CompleteAchivementButton");
             Game.Until(() => Game.Text("AllAchivmentPoint") == "10", "the points");
             Assert.Equal("已完成", Game.Text("AchivementStatusText"));
-            Assert.False(Shown("CompleteAchivementButton"));
+            Assert.False(Game.Shown("CompleteAchivementButton"));
         }
 
         [Fact]
@@ -153,11 +150,11 @@ namespace Tests
             Assert.Equal("近来村口常有妖兽出没。", Game.Text("DialogueText"));
             Game.Click("UIDialogue");
             Assert.Equal("你可愿替我巡视一番？", Game.Text("DialogueText"));
-            Assert.False(Shown("Btn1"));
+            Assert.False(Game.Shown("Btn1"));
             Game.Click("UIDialogue");
-            Assert.True(Shown("Btn1") && Shown("Btn2"));
+            Assert.True(Game.Shown("Btn1") && Game.Shown("Btn2"));
             Game.Click("Btn1");
-            Game.Until(() => !Shown("UIDialogue"), "the dialogue closed");
+            Game.Until(() => !Game.Shown("UIDialogue"), "the dialogue closed");
             Game.Click("TaskBtn");
             Game.Set("OtherTaskTog", "on");
             Game.Shows("巡视村口");

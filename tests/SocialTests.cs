@@ -58,7 +58,6 @@ namespace Tests
                 Send(new NetMessageRequest { Chat = new ChatRequest { Message = new ChatMessage { Channel = channel, ToId = to, Message = text } } });
         }
 
-        static bool Shown(string path) => PlayerInput.Find(path) != null;
         static int Rows(string name) => PlayerInput.Ui().Split('\n').Count(l => l.Trim().StartsWith(name + "(Clone)"));
 
         static string EnterAndHear(Raw b)
@@ -108,22 +107,22 @@ namespace Tests
             Assert.Equal(a, friend.Name);
 
             Game.Click("HaoYouBtn");
-            Game.Until(() => Shown("FriendItemTogPrefab") && Game.Text("FriendNumberText") == "1/100", "the friend row");
+            Game.Until(() => Game.Shown("FriendItemTogPrefab") && Game.Text("FriendNumberText") == "1/100", "the friend row");
             Assert.Equal(b.Name, Game.Text("FriendItemTogPrefab/NameText"));
             Assert.Equal("在线", Game.Text("FriendItemTogPrefab/IsOnLineText"));
             Game.Set("FindFriendNameInputField", "nobody");
             Game.Click("FindBtn");
-            Game.Until(() => Game.Text("FriendNumberText") == "0/100" && !Shown("FriendItemTogPrefab"), "an empty search");
+            Game.Until(() => Game.Text("FriendNumberText") == "0/100" && !Game.Shown("FriendItemTogPrefab"), "an empty search");
             Game.Set("FindFriendNameInputField", b.Name.Substring(2));
             Game.Click("FindBtn");
-            Game.Until(() => Game.Text("FriendNumberText") == "1/100" && Shown("FriendItemTogPrefab"), "the found friend");
+            Game.Until(() => Game.Text("FriendNumberText") == "1/100" && Game.Shown("FriendItemTogPrefab"), "the found friend");
 
             Game.Click("FriendItemTogPrefab");
             Game.Set("MessageInputField", "hello friend");
             Game.Click("SendMessageButton");
             Assert.Equal("hello friend", b.Next(r => r.Chat?.privateMessages.FirstOrDefault()).Message);
             b.Say(ChatChannel.Private, "hi back", friend.UserDfid);
-            Game.Until(() => Shown("ChatItemLeft") && Game.Text("ChatItemLeft/ContentText") == "hi back", "the friend's bubble");
+            Game.Until(() => Game.Shown("ChatItemLeft") && Game.Text("ChatItemLeft/ContentText") == "hi back", "the friend's bubble");
         }
 
         [Fact]
@@ -160,7 +159,7 @@ namespace Tests
             Game.Click("TeamMemberPrefab");
             Game.Click("BagButtonPrefab");
             Game.Shows("你离开了队伍");
-            Game.Until(() => !Shown("TeamPanel"), "the panel hidden");
+            Game.Until(() => !Game.Shown("TeamPanel"), "the panel hidden");
         }
 
         /// <summary>The path of the listing form's bag cell showing that item's icon.</summary>
@@ -183,7 +182,7 @@ namespace Tests
             Game.Click("AMailBtn");
             Game.Until(() => Rows("MailListItemPrefab") == 2, "two mails");
             Game.Click("MailListItemPrefab");
-            Game.Until(() => Enabled("GetMailAwardBtn") && Shown("MailListItemPrefab/ReadedImage"), "the mail read");
+            Game.Until(() => Enabled("GetMailAwardBtn") && Game.Shown("MailListItemPrefab/ReadedImage"), "the mail read");
             Assert.Equal("标题:欢迎来到修仙世界", Game.Text("TitleText"));
             Assert.Equal("3", Game.Text("AwardItemPrefab/AwardCount"));
             Assert.False(Enabled("DeleteMailBtn"));
@@ -231,11 +230,11 @@ namespace Tests
             Game.Set("MoneyCountInputField", "20");
             Game.Click("ConfirmShangJiaButton");
             Game.Shows("上架成功");
-            Game.Until(() => Shown("YiShangJiaItemPrefab") && InBag("青灵草") == "7", "the listing");
+            Game.Until(() => Game.Shown("YiShangJiaItemPrefab") && InBag("青灵草") == "7", "the listing");
             Assert.Equal("20", Game.Text("YiShangJiaItemPrefab/MoneyNumberText"));
             Game.Click("YiShangJiaItemPrefab");
             Game.Click("BagButtonPrefab");
-            Game.Until(() => !Shown("YiShangJiaItemPrefab") && InBag("青灵草") == "11", "the withdrawal");
+            Game.Until(() => !Game.Shown("YiShangJiaItemPrefab") && InBag("青灵草") == "11", "the withdrawal");
         }
     }
 }

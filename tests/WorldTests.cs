@@ -10,25 +10,11 @@ namespace Tests
     /// blocks of map 1 and the starting things of GameServer's Handlers.StartingWorld.</summary>
     public class WorldTests
     {
-        static bool Shown(string path) => PlayerInput.Find(path) != null;
 
         /// <summary>Taps the block of that id on the map shown (blocks are MapBlock(Clone) in table order), once
         /// the camera has stopped moving.</summary>
-        static void Tap(int mapId, int blockId)
-        {
-            for (var at = new Vector3(1e9f, 0, 0); at != Camera.main.transform.position; Game.Wait(0.05f)) at = Camera.main.transform.position;
-            var blocks = Tables.List(Tables.Load("MapDefine")[mapId], "Content");
-            PlayerInput.Tap("MapBlock#" + (blocks.FindIndex(b => Tables.Int(b, "ID") == blockId) + 1));
-            Game.Wait(0.1f);
-        }
 
         /// <summary>Clicks the object, then the n-th button of the menu it opens.</summary>
-        static void Choose(string path, int button)
-        {
-            Game.Click(path);
-            Game.Until(() => Shown("TaskButtonPrefab#" + button), "the menu");
-            Game.Click("TaskButtonPrefab#" + button);
-        }
 
         /// <summary>Runs act, then the frames until the client logs that line.</summary>
         static void Logs(string line, System.Action act)
@@ -44,10 +30,6 @@ namespace Tests
 
         static SkillBridge.Message.NCharacterInfo Hero(string name) => Game.Server.State.Accounts[name].Characters[0];
 
-        static int Count(string name, int itemDefineId)
-        {
-            lock (Game.Server.State) return Hero(name).Items.Where(i => i.itemDefineId == itemDefineId).Sum(i => i.Count);
-        }
 
         [Fact]
         public void Hud_LevelPushesShowTheirBoxesAndMoveTheExpBar()
@@ -71,16 +53,16 @@ namespace Tests
         public void Map_TappingABlockMovesThereListsItsContentsSyncsAndAPortalAsksToTravel()
         {
             string name = Game.EnterWorld();
-            Tap(1, 501);
+            Game.TapBlock(1, 501);
             Assert.Equal(new Vector3(4, 0, 0), GameObject.Find("Player(Clone)").transform.position);
             Game.Shows("ContentName \"村长\"");
             Game.Shows("ContentName \"异域使者\"");
-            Tap(1, 503);
+            Game.TapBlock(1, 503);
             Game.Shows("ContentName \"山魈\"");
-            Assert.False(Shown("MiddleItemNpc/ItemPrefab#2"));
+            Assert.False(Game.Shown("MiddleItemNpc/ItemPrefab#2"));
             Game.Until(() => { lock (Game.Server.State) return Hero(name).mapBlockId == 503; }, "the move synced");
 
-            Tap(1, 505);
+            Game.TapBlock(1, 505);
             Game.Shows("您要前往落霞山吗？");
             Game.Click("YESButton");
             Game.Until(() => Game.Text("MapNameText") == "落霞山", "the new map");
@@ -94,9 +76,9 @@ namespace Tests
         public void BlockActions_ChatWithAnNpcViewAMonsterGatherAnItemAndFight()
         {
             string name = Game.EnterWorld();
-            Tap(1, 501);
-            Choose("MiddleItemNpc/ItemPrefab", 1);
-            Game.Until(() => Shown("UIDialogue"), "the dialogue");
+            Game.TapBlock(1, 501);
+            Game.Choose("MiddleItemNpc/ItemPrefab", 1);
+            Game.Until(() => Game.Shown("UIDialogue"), "the dialogue");
             Assert.Equal("村长", Game.Text("UIDialogue/NameText"));
             Assert.Equal("年轻人，欢迎来到落霞村。", Game.Text("DialogueText"));
             Game.Click("UIDialogue");
@@ -104,46 +86,46 @@ namespace Tests
             Game.Click("ExitBtn");
             Game.Wait(0.1f);
 
-            Tap(1, 503);
-            Choose("MiddleItemNpc/ItemPrefab", 1);
-            Game.Until(() => Shown("UIEnemyInfo"), "the enemy info");
+            Game.TapBlock(1, 503);
+            Game.Choose("MiddleItemNpc/ItemPrefab", 1);
+            Game.Until(() => Game.Shown("UIEnemyInfo"), "the enemy info");
             Assert.Equal("生命:120", Game.Text("SM"));
             Game.Click("ExitBtn");
 
-            Tap(1, 502);
+            Game.TapBlock(1, 502);
             Game.Shows("ContentName \"紫纹灵芝\"");
-            Choose("MiddleItemNpc/ItemPrefab", 1);
+            Game.Choose("MiddleItemNpc/ItemPrefab", 1);
             Game.Shows("获取了紫纹灵芝");
-            Assert.Equal(1, Count(name, 501));
-            Game.Until(() => !Shown("MiddleItemNpc/ItemPrefab"), "the block emptied");
+            Assert.Equal(1, Game.ItemCount(name, 501));
+            Game.Until(() => !Game.Shown("MiddleItemNpc/ItemPrefab"), "the block emptied");
 
-            Tap(1, 503);
-            Logs("SendBattleCreateRequest 503", () => Choose("MiddleItemNpc/ItemPrefab", 2));
+            Game.TapBlock(1, 503);
+            Logs("SendBattleCreateRequest 503", () => Game.Choose("MiddleItemNpc/ItemPrefab", 2));
         }
 
         [Fact]
         public void Travel_TheGlobalPortalAndTheAlienMapChangeTheMap()
         {
             string name = Game.EnterWorld();
-            Tap(1, 504);
-            Game.Until(() => Shown("UIChuanSong"), "the portal window");
+            Game.TapBlock(1, 504);
+            Game.Until(() => Game.Shown("UIChuanSong"), "the portal window");
             Assert.Equal("洞府", Game.Text("MapGroupButtonPrefab#2/Text"));
             Game.Click("MapGroupButtonPrefab#2");
             Game.Until(() => Game.Text("MapNameText") == "洞府", "home");
-            Tap(300, 2);
+            Game.TapBlock(300, 2);
             Game.Click("YESButton");
             Game.Until(() => Game.Text("MapNameText") == "落霞村", "the village");
 
-            Tap(1, 501);
+            Game.TapBlock(1, 501);
             Game.Click("MiddleItemNpc/ItemPrefab#2");
-            Game.Until(() => Shown("UIAlienTransfer"), "the alien transfer");
+            Game.Until(() => Game.Shown("UIAlienTransfer"), "the alien transfer");
             Game.Click("EnterAlienMapButton");
             Game.Shows("请选择一个地图");
             Game.Click("AlienMapItemPrefab");
             Game.Click("EnterAlienMapButton");
             Game.Until(() => Game.Text("MapNameText") == "幽冥秘境图", "the alien map");
-            Game.Until(() => Count(name, 503) == 0, "the map item used");
-            Tap(502, 2);
+            Game.Until(() => Game.ItemCount(name, 503) == 0, "the map item used");
+            Game.TapBlock(502, 2);
             Game.Shows("ContentName \"幽冥鬼卒\"");
         }
 
@@ -153,16 +135,16 @@ namespace Tests
             string name = Game.EnterWorld();
             Logs("SendBattleCreateRequest -1", () =>
             {
-                Choose("HeroIconButton", 1);
+                Game.Choose("HeroIconButton", 1);
                 Game.Shows("开启自动摄妖，摄妖香剩余时间600秒");
             });
-            Choose("HeroIconButton", 1);
+            Game.Choose("HeroIconButton", 1);
             Game.Shows("关闭自动摄妖");
 
             lock (Game.Server.State) Hero(name).Properties[82] = 1;
-            Choose("HeroIconButton", 1);
+            Game.Choose("HeroIconButton", 1);
             Game.Shows("您的摄妖香时间已耗尽，请使用摄妖香增加时间。");
-            Choose("HeroIconButton", 1);
+            Game.Choose("HeroIconButton", 1);
             Game.Shows("摄妖香不足，无法开启自动摄妖");
         }
     }
