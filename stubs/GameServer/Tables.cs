@@ -22,8 +22,22 @@ namespace GameServer
             return null;
         }
 
-        /// <summary>The rows of Assets/Json/{name}.json by id; empty when the file is missing.</summary>
+        static readonly Dictionary<string, Dictionary<int, Dictionary<string, object>>> loaded = new Dictionary<string, Dictionary<int, Dictionary<string, object>>>();
+
+        /// <summary>The rows of Assets/Json/{name}.json by id, read once; empty when the file is missing.</summary>
         public static Dictionary<int, Dictionary<string, object>> Load(string name)
+        {
+            lock (loaded)
+            {
+                if (!loaded.TryGetValue(name, out var rows)) loaded[name] = rows = Read(name);
+                return rows;
+            }
+        }
+
+        /// <summary>One row of a table, or null.</summary>
+        public static Dictionary<string, object> Row(string table, int id) => Load(table).TryGetValue(id, out var row) ? row : null;
+
+        static Dictionary<int, Dictionary<string, object>> Read(string name)
         {
             var result = new Dictionary<int, Dictionary<string, object>>();
             string dir = JsonDir(), file = dir == null ? null : Path.Combine(dir, name + ".json");

@@ -71,7 +71,6 @@ namespace GameServer
         {
             public static readonly Dictionary<Session, Fight> All = new Dictionary<Session, Fight>();
             public static readonly Dictionary<Session, List<NItemInfo>> Lost = new Dictionary<Session, List<NItemInfo>>();   //altar awards an ad can bring back
-            static readonly Dictionary<string, Dictionary<int, Dictionary<string, object>>> tables = new Dictionary<string, Dictionary<int, Dictionary<string, object>>>();
             static readonly Random random = new Random();
             const float Tick = 0.1f;
 
@@ -83,12 +82,7 @@ namespace GameServer
             readonly List<Buff> buffs = new List<Buff>();
             class Buff { public BattlePlayerInfo Target; public float Damage, Period, Next; public int Left; }
 
-            public static Dictionary<string, object> Row(string table, int id)
-            {
-                if (!tables.TryGetValue(table, out var rows)) tables[table] = rows = Tables.Load(table);
-                rows.TryGetValue(id, out var row);
-                return row;
-            }
+            public static Dictionary<string, object> Row(string table, int id) => Tables.Row(table, id);
             static double Num(Dictionary<string, object> row, string key) => row != null && row.TryGetValue(key, out object v) && v != null ? Convert.ToDouble(v) : 0;
             static string Str(Dictionary<string, object> row, string key) => row != null && row.TryGetValue(key, out object v) ? Convert.ToString(v) : "";
             static int[] Ints(Dictionary<string, object> row, string key) => Str(row, key).Split(',').Where(e => e.Trim().Length > 0).Select(int.Parse).ToArray();

@@ -40,7 +40,7 @@ namespace GameServer
             return meta;
         }
 
-        static Dictionary<string, object> Define(string table, int id) => Tables.Load(table).TryGetValue(id, out var row) ? row : null;
+        static Dictionary<string, object> Define(string table, int id) => Tables.Row(table, id);
         static string Text(Dictionary<string, object> row, string key) => row != null && row.TryGetValue(key, out object v) ? v as string ?? "" : "";
         static NItemInfo BagItem(Session s, string dfid) => s.Character.Items.FirstOrDefault(i => i.ItemDfid == dfid);
         static NSkillInfo SkillOf(Session s, string dfid) => s.Character.Skills.FirstOrDefault(k => k.SkillDfid == dfid);

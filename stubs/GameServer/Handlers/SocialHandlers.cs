@@ -53,7 +53,7 @@ namespace GameServer
             o.Send(new NetMessageResponse { statusNotify = notify });
         }
 
-        static Dictionary<string, object> ItemRow(int id) => Tables.Load("ItemDefine").TryGetValue(id, out var row) ? row : new Dictionary<string, object>();
+        static Dictionary<string, object> ItemRow(int id) => Tables.Row("ItemDefine", id) ?? new Dictionary<string, object>();
 
         static string ItemName(int id) => ItemRow(id).TryGetValue("Name", out object name) ? (string)name : id.ToString();
 

@@ -23,7 +23,7 @@ namespace GameServer
             c.Achivements.Add(new NAchivementInfo { AchivementDfid = (nextAchivementId++).ToString(), AchivementDefineId = 702 });
         }
 
-        static Dictionary<string, object> QuestRow(string table, int id) => Tables.Load(table).TryGetValue(id, out var row) ? row : null;
+        static Dictionary<string, object> QuestRow(string table, int id) => Tables.Row(table, id);
 
         /// <summary>The numbers of a "id,count,id,count" field.</summary>
         static List<int> QuestPairs(Dictionary<string, object> row, string key) =>
