@@ -48,7 +48,6 @@ namespace GameServer
         static void NoteStatus(NetMessageResponse res, params NStatue[] statuses) =>
             (res.statusNotify = res.statusNotify ?? new StatusNotify()).Status.AddRange(statuses);
 
-        static NStatue ItemStatus(NItemInfo i) => new NStatue { Type = StatusType.Item, Action = StatusAction.Update, Dfid = i.ItemDfid, defineId = i.itemDefineId, NItemInfo = i };
 
         /// <summary>Takes n of an item (dropping it at zero) with its status in the response.</summary>
         static void Spend(Session s, NetMessageResponse res, NItemInfo item, int n)

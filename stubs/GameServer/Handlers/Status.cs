@@ -17,6 +17,10 @@ namespace GameServer
             s.Push(new NetMessageResponse { statusNotify = notify });
         }
 
+        /// <summary>The Item status of a bag item (Update, or the given action).</summary>
+        internal static NStatue ItemStatus(NItemInfo i, StatusAction action = StatusAction.Update) =>
+            new NStatue { Type = StatusType.Item, Action = action, Dfid = i.ItemDfid, defineId = i.itemDefineId, NItemInfo = i };
+
         /// <summary>Adds count of an item define to the character's bag (a stack per define id, or a
         /// new item for each equipment piece when single) and pushes its Item status.</summary>
         internal static NItemInfo GiveItem(Session s, int itemDefineId, int count, bool single = false)
@@ -28,7 +32,7 @@ namespace GameServer
                 s.Character.Items.Add(item);
             }
             item.Count += count;
-            Push(s, new NStatue { Type = StatusType.Item, Action = StatusAction.Update, Dfid = item.ItemDfid, defineId = itemDefineId, NItemInfo = item });
+            Push(s, ItemStatus(item));
             return item;
         }
 
@@ -40,7 +44,7 @@ namespace GameServer
             if (item == null || item.Count < count) return false;
             item.Count -= count;
             if (item.Count == 0) s.Character.Items.Remove(item);
-            Push(s, new NStatue { Type = StatusType.Item, Action = item.Count == 0 ? StatusAction.Delete : StatusAction.Update, Dfid = item.ItemDfid, defineId = item.itemDefineId, NItemInfo = item });
+            Push(s, ItemStatus(item, item.Count == 0 ? StatusAction.Delete : StatusAction.Update));
             return true;
         }
     }
