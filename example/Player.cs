@@ -52,6 +52,7 @@ public static class Player
         var boot = new GameObject("GameStart");
         boot.AddComponent<StartGame>();
         boot.AddComponent(Type.GetType("ILRuntimeWapper, Message", true));
+        new GameObject("ADManager").AddComponent<ADManager>();
     }
 
     /// <summary>One frame of 1/60 s; sleeps while game time is ahead of real time.</summary>

@@ -117,9 +117,8 @@ namespace Tests
         [Fact]
         public void ADManager_InitsAtStartThenShowsAnAdAndRewardsLoadingAnotherWhenNoneIsReady()
         {
-            PlayerLoop.Reset();
-            var ads = new GameObject("ADManager").AddComponent<ADManager>();
-            PlayerLoop.Step(1f / 60f);
+            Game.Boot();
+            var ads = MonoSingleton<ADManager>.Instance;
             Assert.True(ads.Inited);
             int rewards = 0;
             ads.OnRewardAction = () => rewards++;

@@ -60,6 +60,7 @@ namespace Tests
             Game.Until(() => !Game.Shown("UIItemInfo"), "the info closed");
 
             Game.Choose(Slot("修为丹"), 1);                     //使用: 100 exp reach level 2
+            Game.Shows("使用成功");
             Game.Shows("恭喜境界提升至炼气二层");
             Game.Click("YESButton");
             Game.Until(() => Slot("修为丹") == null, "the pill used up");
@@ -189,6 +190,7 @@ namespace Tests
         [Fact]
         public void LevelBreak_FailsWithItsEffect_AdsRaiseTheChanceUntilItSucceeds()
         {
+            Game.EnterWorld();
             // nothing in the windows calls the level-break requests: they are UserService's own methods
             var user = Game.Get("Services.UserService");
             Game.Call(user, "SendLevelBreakRequest");

@@ -16,6 +16,12 @@ namespace Tests
         static object Define(string table, int id) => ((IDictionary)Game.Get("DataManager").GetType().GetField(table).GetValue(Game.Get("DataManager")))[id];
         static object Task(object define) => Activator.CreateInstance(Game.Hot.GetType("HotFix_Project.Model.Task"), define);
         static void Accept(int id) => Game.Call(Game.Get("Services.TaskService"), "SendQuestAccept", Task(Define("TaskDefine", id)));
+        static void Abandon(int id) => Game.Call(Game.Get("Services.TaskService"), "SendQuestAbandon", Task(Game.Call(Game.Get("Manager.TaskManager"), "GetNTaskInfoByDefineId", id)));
+
+        /// <summary>The log since the last Logged(null), which clears it.</summary>
+        static readonly List<string> log = new List<string>();
+        static QuestTests() => Debug.OnLog += l => { lock (log) log.Add(l); };
+        static int Logged(string text) { lock (log) { if (text == null) log.Clear(); return log.Count(l => text != null && l.Contains(text)); } }
 
         /// <summary>Taps the map-1 block holding the NPC, opens its lower-panel entry and picks the menu entry.</summary>
         static void Npc(int blockId, string entry)
@@ -62,8 +68,14 @@ namespace Tests
             Game.Click("FinishBtn");
             Game.Until(() => Game.Shown("AwardPanelItemPrefab"), "the award");
             Game.Click("AwardPanelMask");
+            Game.Until(() => PlayerInput.Find("ExpSlider").GetComponent<Slider>().value == 50, "the quest's exp on the HUD");
             // the Task push redraws the list on the quest left to do; the handed-in one reads 已完成
             Game.Until(() => { Game.Click("TaskItemPrefab"); return Game.Text("FinishBtn/Text") == "已完成"; }, "已完成");
+
+            Game.Set("OtherTaskTog", "on");
+            Game.Until(() => Game.Text("TaskItemPrefab/TaskName") == "巡视村口", "the side quest listed");
+            Game.Click("TaskItemPrefab");
+            Assert.Equal("与老樵夫交谈", Game.Text("TipsContent"));
 
             // the hand-in pushes updateAchivement: the quest achievement moves on
             Game.Click("CloseButton");
@@ -76,22 +88,13 @@ namespace Tests
         public void Accept_RefusesAQuestHeldAndAbandoningFreesIt()
         {
             Game.EnterWorld();
-            var log = new List<string>();
-            Action<string> listen = l => { lock (log) log.Add(l); };
-            Debug.OnLog += listen;
-            try
-            {
-                Func<string, int> count = text => { lock (log) return log.Count(l => l.Contains(text)); };
-                Accept(703);
-                Accept(703);
-                Game.Until(() => count("任务接受失败 已接受该任务") == 1 && count("OnTaskAcceptResponse:Success") == 1, "one acceptance and one refusal");
-                var held = Game.Call(Game.Get("Manager.TaskManager"), "GetNTaskInfoByDefineId", 703);
-                Game.Call(Game.Get("Services.TaskService"), "SendQuestAbandon", Task(held));
-                Game.Until(() => count("OnTaskAbandonResponse:Success") == 1, "the abandon");
-                Accept(703);
-                Game.Until(() => count("OnTaskAcceptResponse:Success") == 2, "the quest accepted again");
-            }
-            finally { Debug.OnLog -= listen; }
+            Logged(null);
+            Accept(703);                                        //a new character holds every quest with no prerequisite
+            Game.Until(() => Logged("任务接受失败 已接受该任务") == 1, "the refusal");
+            Abandon(703);
+            Game.Until(() => Logged("OnTaskAbandonResponse:Success") == 1, "the abandon");
+            Accept(703);
+            Game.Until(() => Logged("OnTaskAcceptResponse:Success") == 1, "the quest accepted again");
         }
 
         [Fact]
@@ -126,6 +129,12 @@ namespace Tests
             Game.Click("AchivementBtn");
             Assert.Equal("0", Game.Text("AllAchivmentPoint"));
             Assert.Equal("初入仙途", Game.Text("TiltleText"));
+            // every category lists its achievement: the manager has a list only for those held
+            foreach (var tab in new[] { "AttackBtn 初试锋芒", "PlotBtn 古道热肠", "GameMethodBtn 丹道初成", "SocialContactBtn 广结善缘", "ItemBtn 初入仙途" })
+            {
+                Game.Click(tab.Split(' ')[0]);
+                Game.Until(() => Game.Text("TiltleText") == tab.Split(' ')[1], tab);
+            }
             Game.Click("CompleteAchivementButton");
             Game.Until(() => Game.Text("AllAchivmentPoint") == "10", "the points");
             Assert.Equal("已完成", Game.Text("AchivementStatusText"));
@@ -137,6 +146,9 @@ namespace Tests
         {
             Game.EnterWorld();
             Game.Click("CloseButton");
+            Logged(null);
+            Abandon(703);
+            Game.Until(() => Logged("OnTaskAbandonResponse:Success") == 1, "the abandon");
             var manager = Game.Get("UI.UIManager");
             var ui = manager.GetType().GetMethods().First(m => m.Name == "Show" && m.IsGenericMethodDefinition)
                 .MakeGenericMethod(Game.Hot.GetType("HotFix_Project.UIDialogue")).Invoke(manager, null);
@@ -154,10 +166,7 @@ namespace Tests
             Game.Click("UIDialogue");
             Assert.True(Game.Shown("Btn1") && Game.Shown("Btn2"));
             Game.Click("Btn1");
-            Game.Until(() => !Game.Shown("UIDialogue"), "the dialogue closed");
-            Game.Click("TaskBtn");
-            Game.Set("OtherTaskTog", "on");
-            Game.Shows("巡视村口");
+            Game.Until(() => !Game.Shown("UIDialogue") && Logged("OnTaskAcceptResponse:Success") == 1, "the quest accepted");
         }
     }
 }

@@ -27,6 +27,8 @@ namespace HotFix_Project.Services
         /// before its reply replaces the first callback.
         /// </summary>
         public Dictionary<string, Action> MapItemGatherDic = new Dictionary<string, Action>();
+        /// <summary>The callback of the last UseItem, run when its answer is a success.</summary>
+        Action itemUseCallBack;
 
         public ItemService()
 		{
@@ -113,6 +115,7 @@ namespace HotFix_Project.Services
 			message.Request = new NetMessageRequest();
 			message.Request.itemUse = new  ItemUseRequest();
 			message.Request.itemUse.ItemDfid = itemDfid;
+			itemUseCallBack = callBack;
 			NetClient.Instance.SendMessage(message);
 		}
 
@@ -124,6 +127,9 @@ namespace HotFix_Project.Services
 			}
 			var response = message.Response.itemUse;
 			Debug.LogFormat("ItemService::OnUseItemResponse() result:{0}", response.Result);
+			if (response.Result == Result.Success && itemUseCallBack != null)
+				itemUseCallBack();
+			itemUseCallBack = null;
 			if (OnItemUseResult != null)
 				OnItemUseResult.Invoke(response.Result, response.Errormsg);
 		}

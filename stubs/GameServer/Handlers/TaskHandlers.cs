@@ -11,16 +11,16 @@ namespace GameServer
     {
         static int nextTaskId = 70001, nextAchivementId = 71001;
 
-        /// <summary>A new character holds the first two quests (a talk and a deal), the items the deal
-        /// asks for and the two achievements, the first already reached.</summary>
+        /// <summary>A new character holds every quest with no prerequisite (the client lists them all),
+        /// the items the deal asks for and every achievement, the first already reached.</summary>
         static void StartingTasks(NCharacterInfo c)
         {
-            foreach (int id in new[] { 701, 702 })
-                c.Tasks.Add(new NTaskInfo { TaskDfid = (nextTaskId++).ToString(), TaskDefineId = id, Status = TaskStatus.InProgress });
+            foreach (var row in Tables.Load("NewTaskDenfine").Values.Where(r => Tables.Int(r, "AllPreTaskId") == 0))
+                c.Tasks.Add(new NTaskInfo { TaskDfid = (nextTaskId++).ToString(), TaskDefineId = Tables.Int(row, "ID"), Status = TaskStatus.InProgress });
             c.Items.Add(new NItemInfo { ItemDfid = (nextItemId++).ToString(), itemDefineId = 701, Count = 3 });
             c.Items.Add(new NItemInfo { ItemDfid = (nextItemId++).ToString(), itemDefineId = 702, Count = 1 });
-            c.Achivements.Add(new NAchivementInfo { AchivementDfid = (nextAchivementId++).ToString(), AchivementDefineId = 701, AchivementTargetNumber = 1 });
-            c.Achivements.Add(new NAchivementInfo { AchivementDfid = (nextAchivementId++).ToString(), AchivementDefineId = 702 });
+            foreach (int id in Tables.Load("AchievementDefine").Keys)
+                c.Achivements.Add(new NAchivementInfo { AchivementDfid = (nextAchivementId++).ToString(), AchivementDefineId = id, AchivementTargetNumber = id == 701 ? 1 : 0 });
         }
 
         static Dictionary<string, object> QuestRow(string table, int id) => Tables.Row(table, id);
@@ -103,8 +103,7 @@ namespace GameServer
             if (row == null || task.Status != TaskStatus.Finished) { answer.Errormsg = "任务未完成"; return; }
             SetTask(s, task, TaskStatus.Submited);
             int exp = Tables.Int(row, "TaskRewardEXP");
-            c.Exp += exp;
-            Push(s, new NStatue { Type = StatusType.Level, Action = StatusAction.Update, Value = (int)c.Exp, defineId = c.Level });
+            AddExp(s, exp);
             var items = QuestPairs(row, "TaskRewardItems");
             for (int i = 0; i < items.Count; i += 2)
                 answer.AwardItemInfos.Add(new NItemInfo { ItemDfid = GiveItem(s, items[i], items[i + 1]).ItemDfid, itemDefineId = items[i], Count = items[i + 1] });
