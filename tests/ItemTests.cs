@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -49,14 +48,9 @@ namespace Tests
             Game.Until(() => Slot("青锋剑") != null && Slot("灵草") == null, "the gear alone");
 
             Game.Set("xiaohaopinToggle", "on");
-            var pill = PlayerInput.Find(Wait(() => Slot("修为丹"), "the pill")).GetComponent<EventTriggerListener>();
-            var press = new PointerEventData(EventSystem.current);
-            pill.OnPointerDown(press);
-            Game.Until(() => Game.Shown("UIItemInfo"), "the item info");
-            Assert.Contains("修为丹", Game.Text("ItemNameText"));
-            Assert.Equal("服用后修为增加100。", Game.Text("ItemDescriptionText"));
-            pill.OnPointerUp(press);
-            pill.OnPointerClick(press);
+            string held = PlayerInput.Run("hold " + Wait(() => Slot("修为丹"), "the pill") + " 0.5");  //the player's hold prints the screen before the release
+            Assert.Contains("UIItemInfo", held);
+            Assert.Contains("ItemDescriptionText \"服用后修为增加100。\"", held);
             Game.Until(() => !Game.Shown("UIItemInfo"), "the info closed");
 
             Game.Choose(Slot("修为丹"), 1);                     //使用: 100 exp reach level 2

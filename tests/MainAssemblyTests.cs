@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 using Xunit;
 
@@ -20,55 +19,32 @@ namespace Tests
             new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         }
 
-        const string EditorScene = @"{""name"": ""Editor"", ""components"": {""MapCreator"": {""Canvas"": ""Canvas"", ""MapBlockList"": ""Palette"",
-  ""ButtonPrefab"": ""ButtonPrefab"", ""MapBlockPrefab"": ""Block"", ""IDText"": ""T"", ""PosText"": ""T"", ""IconText"": ""T"", ""DepthText"": ""T"",
-  ""NpcsText"": ""T"", ""ItemsText"": ""T"", ""IsTransferText"": ""T"", ""TransferMapIdText"": ""T"", ""TransferMapBlockIdText"": ""T"",
-  ""IsTransferInputField"": ""TransferMapInput"", ""TransferMapBlockIdInputField"": ""TransferBlockInput"", ""IsGlobalTransfer"": ""Global""}},
- ""children"": [{""name"": ""Canvas"", ""components"": {""Canvas"": {}}}, {""name"": ""Palette""}, {""name"": ""T"", ""components"": {""Text"": {}}},
-  {""name"": ""ButtonPrefab"", ""active"": false, ""components"": {""Image"": {}, ""Button"": {}}},
-  {""name"": ""Block"", ""components"": {""SpriteRenderer"": {}, ""BoxCollider2D"": {}, ""Map"": {}}},
-  {""name"": ""TransferMapInput"", ""components"": {""InputField"": {}}}, {""name"": ""TransferBlockInput"", ""components"": {""InputField"": {}}},
-  {""name"": ""Global"", ""components"": {""Toggle"": {}}}, {""name"": ""NpcInputField"", ""components"": {""InputField"": {}}},
-  {""name"": ""ItemInputField"", ""components"": {""InputField"": {}}}, {""name"": ""MapDataInput"", ""components"": {""InputField"": {}}}]}";
-
-        static void ClickWorld(float x, float y)
-        {
-            Input.simulatedMousePosition = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
-            PlayerLoop.Step(1f / 60f);
-            Input.SimulateMouseButton(0, true);
-            PlayerLoop.Step(1f / 60f);
-            Input.SimulateMouseButton(0, false);
-            PlayerLoop.Step(1f / 60f);
-        }
-
         static string Field(string name) => GameObject.Find(name).GetComponent<InputField>().text;
 
         [Fact]
         public void MapEditor_PlacesTilesAndRestoresThemFromItsJson()
         {
-            var editorObject = ViewLoader.FromJson(EditorScene);
-            editorObject.transform.Find("Block").position = new Vector3(100, 100, 0);
-            var editor = editorObject.GetComponent<MapCreator>();
-            editor.MapBlocks = new[] { "grass", "water" }.Select(k => Addressables.LoadAssetAsync<Sprite>(k).WaitForCompletion()).ToArray();
+            PlayerLoop.Reset();
+            Player.BuildEditorScene();
             PlayerLoop.Step(1f / 60f);
 
-            editor.MapBlockList.GetChild(0).GetComponent<Button>().onClick.Invoke();
-            ClickWorld(2.06f, 0.92f);
-            GameObject.Find("NpcInputField").GetComponent<InputField>().text = "7";
-            GameObject.Find("ItemInputField").GetComponent<InputField>().text = "9";
-            editor.ButtonOnClick(0);
-            editor.ButtonOnClick(2);
-            editor.IsTransferInputField.text = "3";
-            editor.TransferMapBlockIdInputField.text = "4";
-            editor.OnTransferMapIdChange();
-            editor.MapBlockList.GetChild(1).GetComponent<Button>().onClick.Invoke();
-            ClickWorld(0, 0);
+            PlayerInput.Click("ButtonPrefab#1");                //草地 in hand, placed at the tap
+            PlayerInput.Tap(new Vector3(2.06f, 0.92f, 0));
+            PlayerInput.Set("NpcInputField", "7");
+            PlayerInput.Set("ItemInputField", "9");
+            PlayerInput.Click("AddNpcButton");
+            PlayerInput.Click("AddItemButton");
+            PlayerInput.Set("TransferMapIdInputField", "3");
+            PlayerInput.Set("TransferMapBlockIdInputField", "4");
+            PlayerInput.Click("TransferButton");
+            PlayerInput.Click("ButtonPrefab#2");
+            PlayerInput.Tap(Vector3.zero);
 
-            editor.OutMapData();
+            PlayerInput.Click("OutMapDataButton");
             string exported = Field("MapDataInput");
             var blocks = JsonConvert.DeserializeObject<List<MapBlockInfo>>(exported);
             Assert.Equal(2, blocks.Count);
-            Assert.Equal(new[] { "grass", "water" }, blocks.Select(b => b.Icon));
+            Assert.Equal(new[] { "草地", "传送阵" }, blocks.Select(b => b.Icon));
             Assert.Equal("(2.06, 0.92, 0.00)", blocks[0].Pos);
             Assert.Equal(new[] { 7 }, blocks[0].Npcs);
             Assert.Equal(new[] { 9 }, blocks[0].Items);
@@ -77,14 +53,14 @@ namespace Tests
             Assert.Equal(4, blocks[0].TransferMapBlockId);
             Assert.Empty(blocks[1].Npcs);
 
-            editor.ClearAllBlock();
+            PlayerInput.Click("ClearAllBlockButton");
             PlayerLoop.Step(1f / 60f);
             Assert.False(Physics2D.Raycast(new Vector2(2.06f, 0.92f), Vector2.zero, 0));
-            editor.InPutMapData();
+            PlayerInput.Click("InPutMapDataButton");
             PlayerLoop.Step(1f / 60f);
             var restored = Physics2D.Raycast(new Vector2(2.06f, 0.92f), Vector2.zero, 0);
-            Assert.Equal("grass", restored.collider.GetComponent<SpriteRenderer>().sprite.name);
-            editor.OutMapData();
+            Assert.Equal("草地", restored.collider.GetComponent<SpriteRenderer>().sprite.name);
+            PlayerInput.Click("OutMapDataButton");
             Assert.Equal(exported, Field("MapDataInput"));
         }
 

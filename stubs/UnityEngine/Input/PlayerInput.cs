@@ -168,23 +168,28 @@ namespace UnityEngine
             UpAndClick(g);
         }
 
-        /// <summary>Pointer down, the frame loop for that many seconds, then pointer up and click.</summary>
-        public static void Hold(string path, float seconds)
+        /// <summary>Pointer down, the frame loop for that many seconds, then pointer up and click; returns the
+        /// screen (Ui) as it was just before the release, showing what the held press opened.</summary>
+        public static string Hold(string path, float seconds)
         {
             var g = Need(path);
             Down(g);
             Wait(seconds);
+            var screen = Ui();
             UpAndClick(g);
+            return screen;
         }
 
-        /// <summary>Clicks a world object (e.g. a map block): the mouse goes to the camera's screen point of the
-        /// object, the left button is down for one frame, then up for one frame.</summary>
-        public static void Tap(string path)
+        /// <summary>Clicks a world object (e.g. a map block) at its position.</summary>
+        public static void Tap(string path) => Tap(Need(path, true).transform.position);
+
+        /// <summary>Clicks the world point: the mouse goes to the camera's screen point of it for one frame, the
+        /// left button is down for one frame, then up for one frame.</summary>
+        public static void Tap(Vector3 p)
         {
-            var g = Need(path, true);
             var cam = Camera.main;
-            var p = g.transform.position;
             Input.simulatedMousePosition = cam != null ? cam.WorldToScreenPoint(p) : p;
+            PlayerLoop.Step(1f / 60f);
             Input.SimulateMouseButton(0, true);
             PlayerLoop.Step(1f / 60f);
             Input.SimulateMouseButton(0, false);
@@ -194,7 +199,7 @@ namespace UnityEngine
         /// <summary>Runs the frame loop for that many seconds (PlayerLoop.Run: frames of 1/60 s, at least one).</summary>
         public static void Wait(float seconds) { PlayerLoop.Run(seconds); }
 
-        /// <summary>Runs one command line (ui | set PATH VALUE | click PATH | hold PATH SECONDS | tap PATH |
+        /// <summary>Runs one command line (ui | set PATH VALUE | click PATH | hold PATH SECONDS | tap PATH | tap X Y |
         /// wait SECONDS | quit) and returns what to print: "" when there is nothing, an "error: ..." line when it
         /// fails, null for quit. A PATH holding spaces is written in double quotes.</summary>
         public static string Run(string commandLine)
@@ -211,9 +216,15 @@ namespace UnityEngine
                     case "quit": return null;
                     case "wait": Wait(Num(rest)); return "";
                     case "click": Click(Unq(rest)); return "";
-                    case "tap": Tap(Unq(rest)); return "";
+                    case "tap":
+                        {
+                            var xy = rest.Split(' ');
+                            if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, Inv, out var x) && float.TryParse(xy[1], NumberStyles.Float, Inv, out var y)) Tap(new Vector3(x, y, 0));
+                            else Tap(Unq(rest));
+                            return "";
+                        }
                     case "set": { var p = First(rest, out var value); Set(p, value); return ""; }
-                    case "hold": { int k = rest.LastIndexOf(' '); if (k < 0) throw new ArgumentException("usage: hold PATH SECONDS"); Hold(Unq(k < 0 ? "" : rest.Substring(0, k)), Num(rest.Substring(k + 1))); return ""; }
+                    case "hold": { int k = rest.LastIndexOf(' '); if (k < 0) throw new ArgumentException("usage: hold PATH SECONDS"); return Hold(Unq(rest.Substring(0, k)), Num(rest.Substring(k + 1))); }
                 }
                 return "error: unknown command '" + cmd + "' (ui, set, click, hold, tap, wait, quit)";
             }
