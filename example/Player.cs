@@ -38,12 +38,17 @@ public static class Player
         }
     }
 
-    public static void BuildScene()
+    static void MainCamera()
     {
-        // The boot scene. StartGame finds the loading form by name when it wakes, so it comes first.
         var camera = Make("Camera", null, typeof(Camera));
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0, 0, -10);
+    }
+
+    public static void BuildScene()
+    {
+        // The boot scene. StartGame finds the loading form by name when it wakes, so it comes first.
+        MainCamera();
         var canvas = Make("Canvas", null, typeof(Canvas));
         canvas.tag = SysDeFien.SYS_TAG_CANVAS;
         var normal = Make("Normal", canvas.transform, typeof(RectTransform));
@@ -63,9 +68,7 @@ public static class Player
     /// prefab, the info texts, the fields and toggle it reads and a button for each handler the scene calls.</summary>
     public static void BuildEditorScene()
     {
-        var camera = Make("Camera", null, typeof(Camera));
-        camera.tag = "MainCamera";
-        camera.transform.position = new Vector3(0, 0, -10);
+        MainCamera();
         var editor = new GameObject("MapCreator").AddComponent<MapCreator>();
         var canvas = Make("Canvas", editor.transform, typeof(RectTransform), typeof(Canvas));
         editor.Canvas = canvas.GetComponent<RectTransform>();

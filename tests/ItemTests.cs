@@ -50,6 +50,7 @@ namespace Tests
             Game.Set("xiaohaopinToggle", "on");
             string held = PlayerInput.Run("hold " + Wait(() => Slot("修为丹"), "the pill") + " 0.5");  //the player's hold prints the screen before the release
             Assert.Contains("UIItemInfo", held);
+            Assert.Contains("修为丹", held.Split('\n').Single(l => l.Trim().StartsWith("ItemNameText ")));
             Assert.Contains("ItemDescriptionText \"服用后修为增加100。\"", held);
             Game.Until(() => !Game.Shown("UIItemInfo"), "the info closed");
 

@@ -18,10 +18,11 @@ namespace Tests
         static void Accept(int id) => Game.Call(Game.Get("Services.TaskService"), "SendQuestAccept", Task(Define("TaskDefine", id)));
         static void Abandon(int id) => Game.Call(Game.Get("Services.TaskService"), "SendQuestAbandon", Task(Game.Call(Game.Get("Manager.TaskManager"), "GetNTaskInfoByDefineId", id)));
 
-        /// <summary>The log since the last Logged(null), which clears it.</summary>
+        /// <summary>The log lines since the last ClearLog.</summary>
         static readonly List<string> log = new List<string>();
         static QuestTests() => Debug.OnLog += l => { lock (log) log.Add(l); };
-        static int Logged(string text) { lock (log) { if (text == null) log.Clear(); return log.Count(l => text != null && l.Contains(text)); } }
+        static void ClearLog() { lock (log) log.Clear(); }
+        static int Logged(string text) { lock (log) return log.Count(l => l.Contains(text)); }
 
         /// <summary>Taps the map-1 block holding the NPC, opens its lower-panel entry and picks the menu entry.</summary>
         static void Npc(int blockId, string entry)
@@ -88,7 +89,7 @@ namespace Tests
         public void Accept_RefusesAQuestHeldAndAbandoningFreesIt()
         {
             Game.EnterWorld();
-            Logged(null);
+            ClearLog();
             Accept(703);                                        //a new character holds every quest with no prerequisite
             Game.Until(() => Logged("任务接受失败 已接受该任务") == 1, "the refusal");
             Abandon(703);
@@ -146,7 +147,7 @@ namespace Tests
         {
             Game.EnterWorld();
             Game.Click("CloseButton");
-            Logged(null);
+            ClearLog();
             Abandon(703);
             Game.Until(() => Logged("OnTaskAbandonResponse:Success") == 1, "the abandon");
             var manager = Game.Get("UI.UIManager");
