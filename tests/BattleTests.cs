@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -101,17 +102,27 @@ namespace Tests
             Game.Until(() => !Game.Shown("UIBattle"), "the battle window closed");
         }
 
+        /// <summary>Run as the phone build: 观看 plays the ad, and its reward sends the claim.</summary>
         [Fact]
-        public void Altar_AfterAFailureTheOfferClaimsTheWonWavesAward()
+        public void Altar_AfterAFailureTheOfferClaimsTheWonWavesAwardOnTheAdsReward()
         {
-            string name = Game.EnterWorld();
-            AltarToTheSecondWave();
-            Game.Click("ContinueButton");
-            Game.Shows("是否观看广告获取以下奖励");
-            Assert.Equal("1", Game.Text("AwardItemPrefab/Count"));
-            Assert.Equal(0, Game.ItemCount(name, 901));
-            Game.Click("YESButton");
-            Game.Until(() => Game.ItemCount(name, 901) == 1, "the claimed award");
+            Environment.SetEnvironmentVariable("UNITY_PLATFORM", "Android");
+            try
+            {
+                string name = Game.EnterWorld();
+                AltarToTheSecondWave();
+                Game.Click("ContinueButton");
+                Game.Shows("是否观看广告获取以下奖励");
+                Assert.Equal("1", Game.Text("AwardItemPrefab/Count"));
+                Assert.Equal(0, Game.ItemCount(name, 901));
+                Game.ClearLog();
+                Game.Click("YESButton");
+                Game.Until(() => Game.ItemCount(name, 901) == 1, "the claimed award");
+                int played = Game.LoggedAt("Developer onRewardedVideoAdPlayStart"), rewarded = Game.LoggedAt("Developer onReward------");
+                Assert.True(played >= 0 && rewarded > played, "the ad played and rewarded");
+                Assert.True(Game.LoggedAt("SendBattleAltarFialedADRequest True") > rewarded, "the claim sent after the reward");
+            }
+            finally { Environment.SetEnvironmentVariable("UNITY_PLATFORM", null); }
         }
 
         [Fact]

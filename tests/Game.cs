@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -32,6 +33,7 @@ namespace Tests
                 { WorkingDirectory = Path.Combine(root.FullName, "hotres"), UseShellExecute = false });
             for (int i = 0; i < 100 && !Listening(20080); i++) Thread.Sleep(100);
             Environment.SetEnvironmentVariable("GAME_SERVER_IP", "127.0.0.1");
+            UnityEngine.Debug.OnLog += l => { lock (log) log.Add(l); };
         }
 
         static bool Listening(int port)
@@ -104,6 +106,13 @@ namespace Tests
         {
             lock (Server.State) return Server.State.Accounts[name].Characters[0].Items.Where(i => i.itemDefineId == itemDefineId).Sum(i => i.Count);
         }
+
+        /// <summary>The log lines since the last ClearLog.</summary>
+        static readonly List<string> log = new List<string>();
+        public static void ClearLog() { lock (log) log.Clear(); }
+        public static int Logged(string text) { lock (log) return log.Count(l => l.Contains(text)); }
+        /// <summary>The index of the first log line since the last ClearLog holding text, -1 if none.</summary>
+        public static int LoggedAt(string text) { lock (log) return log.FindIndex(l => l.Contains(text)); }
 
         public static void Click(string path) => PlayerInput.Click(path);
         public static void Set(string path, string value) => PlayerInput.Set(path, value);

@@ -39,6 +39,8 @@ namespace Tests
             PlayerInput.Click("TransferButton");
             PlayerInput.Click("ButtonPrefab#2");
             PlayerInput.Tap(Vector3.zero);
+            PlayerInput.Click("ButtonPrefab#3");                //a third tile in hand, deleted
+            Assert.Equal("", PlayerInput.Run("key Delete"));
 
             PlayerInput.Click("OutMapDataButton");
             string exported = Field("MapDataInput");
@@ -62,6 +64,11 @@ namespace Tests
             Assert.Equal("草地", restored.collider.GetComponent<SpriteRenderer>().sprite.name);
             PlayerInput.Click("OutMapDataButton");
             Assert.Equal(exported, Field("MapDataInput"));
+
+            var canvas = GameObject.Find("Canvas").transform;     //a right arrow held half a second pans 5 units
+            Assert.Equal("", PlayerInput.Run("axis Horizontal 1 0.5"));
+            Assert.Equal(5f, canvas.position.x, 2);
+            Assert.Equal(0f, canvas.position.y, 2);
         }
 
         [Fact]

@@ -18,12 +18,6 @@ namespace Tests
         static void Accept(int id) => Game.Call(Game.Get("Services.TaskService"), "SendQuestAccept", Task(Define("TaskDefine", id)));
         static void Abandon(int id) => Game.Call(Game.Get("Services.TaskService"), "SendQuestAbandon", Task(Game.Call(Game.Get("Manager.TaskManager"), "GetNTaskInfoByDefineId", id)));
 
-        /// <summary>The log lines since the last ClearLog.</summary>
-        static readonly List<string> log = new List<string>();
-        static QuestTests() => Debug.OnLog += l => { lock (log) log.Add(l); };
-        static void ClearLog() { lock (log) log.Clear(); }
-        static int Logged(string text) { lock (log) return log.Count(l => l.Contains(text)); }
-
         /// <summary>Taps the map-1 block holding the NPC, opens its lower-panel entry and picks the menu entry.</summary>
         static void Npc(int blockId, string entry)
         {
@@ -89,13 +83,13 @@ namespace Tests
         public void Accept_RefusesAQuestHeldAndAbandoningFreesIt()
         {
             Game.EnterWorld();
-            ClearLog();
+            Game.ClearLog();
             Accept(703);                                        //a new character holds every quest with no prerequisite
-            Game.Until(() => Logged("任务接受失败 已接受该任务") == 1, "the refusal");
+            Game.Until(() => Game.Logged("任务接受失败 已接受该任务") == 1, "the refusal");
             Abandon(703);
-            Game.Until(() => Logged("OnTaskAbandonResponse:Success") == 1, "the abandon");
+            Game.Until(() => Game.Logged("OnTaskAbandonResponse:Success") == 1, "the abandon");
             Accept(703);
-            Game.Until(() => Logged("OnTaskAcceptResponse:Success") == 1, "the quest accepted again");
+            Game.Until(() => Game.Logged("OnTaskAcceptResponse:Success") == 1, "the quest accepted again");
         }
 
         [Fact]
@@ -147,9 +141,9 @@ namespace Tests
         {
             Game.EnterWorld();
             Game.Click("CloseButton");
-            ClearLog();
+            Game.ClearLog();
             Abandon(703);
-            Game.Until(() => Logged("OnTaskAbandonResponse:Success") == 1, "the abandon");
+            Game.Until(() => Game.Logged("OnTaskAbandonResponse:Success") == 1, "the abandon");
             var manager = Game.Get("UI.UIManager");
             var ui = manager.GetType().GetMethods().First(m => m.Name == "Show" && m.IsGenericMethodDefinition)
                 .MakeGenericMethod(Game.Hot.GetType("HotFix_Project.UIDialogue")).Invoke(manager, null);
@@ -167,7 +161,7 @@ namespace Tests
             Game.Click("UIDialogue");
             Assert.True(Game.Shown("Btn1") && Game.Shown("Btn2"));
             Game.Click("Btn1");
-            Game.Until(() => !Game.Shown("UIDialogue") && Logged("OnTaskAcceptResponse:Success") == 1, "the quest accepted");
+            Game.Until(() => !Game.Shown("UIDialogue") && Game.Logged("OnTaskAcceptResponse:Success") == 1, "the quest accepted");
         }
     }
 }

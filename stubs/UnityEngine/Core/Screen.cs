@@ -27,7 +27,9 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        /// <summary>$UNITY_PLATFORM (a RuntimePlatform name, e.g. Android for the phone build), else LinuxPlayer.</summary>
+        public static RuntimePlatform platform =>
+            Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate { get; set; } = -1;
     }
 }

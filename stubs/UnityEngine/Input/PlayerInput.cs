@@ -196,11 +196,29 @@ namespace UnityEngine
             PlayerLoop.Step(1f / 60f);
         }
 
+        /// <summary>Presses the key (a KeyCode name) for one frame, then releases it.</summary>
+        public static void Key(string name)
+        {
+            if (!Enum.TryParse(name, out KeyCode key) || !Enum.IsDefined(typeof(KeyCode), key))
+                throw new ArgumentException("'" + name + "' is no key (" + string.Join(", ", Enum.GetNames(typeof(KeyCode))) + ")");
+            Input.SimulateKey(key, true);
+            PlayerLoop.Step(1f / 60f);
+            Input.SimulateKey(key, false);
+        }
+
+        /// <summary>Holds the input axis (Horizontal, Vertical) at value for that many seconds, then back at 0.</summary>
+        public static void Axis(string name, float value, float seconds)
+        {
+            Input.SimulateAxis(name, value);
+            Wait(seconds);
+            Input.SimulateAxis(name, 0f);
+        }
+
         /// <summary>Runs the frame loop for that many seconds (PlayerLoop.Run: frames of 1/60 s, at least one).</summary>
         public static void Wait(float seconds) { PlayerLoop.Run(seconds); }
 
         /// <summary>Runs one command line (ui | set PATH VALUE | click PATH | hold PATH SECONDS | tap PATH | tap X Y |
-        /// wait SECONDS | quit) and returns what to print: "" when there is nothing, an "error: ..." line when it
+        /// key NAME | axis NAME VALUE SECONDS | wait SECONDS | quit) and returns what to print: "" when there is nothing, an "error: ..." line when it
         /// fails, null for quit. A PATH holding spaces is written in double quotes.</summary>
         public static string Run(string commandLine)
         {
@@ -224,9 +242,17 @@ namespace UnityEngine
                             return "";
                         }
                     case "set": { var p = First(rest, out var value); Set(p, value); return ""; }
+                    case "key": Key(rest); return "";
+                    case "axis":
+                        {
+                            var a = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                            if (a.Length != 3) throw new ArgumentException("usage: axis NAME VALUE SECONDS");
+                            Axis(a[0], Num(a[1]), Num(a[2]));
+                            return "";
+                        }
                     case "hold": { int k = rest.LastIndexOf(' '); if (k < 0) throw new ArgumentException("usage: hold PATH SECONDS"); return Hold(Unq(rest.Substring(0, k)), Num(rest.Substring(k + 1))); }
                 }
-                return "error: unknown command '" + cmd + "' (ui, set, click, hold, tap, wait, quit)";
+                return "error: unknown command '" + cmd + "' (ui, set, click, hold, tap, key, axis, wait, quit)";
             }
             catch (Exception e) { return "error: " + (e is ArgumentException || e is FormatException ? e.Message : e.ToString()); }
         }
