@@ -107,6 +107,15 @@ namespace Tests
             lock (Server.State) return Server.State.Accounts[name].Characters[0].Items.Where(i => i.itemDefineId == itemDefineId).Sum(i => i.Count);
         }
 
+        /// <summary>The path of the active entry cloned from template under parent that shows the icon, or null.</summary>
+        public static string Entry(string parent, string template, string icon)
+        {
+            var p = PlayerInput.Find(parent);
+            var entries = (p == null ? new Transform[0] : p.transform.Cast<Transform>()).Where(t => t.gameObject.activeSelf && t.name == template + "(Clone)").ToList();
+            int n = entries.FindIndex(t => t.GetComponentsInChildren<UnityEngine.UI.Image>().Any(i => i.sprite != null && i.sprite.name == icon));
+            return n < 0 ? null : parent + "/" + template + "#" + (n + 1);
+        }
+
         /// <summary>The log lines since the last ClearLog.</summary>
         static readonly List<string> log = new List<string>();
         public static void ClearLog() { lock (log) log.Clear(); }

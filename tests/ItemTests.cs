@@ -20,16 +20,7 @@ namespace Tests
             if (tab != null) Game.Set(tab, "on");
         }
 
-        /// <summary>The path of the active entry cloned from template under parent that shows the icon, or null.</summary>
-        static string Entry(string parent, string template, string icon)
-        {
-            var p = PlayerInput.Find(parent);
-            var entries = (p == null ? new Transform[0] : p.transform.Cast<Transform>()).Where(t => t.gameObject.activeSelf && t.name == template + "(Clone)").ToList();
-            int n = entries.FindIndex(t => t.GetComponentsInChildren<Image>().Any(i => i.sprite != null && i.sprite.name == icon));
-            return n < 0 ? null : parent + "/" + template + "#" + (n + 1);
-        }
-
-        static string Slot(string icon) => Entry("ItemContent", "ItemPrefab", icon);
+        static string Slot(string icon) => Game.Entry("ItemContent", "ItemPrefab", icon);
 
         static string Wait(Func<string> find, string what)
         {
@@ -108,14 +99,14 @@ namespace Tests
         public void Forge_RecastsTheChosenGearsAffixesWithAStone()
         {
             Pack("DuanZaoFormTog");
-            Game.Click(Wait(() => Entry("LeftEquipContent", "EquipItemPrefab", "青锋剑"), "the sword"));
+            Game.Click(Wait(() => Game.Entry("LeftEquipContent", "EquipItemPrefab", "青锋剑"), "the sword"));
             Assert.Equal("一阶·锋锐 攻击+7", Game.Text("EquipAffix0"));
-            string stone = Entry("RightShiTouContent", "ShiTouItemPrefab", "成长果");
+            string stone = Game.Entry("RightShiTouContent", "ShiTouItemPrefab", "成长果");
             Assert.Equal("3", Game.Text(stone + "/CountText"));
             Game.Click(stone);
             Game.Click("XiLianButton");
             Game.Until(() => Game.Text("EquipAffix0").StartsWith("一阶·迅捷 速度+"), "the recast affix");
-            Assert.Equal("2", Game.Text(Entry("RightShiTouContent", "ShiTouItemPrefab", "成长果") + "/CountText"));
+            Assert.Equal("2", Game.Text(Game.Entry("RightShiTouContent", "ShiTouItemPrefab", "成长果") + "/CountText"));
         }
 
         [Fact]
@@ -153,7 +144,7 @@ namespace Tests
         {
             Pack("SkillFormTog");
             Func<int> equipped = () => Enumerable.Range(1, 4).Count(i => Game.Shown("EquipSkill" + i + "/SkillIcon"));
-            Func<string> mine = () => Entry("SkillItemContent", "SkillItemPrefab", "青莲剑诀");
+            Func<string> mine = () => Game.Entry("SkillItemContent", "SkillItemPrefab", "青莲剑诀");
             Wait(mine, "the skill");
             int before = equipped();
             Game.Choose(mine(), 1);                                 //放入
@@ -165,7 +156,7 @@ namespace Tests
             Game.Until(() => equipped() == before, "the skill unequipped");
 
             Game.Set("FuZhouToggle", "on");
-            string talisman = Wait(() => Entry("SkillItemContent", "SkillItemPrefab", "金刚符"), "the talisman");
+            string talisman = Wait(() => Game.Entry("SkillItemContent", "SkillItemPrefab", "金刚符"), "the talisman");
             Game.Click("FuZhouBg1");
             Game.Choose(talisman, 1);                               //放入
             Game.Until(() => Game.Shown("FuZhouBg1/FuZhouItemIcon"), "the talisman in its slot");
@@ -175,10 +166,10 @@ namespace Tests
             Game.Set("LingShiToggle", "on");
             Assert.True(Game.Shown("锁链2"));
             Game.Click("FuZhouBg2");
-            Game.Choose(Wait(() => Entry("SkillItemContent", "SkillItemPrefab", "封印灵石"), "the seal stone"), 1);
-            Game.Until(() => Game.Text(Entry("SkillItemContent", "SkillItemPrefab", "封印灵石") + "/CountText") == "1", "a seal stone spent");
+            Game.Choose(Wait(() => Game.Entry("SkillItemContent", "SkillItemPrefab", "封印灵石"), "the seal stone"), 1);
+            Game.Until(() => Game.Text(Game.Entry("SkillItemContent", "SkillItemPrefab", "封印灵石") + "/CountText") == "1", "a seal stone spent");
             Game.Click("FuZhouBg2");
-            Game.Choose(Wait(() => Entry("SkillItemContent", "SkillItemPrefab", "结契灵石"), "the link stone"), 1);
+            Game.Choose(Wait(() => Game.Entry("SkillItemContent", "SkillItemPrefab", "结契灵石"), "the link stone"), 1);
             Game.Until(() => !Game.Shown("锁链2"), "the second slot connected");
         }
 

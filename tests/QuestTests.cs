@@ -30,11 +30,7 @@ namespace Tests
         }
 
         /// <summary>The deal window's bag cell showing that icon.</summary>
-        static string Cell(string icon)
-        {
-            var cells = PlayerInput.Find("BagItemContent").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToList();
-            return "BagItemPrefab#" + (cells.FindIndex(t => t.GetChild(0).GetComponent<Image>().sprite.name == icon) + 1);
-        }
+        static string Cell(string icon) => Game.Entry("BagItemContent", "BagItemPrefab", icon);
 
         /// <summary>Once the quest marker shows a quest done, opens the quest window on that row.</summary>
         static void ShowTask(string row)

@@ -163,14 +163,7 @@ namespace Tests
         }
 
         /// <summary>The path of the listing form's bag cell showing that item's icon.</summary>
-        static string Cell(string icon)
-        {
-            int n = 0;
-            foreach (Transform t in PlayerInput.Find("WeiShangJiaContent").transform)
-                if (t.gameObject.activeSelf && ++n > 0 && t.Find("ItemIcon").GetComponent<UnityEngine.UI.Image>().sprite?.name == icon)
-                    return "WeiShangJiaItemPrefab#" + n;
-            return null;
-        }
+        static string Cell(string icon) => Game.Entry("WeiShangJiaContent", "WeiShangJiaItemPrefab", icon);
 
         static string InBag(string icon) => Game.Text(Cell(icon) + "/ItemCount");
         static bool Enabled(string path) => PlayerInput.Find(path).GetComponent<UnityEngine.UI.Button>().interactable;

@@ -52,6 +52,14 @@ namespace GameServer
         public static int Int(Dictionary<string, object> row, string key) =>
             row.TryGetValue(key, out object v) && v != null ? Convert.ToInt32(v) : 0;
 
+        /// <summary>A field as text; "" when the row or the field is missing.</summary>
+        public static string Str(Dictionary<string, object> row, string key) =>
+            row != null && row.TryGetValue(key, out object v) ? Convert.ToString(v) : "";
+
+        /// <summary>The numbers of a "n,n,…" field; empty when the row or the field is missing.</summary>
+        public static List<int> Ints(Dictionary<string, object> row, string key) =>
+            Str(row, key).Split(',').Where(e => e.Trim().Length > 0).Select(int.Parse).ToList();
+
         public static bool Bool(Dictionary<string, object> row, string key) =>
             row.TryGetValue(key, out object v) && v is bool b && b;
 

@@ -24,9 +24,9 @@ namespace GameServer
         static void BattleCreate(Session s, BattleCreateRequest req, NetMessageResponse res)
         {
             var c = s.Character;
-            var f = new Fight { Altar = Fight.Row("AltarDenfine", req.MapAltarDefineId) };
+            var f = new Fight { Altar = Tables.Row("AltarDenfine", req.MapAltarDefineId) };
             f.Npc = req.NpcDefineId > 0 ? req.NpcDefineId : c?.MapMonsters.FirstOrDefault(m => m.MonsterId == req.MapMonsterId)?.NpcDefineId ?? 0;
-            if (c == null || f.Altar == null && Fight.Row("NpcDefine", f.Npc) == null) return;
+            if (c == null || f.Altar == null && Tables.Row("NpcDefine", f.Npc) == null) return;
             var me = new BattlePlayerInfo { PlayerId = c.characterId, IsCharacter = true, IsRed = true, Class = c.Class, Gender = c.Gender, CharacterName = c.Name };
             me.Properties.AddRange(c.Properties);
             f.Info.RedBattlePlayerInfos.Add(me);
@@ -82,11 +82,8 @@ namespace GameServer
             readonly List<Buff> buffs = new List<Buff>();
             class Buff { public BattlePlayerInfo Target; public float Damage, Period, Next; public int Left; }
 
-            public static Dictionary<string, object> Row(string table, int id) => Tables.Row(table, id);
             static double Num(Dictionary<string, object> row, string key) => row != null && row.TryGetValue(key, out object v) && v != null ? Convert.ToDouble(v) : 0;
-            static string Str(Dictionary<string, object> row, string key) => row != null && row.TryGetValue(key, out object v) ? Convert.ToString(v) : "";
-            static int[] Ints(Dictionary<string, object> row, string key) => Str(row, key).Split(',').Where(e => e.Trim().Length > 0).Select(int.Parse).ToArray();
-            public static float Full() => (float)(100 * Num(Row("CommonDefine", 1005), "Number"));
+            public static float Full() => (float)(100 * Num(Tables.Row("CommonDefine", 1005), "Number"));
             public static bool Alive(BattlePlayerInfo p) => p.Properties[38] > 0;
             public IEnumerable<BattlePlayerInfo> Players => Info.RedBattlePlayerInfos.Concat(Info.BlueBattlePlayerInfos);
 
@@ -99,14 +96,14 @@ namespace GameServer
                 int npc = Npc, count = 1;
                 if (Altar != null)
                 {
-                    var enemies = Ints(Altar, "Enemy");
-                    var drops = Ints(Altar, "AltarDropOut");
-                    npc = enemies[(Wave - 1) % enemies.Length];
-                    count = Math.Max(1, Ints(Altar, "EnemyNumber").FirstOrDefault());
+                    var enemies = Tables.Ints(Altar, "Enemy");
+                    var drops = Tables.Ints(Altar, "AltarDropOut");
+                    npc = enemies[(Wave - 1) % enemies.Count];
+                    count = Math.Max(1, Tables.Ints(Altar, "EnemyNumber").FirstOrDefault());
                     Info.AltarWaveCount = Wave;
-                    Info.AltarCurrentWaveAwardInfos.Add(new NItemInfo { itemDefineId = drops[(Wave - 1) % drops.Length], Count = 1 });
+                    Info.AltarCurrentWaveAwardInfos.Add(new NItemInfo { itemDefineId = drops[(Wave - 1) % drops.Count], Count = 1 });
                 }
-                var row = Row("NpcDefine", npc);
+                var row = Tables.Row("NpcDefine", npc);
                 for (int i = 1; i <= count; i++)
                 {
                     var p = new float[100];
@@ -124,13 +121,13 @@ namespace GameServer
             /// <summary>The owner's skill on the target: its damage, the skill's buffs ("buffId,percent,percentPerLevel|…") on the target, the owner's path spent.</summary>
             public DischargeSkillResponse Cast(BattlePlayerInfo owner, int skillId, int proficiency, string skillDfid, BattlePlayerInfo target)
             {
-                var skill = Row("SkillDefine", skillId);
+                var skill = Tables.Row("SkillDefine", skillId);
                 float damage = Math.Max(1, (float)Math.Round(owner.Properties[0] * (Num(skill, "Number") + proficiency * Num(skill, "ProficiencyNumber")) / 100));
                 target.Properties[38] = Math.Max(0, target.Properties[38] - damage);
-                foreach (var entry in Str(skill, "SkillBuffs").Split('|').Where(e => e.Length > 0))
+                foreach (var entry in Tables.Str(skill, "SkillBuffs").Split('|').Where(e => e.Length > 0))
                 {
                     var n = entry.Split(',').Select(double.Parse).ToArray();
-                    var buff = Row("BuffDefine", (int)n[0]);
+                    var buff = Tables.Row("BuffDefine", (int)n[0]);
                     if (buff == null || random.Next(100) >= n[1] + proficiency * n[2]) continue;
                     float period = (float)Math.Max(Tick, Num(buff, "Period"));
                     buffs.Add(new Buff { Target = target, Damage = (float)(Num(buff, "Number") + proficiency * Num(buff, "LevelBonusNumber")), Period = period, Next = period, Left = (int)(Num(buff, "Duration") / period) });
@@ -177,7 +174,7 @@ namespace GameServer
                     p.CurrentPathLength = Math.Min(Full(), p.CurrentPathLength + p.Properties[33] * Tick);
                     var target = (p.IsRed ? Info.BlueBattlePlayerInfos : Info.RedBattlePlayerInfos).FirstOrDefault(Alive);
                     if (!p.IsCharacter && p.CurrentPathLength >= Full() && target != null)
-                        s.Send(new NetMessageResponse { dischargeSkill = Cast(p, Ints(Row("NpcDefine", p.NpcDefineId), "SkillIDs").DefaultIfEmpty(901).First(), 0, "", target) });
+                        s.Send(new NetMessageResponse { dischargeSkill = Cast(p, Tables.Ints(Tables.Row("NpcDefine", p.NpcDefineId), "SkillIDs").DefaultIfEmpty(901).First(), 0, "", target) });
                 }
                 foreach (var p in Players) speed.BattlePlayerSpeedInfos.Add(new BattlePlayerSpeedInfo { PlayerId = p.PlayerId, IsRed = p.IsRed, CurrentPathLength = p.CurrentPathLength });
                 s.Send(new NetMessageResponse { battlePlayerSpeed = speed });
@@ -200,13 +197,13 @@ namespace GameServer
                 All.Remove(s);
                 var c = s.Character;
                 var res = new BattleFinishResponse { IsWin = win, BattleType = Info.BattleType };
-                long exp = win ? 0 : -Math.Min(c.Exp, (long)(Num(Row("ExpDefine", c.Level), "Exp") * 0.01));
+                long exp = win ? 0 : -Math.Min(c.Exp, (long)(Num(Tables.Row("ExpDefine", c.Level), "Exp") * 0.01));
                 if (win)
                 {
                     var award = res.BattleFinishAwardInfo = new BattleFinishAwardInfo();
-                    var items = Altar != null ? earned : Info.BlueBattlePlayerInfos.Select(m => Row("NpcDefine", m.NpcDefineId))
+                    var items = Altar != null ? earned : Info.BlueBattlePlayerInfos.Select(m => Tables.Row("NpcDefine", m.NpcDefineId))
                         .Where(r => Num(r, "Bag") > 0).Select(r => new NItemInfo { itemDefineId = (int)Num(r, "Bag"), Count = 1 }).ToList();
-                    if (Altar == null) award.AwardExp = exp = Info.BlueBattlePlayerInfos.Sum(m => (long)Num(Row("NpcDefine", m.NpcDefineId), "Exp"));
+                    if (Altar == null) award.AwardExp = exp = Info.BlueBattlePlayerInfos.Sum(m => (long)Num(Tables.Row("NpcDefine", m.NpcDefineId), "Exp"));
                     foreach (var i in items)
                         award.AwardItems.Add(new NItemInfo { ItemDfid = GiveItem(s, i.itemDefineId, i.Count).ItemDfid, itemDefineId = i.itemDefineId, Count = i.Count });
                 }

@@ -40,8 +40,6 @@ namespace GameServer
             return meta;
         }
 
-        static Dictionary<string, object> Define(string table, int id) => Tables.Row(table, id);
-        static string Text(Dictionary<string, object> row, string key) => row != null && row.TryGetValue(key, out object v) ? v as string ?? "" : "";
         static NItemInfo BagItem(Session s, string dfid) => s.Character.Items.FirstOrDefault(i => i.ItemDfid == dfid);
         static NSkillInfo SkillOf(Session s, string dfid) => s.Character.Skills.FirstOrDefault(k => k.SkillDfid == dfid);
 
@@ -67,10 +65,10 @@ namespace GameServer
         {
             var c = s.Character;
             int id = BagItem(s, req.PrescriptionItemDfid)?.itemDefineId ?? c.Prescriptions.FirstOrDefault(p => p.itemDfid == req.PrescriptionItemDfid)?.itemDefineId ?? 0;
-            var recipe = Define("PrescriptionDefine", Tables.Int(Define("ItemDefine", id) ?? new Dictionary<string, object>(), "CompoundID"));
+            var recipe = Tables.Row("PrescriptionDefine", Tables.Int(Tables.Row("ItemDefine", id) ?? new Dictionary<string, object>(), "CompoundID"));
             var answer = res.itemCompound = new ItemCompoundResponse { Result = Result.Failed, Errormsg = recipe == null ? "没有这个丹方" : "材料不足" };
             if (recipe == null) return;
-            var needs = Enumerable.Range(1, 5).Select(n => Text(recipe, "ItemIDAndNumber" + n).Split(',')).Where(p => p.Length == 2).Select(p => p.Select(int.Parse).ToArray()).ToList();
+            var needs = Enumerable.Range(1, 5).Select(n => Tables.Str(recipe, "ItemIDAndNumber" + n).Split(',')).Where(p => p.Length == 2).Select(p => p.Select(int.Parse).ToArray()).ToList();
             var stacks = needs.Select(n => c.Items.FirstOrDefault(i => i.itemDefineId == n[0] && i.Count >= n[1])).ToList();
             if (stacks.Contains(null)) return;
             for (int k = 0; k < needs.Count; k++)
@@ -90,7 +88,7 @@ namespace GameServer
             foreach (var dfid in req.ItemDfids)
             {
                 var item = BagItem(s, dfid);
-                var define = item == null ? null : Define("ItemDefine", item.itemDefineId);
+                var define = item == null ? null : Tables.Row("ItemDefine", item.itemDefineId);
                 if (define == null || Tables.Int(define, "Type") != (int)ItemType.Equip || item.Count < 1) continue;
                 Spend(s, res, item, item.Count);
                 answer.DeleteNItemInfos.Add(item);
@@ -113,12 +111,12 @@ namespace GameServer
         {
             var c = s.Character;
             var item = BagItem(s, req.ItemDfid);
-            var equip = item == null ? null : Define("EquipDefine", item.itemDefineId);
+            var equip = item == null ? null : Tables.Row("EquipDefine", item.itemDefineId);
             bool worn = c.Equips.Any(e => e.ItemDfid == req.ItemDfid);
             res.itemEquip = new ItemEquipResponse { Result = Result.Failed, Errormsg = req.isEquip ? "无法装备" : "未装备" };
             if (equip == null || (req.isEquip ? worn || item.Count < 1 : !worn)) return;
             if (req.isEquip)
-                foreach (var old in c.Equips.Where(e => Tables.Int(Define("EquipDefine", e.ItemDefineId), "Part") == Tables.Int(equip, "Part")).ToList())
+                foreach (var old in c.Equips.Where(e => Tables.Int(Tables.Row("EquipDefine", e.ItemDefineId), "Part") == Tables.Int(equip, "Part")).ToList())
                     Wear(s, res, BagItem(s, old.ItemDfid), false);
             Wear(s, res, item, req.isEquip);
             res.itemEquip = new ItemEquipResponse { Result = Result.Success, Errormsg = req.isEquip ? "装备成功" : "卸下成功" };
@@ -139,7 +137,7 @@ namespace GameServer
             var item = BagItem(s, req.ItemDfid);
             bool learnt = c.Talents.Any(t => t.ItemDfid == req.ItemDfid);
             res.talentEquip = new TalentEquipResponse { Result = Result.Failed, Errormsg = req.isEquip ? "无法学习" : "未学习该天赋" };
-            if (item == null || Define("TalentDefine", item.itemDefineId) == null || (req.isEquip ? learnt || item.Count < 1 : !learnt)) return;
+            if (item == null || Tables.Row("TalentDefine", item.itemDefineId) == null || (req.isEquip ? learnt || item.Count < 1 : !learnt)) return;
             item.Count = req.isEquip ? 0 : 1;
             if (req.isEquip) c.Talents.Add(new NCharacterTalent { ItemDfid = item.ItemDfid, ItemDefineId = item.itemDefineId });
             else c.Talents.RemoveAll(t => t.ItemDfid == item.ItemDfid);
@@ -153,14 +151,14 @@ namespace GameServer
         {
             var gear = BagItem(s, req.EquipItemDfid);
             var stone = BagItem(s, req.RecastItemDfid);
-            var pool = Text(gear == null ? null : Define("EquipDefine", gear.itemDefineId), "CiZhuiID").Split(',').Where(e => e.Trim().Length > 0).Select(int.Parse).ToList();
+            var pool = Tables.Ints(gear == null ? null : Tables.Row("EquipDefine", gear.itemDefineId), "CiZhuiID");
             res.equipAffixRecast = new EquipAffixRecastResponse { Result = Result.Failed, Errormsg = "无法洗炼" };
             if (pool.Count == 0 || gear.nItemMetadata == null || stone == null || stone.Count < 1) return;
             var ids = gear.nItemMetadata.Affixs.Select(a => pool[(pool.IndexOf(a.Id) + 1) % pool.Count]).ToList();
             gear.nItemMetadata.Affixs.Clear();
             foreach (int id in ids)
             {
-                var affix = Define("AffixDefine", id);
+                var affix = Tables.Row("AffixDefine", id);
                 gear.nItemMetadata.Affixs.Add(new NAffixMetadata { Id = id, Number = itemDice.Next(Tables.Int(affix, "ScopeMin"), Tables.Int(affix, "ScopeMax") + 1) });
             }
             Spend(s, res, stone, 1);
@@ -204,7 +202,7 @@ namespace GameServer
             var slot = SlotOf(SkillOf(s, skillDfid), index);
             var stone = BagItem(s, stoneDfid);
             if (slot == null || !fits(slot)) return "符咒栏不可用";
-            if (stone == null || stone.Count < 1 || Tables.Int(Define("ItemDefine", stone.itemDefineId), "SecondType") != (int)kind) return "灵石不足";
+            if (stone == null || stone.Count < 1 || Tables.Int(Tables.Row("ItemDefine", stone.itemDefineId), "SecondType") != (int)kind) return "灵石不足";
             Spend(s, res, stone, 1);
             change(slot);
             return "";
@@ -235,7 +233,7 @@ namespace GameServer
         {
             var c = s.Character;
             breakBonus.TryGetValue(c.characterId, out int bonus);
-            bool up = Define("ExpDefine", c.Level + 1) != null && itemDice.Next(100) < Tables.Int(Define("ExpDefine", c.Level), "LevelPercent") + bonus;
+            bool up = Tables.Row("ExpDefine", c.Level + 1) != null && itemDice.Next(100) < Tables.Int(Tables.Row("ExpDefine", c.Level), "LevelPercent") + bonus;
             res.levelBreak = new LevelBreakResponse { Result = up ? Result.Success : Result.Failed };
             if (!up) return;
             c.Level++;

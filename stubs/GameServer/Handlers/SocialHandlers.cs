@@ -22,8 +22,7 @@ namespace GameServer
         {
             c.Emails.Add(Mail("欢迎来到修仙世界", "初入仙途，赠你丹药三枚。", 802, 3));
             c.Emails.Add(Mail("新手礼包", "青灵草五株，可入药，亦可拍卖。", 801, 5));
-            c.Items.Add(new NItemInfo { ItemDfid = (nextItemId++).ToString(), itemDefineId = 800, Count = 100 });
-            c.Items.Add(new NItemInfo { ItemDfid = (nextItemId++).ToString(), itemDefineId = 801, Count = 10 });
+            Own(c, 800, 100); Own(c, 801, 10);
         }
 
         static NEmailInfo Mail(string title, string text, int itemDefineId, int count)

@@ -17,24 +17,17 @@ namespace GameServer
         {
             foreach (var row in Tables.Load("NewTaskDenfine").Values.Where(r => Tables.Int(r, "AllPreTaskId") == 0))
                 c.Tasks.Add(new NTaskInfo { TaskDfid = (nextTaskId++).ToString(), TaskDefineId = Tables.Int(row, "ID"), Status = TaskStatus.InProgress });
-            c.Items.Add(new NItemInfo { ItemDfid = (nextItemId++).ToString(), itemDefineId = 701, Count = 3 });
-            c.Items.Add(new NItemInfo { ItemDfid = (nextItemId++).ToString(), itemDefineId = 702, Count = 1 });
+            Own(c, 701, 3); Own(c, 702, 1);
             foreach (int id in Tables.Load("AchievementDefine").Keys)
                 c.Achivements.Add(new NAchivementInfo { AchivementDfid = (nextAchivementId++).ToString(), AchivementDefineId = id, AchivementTargetNumber = id == 701 ? 1 : 0 });
         }
-
-        static Dictionary<string, object> QuestRow(string table, int id) => Tables.Row(table, id);
-
-        /// <summary>The numbers of a "id,count,id,count" field.</summary>
-        static List<int> QuestPairs(Dictionary<string, object> row, string key) =>
-            ((row[key] as string) ?? "").Split(',').Where(e => e != "").Select(int.Parse).ToList();
 
         /// <summary>The character's task with that id, and its define row when the task is in progress
         /// with the given condition (null otherwise).</summary>
         static Dictionary<string, object> OpenTask(Session s, string dfid, TaskConditionType type, out NTaskInfo task)
         {
             task = s.Character.Tasks.FirstOrDefault(t => t.TaskDfid == dfid);
-            var row = task == null ? null : QuestRow("NewTaskDenfine", task.TaskDefineId);
+            var row = task == null ? null : Tables.Row("NewTaskDenfine", task.TaskDefineId);
             return row != null && task.Status == TaskStatus.InProgress && Tables.Int(row, "TaskConditionType") == (int)type ? row : null;
         }
 
@@ -47,7 +40,7 @@ namespace GameServer
         static void TaskAccept(Session s, TaskAcceptRequest req, NetMessageResponse res)
         {
             var answer = res.taskAccept = new TaskAcceptResponse { Result = Result.Failed };
-            if (QuestRow("NewTaskDenfine", req.TaskDefineId) == null) answer.Errormsg = "任务不存在";
+            if (Tables.Row("NewTaskDenfine", req.TaskDefineId) == null) answer.Errormsg = "任务不存在";
             else if (s.Character.Tasks.Any(t => t.TaskDefineId == req.TaskDefineId)) answer.Errormsg = "已接受该任务";
             else
             {
@@ -82,7 +75,7 @@ namespace GameServer
             var answer = res.taskDeal = new TaskDealResponse { Result = Result.Failed };
             var row = OpenTask(s, req.TaskDfid, TaskConditionType.DealNpc, out NTaskInfo task);
             if (row == null) { answer.Errormsg = "没有可交付的任务"; return; }
-            var need = QuestPairs(row, "TaskTargetNumber");
+            var need = Tables.Ints(row, "TaskTargetNumber");
             var stacks = new List<NItemInfo>();
             for (int i = 0; i < need.Count; i += 2)
                 stacks.Add(s.Character.Items.FirstOrDefault(e => e.itemDefineId == need[i] && e.Count >= need[i + 1]));
@@ -99,12 +92,12 @@ namespace GameServer
             var answer = res.taskSubmit = new TaskSubmitResponse { Result = Result.Failed };
             var c = s.Character;
             var task = c.Tasks.FirstOrDefault(t => t.TaskDfid == req.TaskDfid);
-            var row = task == null ? null : QuestRow("NewTaskDenfine", task.TaskDefineId);
+            var row = task == null ? null : Tables.Row("NewTaskDenfine", task.TaskDefineId);
             if (row == null || task.Status != TaskStatus.Finished) { answer.Errormsg = "任务未完成"; return; }
             SetTask(s, task, TaskStatus.Submited);
             int exp = Tables.Int(row, "TaskRewardEXP");
             AddExp(s, exp);
-            var items = QuestPairs(row, "TaskRewardItems");
+            var items = Tables.Ints(row, "TaskRewardItems");
             for (int i = 0; i < items.Count; i += 2)
                 answer.AwardItemInfos.Add(new NItemInfo { ItemDfid = GiveItem(s, items[i], items[i + 1]).ItemDfid, itemDefineId = items[i], Count = items[i + 1] });
             answer.Result = Result.Success;
@@ -113,7 +106,7 @@ namespace GameServer
             var update = new UpdateAchivementResponse { Result = Result.Success };
             foreach (var a in c.Achivements.Where(a => a.AchivementStatus == AchivementStatus.Unfinished))
             {
-                var define = QuestRow("AchievementDefine", a.AchivementDefineId);
+                var define = Tables.Row("AchievementDefine", a.AchivementDefineId);
                 if (Tables.Int(define, "AchiveType") != (int)AchiveType.Plot || a.AchivementTargetNumber >= Tables.Int(define, "TargetNumber")) continue;
                 a.AchivementTargetNumber++;
                 update.NAchivementInfoes.Add(a);
@@ -127,7 +120,7 @@ namespace GameServer
             var answer = res.finishAchivement = new FinishAchivementResponse { Result = Result.Failed };
             var c = s.Character;
             var a = c.Achivements.FirstOrDefault(e => e.AchivementDfid == req.AchivementDfid);
-            var define = a == null ? null : QuestRow("AchievementDefine", a.AchivementDefineId);
+            var define = a == null ? null : Tables.Row("AchievementDefine", a.AchivementDefineId);
             if (define == null) answer.Errormsg = "成就不存在";
             else if (a.AchivementStatus == AchivementStatus.Finished) answer.Errormsg = "成就已领取";
             else if (a.AchivementTargetNumber < Tables.Int(define, "TargetNumber")) answer.Errormsg = "成就未达成";

@@ -30,8 +30,7 @@ namespace GameServer
             c.MapMonsters.Add(new NMapMonsterInfo { MapDefineId = 1, MapBlockId = 503, MonsterId = nextMonsterId++, NpcDefineId = 503, MonsterStrengthType = MonsterStrengthType.MonsterStrengthTypeSlat });
             c.passMapIds = c.passMapIds.Union(new[] { 300 }).ToArray();
             c.Properties[Incense] = 600;
-            c.Items.Add(new NItemInfo { ItemDfid = (nextItemId++).ToString(), itemDefineId = 502, Count = 3 });
-            c.Items.Add(new NItemInfo { ItemDfid = (nextItemId++).ToString(), itemDefineId = 503, Count = 1 });
+            Own(c, 502, 3); Own(c, 503, 1);
         }
 
         static void CharacterMapMove(Session s, CharacterMapMoveRequest req, NetMessageResponse res)
@@ -93,7 +92,7 @@ namespace GameServer
         {
             var answer = res.alienMonsterRefresh = new AlienMonsterRefreshResponse();
             if (!Tables.Load("ItemDefine").TryGetValue(req.ItemDefineId, out var item)) return;
-            var param = ((string)item["ParamArray"]).Split(',').Select(int.Parse).ToArray();
+            var param = Tables.Ints(item, "ParamArray");
             var blocks = Tables.List(Tables.Load("MapDefine")[param[2]], "Content").Where(b => !Tables.Bool(b, "IsTransfer") && !Tables.Bool(b, "IsGlobalTransfer")).ToList();
             s.Character.MapMonsters.RemoveAll(m => m.MapDefineId == param[2]);
             for (int i = 0; i < param[1]; i++)
@@ -118,7 +117,7 @@ namespace GameServer
             if (second == ItemSecondType.ChuanSong || type == ItemType.Map)
                 TakeItem(s, req.ItemDfid, 1);
             //other kinds of items: their use goes here
-            else if (Text(define, "Property") == "Exp")
+            else if (Tables.Str(define, "Property") == "Exp")
             {
                 TakeItem(s, req.ItemDfid, 1);
                 AddExp(s, Tables.Int(define, "AddNumber"));
