@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using SkillBridge.Message;
 using UnityEngine;
 using Xunit;
 
@@ -26,8 +29,31 @@ namespace Tests
                 Assert.Contains(log, l => l.Contains("hotresource/md5.json"));
                 Assert.DoesNotContain(log, l => l.Contains("hotresource/HotFix_Project.dll"));
                 Assert.True(Game.Shown("UserNameInputField"));
+
+                // with no md5.json to be had the cached files are loaded; with no pdb nothing is loaded
+                Unserved("md5.json", () => Game.Boot(data));
+                log.Clear();
+                Unserved("HotFix_Project.pdb", () =>
+                {
+                    PlayerLoop.Reset();
+                    Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(data, "new"));
+                    Player.BuildScene();
+                    Game.Wait(1);
+                });
+                Assert.Contains(log, l => l.Contains("CheckHotUpdate dlldata or pdbdata is null"));
+                Assert.DoesNotContain(log, l => l.StartsWith("[Exception]"));
+                Assert.False(Game.Shown("UILogin"));
             }
             finally { Debug.OnLog -= listen; }
+        }
+
+        /// <summary>Runs act while the hot-resource server lacks that file.</summary>
+        static void Unserved(string file, Action act)
+        {
+            string path = Path.Combine(Game.HotResource, file);
+            File.Move(path, path + ".away");
+            try { act(); }
+            finally { File.Move(path + ".away", path); }
         }
 
         [Fact]
@@ -75,16 +101,31 @@ namespace Tests
             Game.Set("UserNameInputField", user);
             Game.Set("PasswordInputField", "wrong");
             Game.Set("RememberUserNameTog", "on");
+            Game.Set("RememberPasswordTog", "on");
             Game.Click("EnterGameButton");
             Game.Shows("密码错误");
             Game.Boot(data);
             Assert.Equal(user, PlayerInput.Find("UserNameInputField").GetComponent<UnityEngine.UI.InputField>().text);
+            Assert.Equal("wrong", PlayerInput.Find("PasswordInputField").GetComponent<UnityEngine.UI.InputField>().text);
+            // turned off, the option forgets the password it kept
+            Game.Set("RememberPasswordTog", "off");
+            Game.Click("EnterGameButton");
+            Game.Until(() => !PlayerPrefs.HasKey("RememberPassword"), "the password forgotten");
         }
 
         [Fact]
         public void EnterWorld_AfterTheIntroAndCreatingACharacterShowsItsName()
         {
-            string name = Game.EnterWorld();
+            Game.Boot();
+            string name = Game.NewName();
+            Game.RegisterAndLogin(name);
+            Game.CreateCharacter(name);
+            // a refused selection carries no character: its message shows
+            Game.Call(Game.Get("Services.UserService"), "OnSelectCharacterEnterGameResponse", null, new NetMessage { Response = new NetMessageResponse
+                { selectCharacterEnterGame = new SelectCharacterEnterGameResponse { Result = Result.Failed, Errormsg = "角色不存在" } } });
+            Game.Shows("角色不存在");
+            Game.Click("EnterGameButton");
+            Game.Until(() => Game.Shown("UIMain"), "UIMain");
             Assert.Equal(name, Game.Text("NameText"));
             Assert.False(Game.Shown("UICharacterSelect"));
         }

@@ -100,6 +100,10 @@ namespace Tests
             Assert.Equal(1, Game.ItemCount(name, 901));
             Game.Click("AltarFinalAwardPanel/CloseButton");
             Game.Until(() => !Game.Shown("UIBattle"), "the battle window closed");
+
+            // the wave's number as the HUD writes it, for a tenth and a hundred-and-fifth wave
+            var toChinese = Game.Hot.GetType("HotFix_Project.CommonUtiles").GetMethod("NumberToChinese");
+            Assert.Equal(new[] { "一十", "一百零五" }, new[] { 10, 105 }.Select(n => (string)toChinese.Invoke(null, new object[] { n })));
         }
 
         /// <summary>Run as the phone build: 观看 plays the ad, and its reward sends the claim.</summary>

@@ -20,12 +20,15 @@ namespace Tests
     public static class Game
     {
         public static readonly GameServer.Server Server = new GameServer.Server();
+        /// <summary>The folder the hot resources are served from.</summary>
+        public static readonly string HotResource;
 
         static Game()
         {
             Server.Start(8000);
             var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             while (!File.Exists(Path.Combine(root.FullName, "Game.sln"))) root = root.Parent;
+            HotResource = Path.Combine(root.FullName, "hotres", "hotresource");
             // the server stops with this process: a watchdog kills it when the test host is gone
             if (!Listening(20080))
                 Process.Start(new ProcessStartInfo("sh", "-c \"python3 -m http.server 20080 --bind 127.0.0.1 >/dev/null 2>&1 & "

@@ -1,8 +1,11 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Newtonsoft.Json;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -58,12 +61,19 @@ namespace Tests
             PlayerInput.Click("ClearAllBlockButton");
             PlayerLoop.Step(1f / 60f);
             Assert.False(Physics2D.Raycast(new Vector2(2.06f, 0.92f), Vector2.zero, 0));
-            PlayerInput.Click("InPutMapDataButton");
+            var culture = Thread.CurrentThread.CurrentCulture;    //read alike where a comma is the decimal mark
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try { PlayerInput.Click("InPutMapDataButton"); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
             PlayerLoop.Step(1f / 60f);
             var restored = Physics2D.Raycast(new Vector2(2.06f, 0.92f), Vector2.zero, 0);
             Assert.Equal("草地", restored.collider.GetComponent<SpriteRenderer>().sprite.name);
             PlayerInput.Click("OutMapDataButton");
             Assert.Equal(exported, Field("MapDataInput"));
+            PlayerInput.Set("MapDataInput", "not map data");     //text that is not map JSON keeps the tiles
+            PlayerInput.Click("InPutMapDataButton");
+            PlayerLoop.Step(1f / 60f);
+            Assert.True(Physics2D.Raycast(new Vector2(2.06f, 0.92f), Vector2.zero, 0));
 
             var canvas = GameObject.Find("Canvas").transform;     //a right arrow held half a second pans 5 units
             Assert.Equal("", PlayerInput.Run("axis Horizontal 1 0.5"));
@@ -85,6 +95,14 @@ namespace Tests
             form.GetComponent<BaseUiForms>().AddListener("OkButton", go => clicked = true);
             PlayerInput.Click("OkButton");
             Assert.True(clicked);
+
+            int pressed = 0;                                       //a short tap is no long press
+            var tapped = EventTriggerListener.Get(GameObject.Find("OkButton"));
+            tapped.onPress = go => pressed++;
+            tapped.OnPointerDown(new PointerEventData(EventSystem.current));
+            tapped.OnPointerUp(new PointerEventData(EventSystem.current));
+            for (int i = 0; i < 30; i++) PlayerLoop.Step(1f / 60f);
+            Assert.Equal(0, pressed);
 
             UiManager.Instance.CloseUIFroms("ChengJIuForm");
             Assert.False(form.activeSelf);

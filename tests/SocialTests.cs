@@ -90,6 +90,11 @@ namespace Tests
             Game.Shows("psst");
             Game.Wait(0.3f);
             Assert.False(c.Has(r => r.Chat?.privateMessages.Count > 0));
+
+            // a line refused on a public channel: the reason shows as a system line
+            Game.Call(Game.Get("Services.ChatService"), "OnChat", null, new NetMessage { Response = new NetMessageResponse
+                { Chat = new ChatResponse { Result = Result.Failed, Errormsg = "发言过快" } } });
+            Game.Shows("发言过快");
         }
 
         [Fact]
@@ -228,6 +233,15 @@ namespace Tests
             Game.Click("YiShangJiaItemPrefab");
             Game.Click("BagButtonPrefab");
             Game.Until(() => !Game.Shown("YiShangJiaItemPrefab") && InBag("青灵草") == "11", "the withdrawal");
+
+            // a withdrawal asked with a follow-up runs it once the listing is gone
+            Game.Click(Cell("青灵草"));
+            Game.Click("ConfirmShangJiaButton");
+            Game.Until(() => Game.Shown("YiShangJiaItemPrefab"), "the second listing");
+            bool done = false;
+            var listing = (List<NAuctionInfo>)Game.Get("Manager.AuctionManager").GetType().GetField("NAuctionInfos").GetValue(Game.Get("Manager.AuctionManager"));
+            Game.Call(Game.Get("Services.AuctionService"), "SendRemoveAuctionRequest", listing[0].AuctionDfid, (Action)(() => done = true));
+            Game.Until(() => done, "the follow-up");
         }
     }
 }

@@ -128,7 +128,7 @@ namespace HotFix_Project
         {
             str = str.Replace("(", " ").Replace(")", " ");
             string[] poss = str.Split(',');
-            return new Vector3(float.Parse(poss[0]), float.Parse(poss[1]), float.Parse(poss[2]));
+            return new Vector3(float.Parse(poss[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(poss[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(poss[2], System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public static string NumberToChinese(int number)
@@ -167,7 +167,10 @@ namespace HotFix_Project
                         Chs = Chs ?? "";
                         break;
                 }
-                Chs += NumberToChinese(int.Parse(number_str.Substring(1, number_str.Length - 1)));
+                // Trailing zeros are dropped, and a gap of zeros before the rest is read as one 零.
+                int rest = int.Parse(number_str.Substring(1, number_str.Length - 1));
+                if (rest != 0)
+                    Chs += (rest.ToString().Length < number_str.Length - 1 ? "零" : "") + NumberToChinese(rest);
 
             }
             return Chs;
@@ -197,7 +200,7 @@ namespace HotFix_Project
         //获取时间戳（单位：秒）
         public long GetTimeStamp()
         {
-            return System.Convert.ToInt64(System.DateTime.Now.Subtract(new System.DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds);
+            return System.Convert.ToInt64(System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds);
         }
 
         //获取时间戳（单位：毫秒）

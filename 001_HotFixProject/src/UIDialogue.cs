@@ -71,6 +71,7 @@ namespace HotFix_Project
             if (index == DlgContents.Count)
             {
                 SetOptionsAndEndAction(dailogEndAction, option1Action, option2Action, option3Action);
+                return;
             }
 
 
@@ -115,7 +116,10 @@ namespace HotFix_Project
                     IsFrontAsideIng = false;
                 }
                 else
+                {
                     SetOptionsAndEndAction(dailogEndAction, option1Action, option2Action, option3Action);
+                    return;
+                }
             }
 
 
@@ -165,7 +169,7 @@ namespace HotFix_Project
                     dailogEndAction.Invoke();
                 });
             }
-            else if (option1Action == null && option2Action == null && option3Action == null)
+            else if (option1Action == null && option2Action == null)
             {
                 NextBtn.onClick.AddListener(() => { Close(); });
             }

@@ -181,6 +181,8 @@ namespace HotFix_Project
 
             if (RememberPasswordTog.isOn)
                 PlayerPrefs.SetString("RememberPassword", PasswordInputField.text);
+            else
+                PlayerPrefs.DeleteKey("RememberPassword");
             PlayerPrefs.SetInt("RememberPasswordIsOn", RememberPasswordTog.isOn ? 1 : 0);
 
         }

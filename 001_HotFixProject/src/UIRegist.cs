@@ -41,7 +41,7 @@ namespace HotFix_Project
 
         private void OnZhChange(string value)
         {
-            bool isMatch = Regex.IsMatch(value, @"(?i)^[0-9a-z]+$");
+            bool isMatch = Regex.IsMatch(value, @"(?i)^[0-9a-z]*$");
             if (isMatch)
             {
                 if (zh !=value)

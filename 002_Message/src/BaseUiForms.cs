@@ -63,7 +63,7 @@ public class BaseUiForms : MonoBehaviour
 	/// </summary>
 	public void AddListener(string GameobjcetName, EventTriggerListener.VoidDelegate Handle)
 	{
-		GameObject button = UnityHelper.FindChildGameObject(this.gameObject, GameobjcetName).gameObject;
+		GameObject button = UnityHelper.FindChildGameObject(this.gameObject, GameobjcetName)?.gameObject;
 		
 		if (button != null)
 		{
@@ -73,7 +73,7 @@ public class BaseUiForms : MonoBehaviour
 
 	public void RemoveAddListener(string butterName, EventTriggerListener.VoidDelegate Handle) 
 	{
-		GameObject button = UnityHelper.FindChildGameObject(this.gameObject, butterName).gameObject;
+		GameObject button = UnityHelper.FindChildGameObject(this.gameObject, butterName)?.gameObject;
 
 		if (button != null)
 		{
@@ -84,7 +84,7 @@ public class BaseUiForms : MonoBehaviour
 
 	public void AddListenerForCurrent(GameObject objectbutton, string buttonname, EventTriggerListener.VoidDelegate Handle)
 	{
-		GameObject button = UnityHelper.FindChildGameObject(objectbutton, buttonname).gameObject;
+		GameObject button = UnityHelper.FindChildGameObject(objectbutton, buttonname)?.gameObject;
 		if (button != null)
 		{
 			EventTriggerListener.Get(button).onClick = Handle;
@@ -97,7 +97,7 @@ public class BaseUiForms : MonoBehaviour
 	/// </summary>
 	public void  SendAddListenerForCurrent(GameObject objectbutton, string buttonname)
 	{
-		GameObject button = UnityHelper.FindChildGameObject(objectbutton, buttonname).gameObject;
+		GameObject button = UnityHelper.FindChildGameObject(objectbutton, buttonname)?.gameObject;
 		if (button != null)
 		{
 			EventTriggerListener.Get(button).onClick(button);

@@ -137,9 +137,9 @@ public class EventTriggerListener : EventTrigger
     public override void OnPointerUp(PointerEventData eventData)
     {
         base.OnPointerUp(eventData);
+        isPointerDown = false;
         if (onRelease != null)
         {
-            isPointerDown = false;
             // This uses >= while Update uses >, so a release at exactly the interval fires
             // onRelease without onPress.
             if ((Time.time - recordTime) >= interval)

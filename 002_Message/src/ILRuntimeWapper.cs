@@ -35,7 +35,7 @@ internal class ILRuntimeWapper : MonoSingleton<ILRuntimeWapper>
     /// <summary>
     /// 加载热更DLL
     /// </summary>
-    public void LoadHotFixAssembly(byte[] dll, byte[] pdb)
+    public bool LoadHotFixAssembly(byte[] dll, byte[] pdb)
     {
         // Loading from memory takes the assembly and symbols as bytes, with no files on disk.
         dllStream = new MemoryStream(dll);
@@ -44,13 +44,13 @@ internal class ILRuntimeWapper : MonoSingleton<ILRuntimeWapper>
 
         try
         {
-            // If loading throws, the method returns before any adaptor or delegate is registered.
+            // If loading throws, the method returns false before any adaptor or delegate is registered.
             appdomain.LoadAssembly(dllStream, pdbSream, new ILRuntime.Mono.Cecil.Pdb.PdbReaderProvider());
         }
-        catch
+        catch (System.Exception e)
         {
-            Debug.LogError("加载热更DLL失败,确保已经编译DLL");
-            return;
+            Debug.LogError("加载热更DLL失败,确保已经编译DLL\n" + e);
+            return false;
         }
 
         //Unity主工程的Mono Runtime需要有一份ILRuntime所整合的CLR实例的引用，这个事通过猴子补丁的方式实现的
@@ -246,6 +246,7 @@ internal class ILRuntimeWapper : MonoSingleton<ILRuntimeWapper>
             });
         });
         #endregion
+        return true;
     }
 
 

@@ -263,8 +263,9 @@ public class MapCreator : MonoBehaviour
         {
             return;
         }
-        ClearAllBlock();
+        // Read before anything is cleared, so text that is not map JSON keeps the current layout.
         var mapData = JsonConvert.DeserializeObject<List<MapBlockInfo>>(mapDataInputStr);
+        ClearAllBlock();
         foreach (var block in mapData)
         {
             GameObject blockGameObject = GameObject.Instantiate(MapBlockPrefab);//实例化克隆地图块
@@ -304,7 +305,7 @@ public class MapCreator : MonoBehaviour
     {
         str = str.Replace("(", " ").Replace(")", " ");
         var ss = str.Split(',');
-        Vector3 result = new Vector3(float.Parse(ss[0]), float.Parse(ss[1]), float.Parse(ss[2]));
+        Vector3 result = new Vector3(float.Parse(ss[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(ss[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(ss[2], System.Globalization.CultureInfo.InvariantCulture));
         return result;
     }
 

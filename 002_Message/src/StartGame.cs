@@ -132,6 +132,12 @@ public class StartGame : MonoSingleton<StartGame>
                     lodingBraSlider.value = downLoadHandler.GetDownloadStatus().Percent;
                     yield return new WaitForFixedUpdate();
                 }
+                if (downLoadHandler.Status != AsyncOperationStatus.Succeeded)
+                {
+                    this.loadingText.text = "下载资源失败,请检查网络是否正常";
+                    Addressables.Release(downLoadHandler);
+                    yield break;
+                }
                 Addressables.Release(downLoadHandler);
             }
 
@@ -161,6 +167,12 @@ public class StartGame : MonoSingleton<StartGame>
                     lodingBraSlider.value = downLoadHandler.GetDownloadStatus().Percent;
                     yield return new WaitForFixedUpdate();
                 }
+                if (downLoadHandler.Status != AsyncOperationStatus.Succeeded)
+                {
+                    this.loadingText.text = "下载资源失败,请检查网络是否正常";
+                    Addressables.Release(downLoadHandler);
+                    yield break;
+                }
                 Addressables.Release(downLoadHandler);
             }
             Addressables.Release(sizeHandle);
@@ -183,10 +195,7 @@ public class StartGame : MonoSingleton<StartGame>
         var dll = GetHotResourceFile("HotFix_Project.dll")  ;
         var pdb = GetHotResourceFile( "HotFix_Project.pdb")  ;
 
-        ILRuntimeWapper.Instance.LoadHotFixAssembly(dll, pdb);
-
-
-        isHotCodeLoaded = true;
+        isHotCodeLoaded = ILRuntimeWapper.Instance.LoadHotFixAssembly(dll, pdb);
         yield return new WaitForFixedUpdate();
     }
 
@@ -207,8 +216,9 @@ public class StartGame : MonoSingleton<StartGame>
 
             //用json管理dll,pdb的md5
 
+            //取不到md5.json(服务器不可达)时直接使用本地的dll,pdb
             var md5jsonData = GetHotResourceFile("md5.json");
-            var md5Json = JsonConvert.DeserializeObject<Dictionary<string, string>>(Encoding.Default.GetString(md5jsonData));
+            var md5Json = md5jsonData == null ? null : JsonConvert.DeserializeObject<Dictionary<string, string>>(Encoding.Default.GetString(md5jsonData));
 
             FileStream dllFileStream = new FileStream(dllFilePath, FileMode.Open);
             FileStream pdbFileStream = new FileStream(pdbFilePath, FileMode.Open);
@@ -218,7 +228,7 @@ public class StartGame : MonoSingleton<StartGame>
             pdbFileStream.Read(pdb, 0, (int)pdbFileStream.Length);
             dllFileStream.Seek(0, SeekOrigin.Begin);
             pdbFileStream.Seek(0, SeekOrigin.Begin);
-            if (MD5Helper.getMD5ByStream(dllFileStream) == md5Json["HotFix_Project.dll"] &&
+            if (md5Json == null || MD5Helper.getMD5ByStream(dllFileStream) == md5Json["HotFix_Project.dll"] &&
                 MD5Helper.getMD5ByStream(pdbFileStream) == md5Json["HotFix_Project.pdb"])
             {
                 needUpdateDll = false;
@@ -252,10 +262,9 @@ public class StartGame : MonoSingleton<StartGame>
         }
 
 
-        if (dll != null || pdb != null)
+        if (dll != null && pdb != null)
         {
-            ILRuntimeWapper.Instance.LoadHotFixAssembly(dll, pdb);
-            isHotCodeLoaded = true;
+            isHotCodeLoaded = ILRuntimeWapper.Instance.LoadHotFixAssembly(dll, pdb);
             loadingText.text = "准备进入游戏...";
 
         }

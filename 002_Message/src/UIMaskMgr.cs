@@ -106,10 +106,9 @@ public class UIMaskMgr : MonoBehaviour
         //设置摄像机的UI层深
         if (_UICamera != null)
         {
-            // This adds 100 on every call without checking the current value, so opening two
-            // windows raises depth by 200; only CanceMaskWindow resets it, to the value captured
-            // in Awake.
-            _UICamera.depth += 100;
+            // Always 100 above the depth captured in Awake, however many windows open;
+            // CanceMaskWindow resets it to that value.
+            _UICamera.depth = _UIDeepness + 100;
         }
     }
 

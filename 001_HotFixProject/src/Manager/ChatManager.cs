@@ -196,9 +196,8 @@ namespace HotFix_Project.Manager
     /// <returns></returns>
         public List<ChatMessage> GetCurrentChatMessages(int takeCount = 20)
         {
-            // Example: 30 messages and takeCount 20 give beginpos 9, so 21 messages are returned,
-            // one more than takeCount.
-            int beginpos = Messages[(int)displayChannel].Count - takeCount - 1;
+            // Example: 30 messages and takeCount 20 give beginpos 10, so the last 20 are returned.
+            int beginpos = Messages[(int)displayChannel].Count - takeCount;
             beginpos = beginpos < 0 ? 0 : beginpos;
             // This is a length, not an end index; it always reaches the last message.
             int endpos = Messages[(int)displayChannel].Count - beginpos;

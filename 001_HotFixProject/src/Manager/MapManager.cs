@@ -206,6 +206,8 @@ namespace HotFix_Project.Manager
             else if (status.Action == StatusAction.Add)
             {
                 //这里只有极品怪会用到，只需添加
+                if (!MapMonsters.ContainsKey(status.NMapMonsterInfo.MapDefineId))
+                    MapMonsters[status.NMapMonsterInfo.MapDefineId] = new List<NMapMonsterInfo>();
                 MapMonsters[status.NMapMonsterInfo.MapDefineId].Add(status.NMapMonsterInfo);
             }
             return true;

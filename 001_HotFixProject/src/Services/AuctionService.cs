@@ -15,6 +15,9 @@ namespace HotFix_Project.Services
     /// </summary>
     public class AuctionService : Singleton<AuctionService>
     {
+        /// <summary>The callback of the last SendRemoveAuctionRequest, run when its answer is a success.</summary>
+        System.Action removeAuctionCallBack;
+
         public void Init()
         {
             Debug.Log("AuctionService.Init()");
@@ -52,12 +55,11 @@ namespace HotFix_Project.Services
         {
             if (message.Response.addAuction == null) return;
             AddAuctionResponse addAuctionResponse = message.Response.addAuction;
-            // A failure with an empty error message falls through to the success tip.
             if (addAuctionResponse.Result == Result.Failed && !string.IsNullOrEmpty(addAuctionResponse.Errormsg))
             {
                 UIManager.Instance.Show<UITips>().SetContent(addAuctionResponse.Errormsg);
             }
-            else
+            else if (addAuctionResponse.Result == Result.Success)
             {
                 UIManager.Instance.Show<UITips>().SetContent("上架成功");
             }
@@ -74,6 +76,7 @@ namespace HotFix_Project.Services
             message.Request = new NetMessageRequest();
             message.Request.removeAuction = new RemoveAuctionRequest();
             message.Request.removeAuction.AuctionDfid = auctionDfid;
+            removeAuctionCallBack = successAction;
             NetClient.Instance.SendMessage(message);
         }
 
@@ -86,6 +89,9 @@ namespace HotFix_Project.Services
             {
                 UIManager.Instance.Show<UITips>().SetContent(removeAuctionResponse.Errormsg);
             }
+            if (removeAuctionResponse.Result == Result.Success && removeAuctionCallBack != null)
+                removeAuctionCallBack();
+            removeAuctionCallBack = null;
         }
 
         /// <summary>
@@ -106,12 +112,11 @@ namespace HotFix_Project.Services
         {
             if (message.Response.buyAuctionItem == null) return;
             BuyAuctionItemResponse buyAuctionItemResponse = message.Response.buyAuctionItem;
-            // As with listing, a failure without a message is shown as a purchase success.
             if (buyAuctionItemResponse.Result == Result.Failed && !string.IsNullOrEmpty(buyAuctionItemResponse.Errormsg))
             {
                 UIManager.Instance.Show<UITips>().SetContent(buyAuctionItemResponse.Errormsg);
             }
-            else
+            else if (buyAuctionItemResponse.Result == Result.Success)
             {
                 UIManager.Instance.Show<UITips>().SetContent("购买成功");
             }

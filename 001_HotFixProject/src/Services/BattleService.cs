@@ -207,17 +207,14 @@ namespace HotFix_Project.Services
             NetClient.Instance.SendMessage(message);
         }
 
-        /// <summary>
-        /// Unlike the other panel handlers, this one calls UIBattle without checking that the panel
-        /// is open.
-        /// </summary>
         private void OnBattleAltarFialedADResponse(object sender, NetMessage message)
         {
             if (message.Response.battleAltarFialedAD == null)
                 return;
             Debug.LogFormat("OnBattleAltarFialedADResponse");
             UIBattle uIBattle = UIManager.Instance.GetUI<UIBattle>();
-            uIBattle.ShowAltarAdQuest(message.Response.battleAltarFialedAD);
+            if (uIBattle != null)
+                uIBattle.ShowAltarAdQuest(message.Response.battleAltarFialedAD);
         }
 
         #endregion

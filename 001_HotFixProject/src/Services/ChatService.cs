@@ -58,9 +58,9 @@ namespace HotFix_Project.Services
 
             if (response.Result == Result.Failed)
             {
-                // On failure the system note is tied to the first private message's recipient; if
-                // privateMessages is empty, FirstOrDefault returns null and reading ToId throws.
-                ChatManager.Instance.AddSystemMessage(response.Errormsg, response.privateMessages.FirstOrDefault().ToId);
+                // On failure the system note is tied to the first private message's recipient, or
+                // to no one when the failed message was not private.
+                ChatManager.Instance.AddSystemMessage(response.Errormsg, response.privateMessages.FirstOrDefault()?.ToId);
             }
             else
             {

@@ -221,9 +221,8 @@ namespace HotFix_Project.Services
         {
             SelectCharacterEnterGameResponse userCreateCharacter = netMessage.Response.selectCharacterEnterGame;
             if (userCreateCharacter == null) return;
-            // This reads nCharacterInfo before the result is checked, so a response without
-            // character info throws here.
-            Debug.LogFormat("OnSelectCharacterEnterGameResponse:: {0}", userCreateCharacter.nCharacterInfo.characterId);
+            // A failed selection carries no character info, so its id is read only when present.
+            Debug.LogFormat("OnSelectCharacterEnterGameResponse:: {0}", userCreateCharacter.nCharacterInfo?.characterId);
 
             if (userCreateCharacter.Result == Result.Success)
             {
@@ -260,16 +259,16 @@ namespace HotFix_Project.Services
         private void OnLevelBreakResponse(object sender, NetMessage message)
         {
             // Only Success and Failed show an effect; other results do nothing. Each effect object
-            // is destroyed after 10 seconds.
+            // is released to the loader after 10 seconds.
             if(message.Response.levelBreak.Result == Result.Success)
             {
                 GameObject breakSucessObj = Addressables.InstantiateAsync("突破成功特效").WaitForCompletion();
-                MonoBehaviour.Destroy(breakSucessObj, 10f);
+                MyHelpClass.DFStartCoroutine(10f, (l) => Addressables.ReleaseInstance(breakSucessObj));
             }
             else if(message.Response.levelBreak.Result == Result.Failed)
             {
                 GameObject breakSucessObj = Addressables.InstantiateAsync("突破失败特效").WaitForCompletion();
-                MonoBehaviour.Destroy(breakSucessObj, 10f);
+                MyHelpClass.DFStartCoroutine(10f, (l) => Addressables.ReleaseInstance(breakSucessObj));
             }
         }
 

@@ -47,6 +47,9 @@ namespace HotFix_Project.UI
 
         public BattlePlayerInfo BattlePlayerInfo;
 
+        /// <summary>One generator for every text's drift, so texts made in the same moment drift apart.</summary>
+        static readonly System.Random random = new System.Random();
+
         #region UI
         /// <summary>
         /// Runs only once; also creates this combatant's marker under the shared speed track, so a
@@ -114,6 +117,7 @@ namespace HotFix_Project.UI
                 BattlePlayerSpeedBar.playerIcon.sprite = CommonUtiles.GetSprite(IconName);
             }
 
+            PlayerIcon.material.DOKill();
             PlayerIcon.material.SetFloat("Fade", 1f);
             UIGameObject.SetActive(true);
         }
@@ -311,15 +315,16 @@ namespace HotFix_Project.UI
                 }
             }
             // On death the marker is hidden and the portrait fades out over 0.5 s. The object is
-            // hidden only if HP is still 0 when the fade ends, so a heal during the fade keeps it
-            // visible.
+            // hidden only if HP is still 0 when the fade ends (or the slot was cleared meanwhile),
+            // so a heal during the fade shows the portrait and its marker again.
             if (BattlePlayerInfo.Properties[(int)SkillBridge.Message.PropType.HP] <= 0)
             {
                 BattlePlayerInfo.Properties[(int)SkillBridge.Message.PropType.HP] = 0;
                 this.BattlePlayerSpeedBar.Hidden();
                 PlayerIcon.material.DOFloat(0, "Fade", 0.5f).SetEase(Ease.OutCirc).onComplete = () =>
             {
-                UIGameObject.SetActive(BattlePlayerInfo.Properties[(int)SkillBridge.Message.PropType.HP] != 0);
+                UIGameObject.SetActive(BattlePlayerInfo != null && BattlePlayerInfo.Properties[(int)SkillBridge.Message.PropType.HP] != 0);
+                if (UIGameObject.activeSelf) { PlayerIcon.material.SetFloat("Fade", 1f); BattlePlayerSpeedBar.Show(); }
             };
                 // If nothing is selected, or the dead combatant was the selected target, the
                 // target moves on to the next enemy.
@@ -338,6 +343,9 @@ namespace HotFix_Project.UI
         private void DoDamagePiaoZi(string text, Color textColor)
         {
             var DamageGameObject = this.UIBattle.GetDamageTextObj();
+            // A pooled text may come back while its last fade still runs; that tween is stopped.
+            DamageGameObject.transform.DOKill();
+            DamageGameObject.GetComponent<Text>().DOKill();
             DamageGameObject.SetActive(true);
             DamageGameObject.transform.position = new Vector2(UIGameObject.transform.position.x, UIGameObject.transform.position.y + 0.5f);
             var damageText = DamageGameObject.GetComponent<Text>();
@@ -351,7 +359,7 @@ namespace HotFix_Project.UI
                     };
 
             };
-            DamageGameObject.transform.DOBlendableMoveBy(new Vector2((float)new System.Random().NextDouble(), 0), 0.5f);
+            DamageGameObject.transform.DOBlendableMoveBy(new Vector2((float)random.NextDouble(), 0), 0.5f);
             // The object goes back to the pool when the 0.5 s rise ends, which is before the 0.7 s
             // scale-and-fade chain finishes.
             DamageGameObject.transform.DOBlendableMoveBy(new Vector2(0f, 1), 0.5f).SetEase(Ease.OutCirc).OnComplete(() =>

@@ -71,6 +71,7 @@ namespace HotFix_Project.UI
         {
             // Throws if the manager has no list for this category.
             showAchivements = AchivementManager.Instance.AchivementDic[achiveType];
+            isFristRefresh = false;
             RefreshUI();
         }
 
@@ -79,7 +80,7 @@ namespace HotFix_Project.UI
             // Updates that arrive while the panel is hidden or not yet set up are ignored; the
             // next one after it is shown redraws it.
             if (UIGameObject == null || !UIGameObject.activeSelf) return;
-            // The first redraw shows the Item category, since no category button has been pressed
+            // The first redraw shows the Item category when no category button has been pressed
             // yet.
             if (isFristRefresh)
             {

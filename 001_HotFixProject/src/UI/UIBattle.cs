@@ -112,7 +112,7 @@ namespace HotFix_Project.UI
                 // A slot is chosen by the info's position in the side list, not by PlayerId. The
                 // red and blue dictionaries then map ids to those same slots for lookups from
                 // speed, skill and damage messages.
-                int index = this.BattleInfo.RedBattlePlayerInfos.IndexOf(pi);
+                int index = GetCurrentPlayerTeam().IndexOf(pi);
                 this.PlayerPos[index].InitPlayerInfo(pi);
                 if (pi.IsRed)
                     this.RedPlayers[pi.PlayerId] = this.PlayerPos[index];
@@ -121,7 +121,7 @@ namespace HotFix_Project.UI
             }
             foreach (var ei in GetCuurentPlayerEnemyTeam())
             {
-                int index = this.BattleInfo.BlueBattlePlayerInfos.IndexOf(ei);
+                int index = GetCuurentPlayerEnemyTeam().IndexOf(ei);
                 this.EnemyPos[index].InitPlayerInfo(ei);
                 if (ei.IsRed)
                     this.RedPlayers[ei.PlayerId] = this.EnemyPos[index];

@@ -149,13 +149,11 @@ namespace HotFix_Project.UI
 
         private void OnUserCreateCharacterResult(Result result, string msg)
         {
-            // A failure with an empty message falls into the success branch, shows the success tip
-            // and closes the window.
             if (result == Result.Failed && !string.IsNullOrEmpty(msg))
             {
                 Singleton<UIManager>.Instance.Show<UITips>().SetContent(msg,1.2f);
             }
-            else
+            else if (result == Result.Success)
             {
                 Singleton<UIManager>.Instance.Show<UITips>().SetContent("转生成功", 1.2f);
                 // The character select list is refreshed before closing so it shows the new hero.

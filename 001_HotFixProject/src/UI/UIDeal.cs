@@ -188,7 +188,10 @@ namespace HotFix_Project.UI
 
             //锁定
             IsLock = false;
-            // Every new trade starts unlocked with confirm disabled.
+            // Every new trade starts unlocked, with white panels and confirm disabled.
+            MyDealBg.color = new Color(1, 1, 1, 1);
+            OthersDealBg.color = new Color(1, 1, 1, 1);
+            BagItemBg.color = new Color(1, 1, 1, 1);
             QuedingBtn.interactable= false;
 
         }

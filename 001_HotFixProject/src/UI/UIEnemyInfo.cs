@@ -60,7 +60,7 @@ namespace HotFix_Project.UI
             //给出的值都默认认为是精英级别的属性
             nMapMonsterInfo.MonsterStrengthType = MonsterStrengthType.Elite;
 
-            var commonDefines = Singleton<DataManager>.Instance.CommonDefines[1007].OtherFormats.Split(',').Where(e => !string.IsNullOrEmpty(e)).Select(e => float.Parse(e)).ToList();
+            var commonDefines = Singleton<DataManager>.Instance.CommonDefines[1007].OtherFormats.Split(',').Where(e => !string.IsNullOrEmpty(e)).Select(e => float.Parse(e, System.Globalization.CultureInfo.InvariantCulture)).ToList();
             //怪物强度类型为精英的时候加成情况
             float strengthTypeValue = commonDefines[(int)nMapMonsterInfo.MonsterStrengthType * 2 - 1];
             // The factor read above is replaced by 1, so every stat shows exactly as defined.

@@ -109,7 +109,7 @@ namespace HotFix_Project.UI
             if (FriendItemTogs.Count < datas.Count)
             {
                 // 不够则进行创建
-                for (int i = FriendItemTogs.Count; i <= datas.Count; i++)
+                for (int i = FriendItemTogs.Count; i < datas.Count; i++)
                 {
                     GameObject item = GameObject.Instantiate(FriendItemTogPrefab, FriendListContent, false);
                     FriendItemTogs.Add(item);
@@ -152,8 +152,8 @@ namespace HotFix_Project.UI
                 isOnLineText.text = nFriendInfo.Status == 0 ? "离线" : "在线";
 
                 Toggle toggle=friendItemGo.GetComponent<Toggle>();
-                // This adds a listener on every refresh without removing the earlier ones, so a
-                // reused row can call OnSelectedFriend for every friend it has shown before.
+                // A reused row drops the listener of the friend it showed before.
+                toggle.onValueChanged.RemoveAllListeners();
                 toggle.onValueChanged.AddListener((isOn) =>
                 {
                     if(isOn)OnSelectedFriend(nFriendInfo);

@@ -165,9 +165,9 @@ namespace HotFix_Project.UI
 
             NewTaskDenfine defalutSelected = null;
 
-            // The default pick is drawn from all groups, not only the one shown, and the last
-            // unfinished quest in the list wins.
-            foreach (var item in allTask)
+            // The default pick is drawn from the group shown, and the last unfinished quest in the
+            // list wins.
+            foreach (var item in showVisibleTaskDefine)
             {
                 if (TaskManager.Instance.GetNTaskInfoByDefineId(item) != null && TaskManager.Instance.GetNTaskInfoByDefineId(item).Status == TaskStatus.Unfinished)
                 {
@@ -192,7 +192,7 @@ namespace HotFix_Project.UI
                     NewTaskDenfine lastTaskDefine = null;
                     // On an empty list, LastOrDefault gives 0, so the right side shows quest 0 if
                     // that define exists and is hidden otherwise.
-                    if (DataManager.Instance.NewTaskDenfine.TryGetValue(allTask.LastOrDefault(), out lastTaskDefine))
+                    if (DataManager.Instance.NewTaskDenfine.TryGetValue(showVisibleTaskDefine.LastOrDefault(), out lastTaskDefine))
                     {
                         OnTaskSelected(lastTaskDefine);
                     }
@@ -209,8 +209,8 @@ namespace HotFix_Project.UI
 
 
         /// <summary>
-        /// Rebuilds the right side for one define. The define must have a task info, or the status
-        /// checks fail on null.
+        /// Rebuilds the right side for one define. A define with no task info yet shows no hand-in
+        /// button, as an unfinished one does.
         /// </summary>
         private void OnTaskSelected(NewTaskDenfine define)
         {
@@ -285,7 +285,7 @@ namespace HotFix_Project.UI
 
             // The listeners are cleared and added again so the button submits only while the quest
             // is finished.
-            if (TaskManager.Instance.GetNTaskInfoByDefineId(define.ID).Status == TaskStatus.Finished)
+            if (TaskManager.Instance.GetNTaskInfoByDefineId(define.ID)?.Status == TaskStatus.Finished)
             {
                 FinishBtn.gameObject.SetActive(true);
                 FinishBtn.interactable = true;
@@ -293,12 +293,12 @@ namespace HotFix_Project.UI
                 FinishBtn.onClick.AddListener(SubmitTask);
                 MyHelpClass.GetChildCamponent<Text>(FinishBtn.gameObject, "Text").text = "完成";
             }
-            else if (TaskManager.Instance.GetNTaskInfoByDefineId(define.ID).Status == TaskStatus.Unfinished)
+            else if ((TaskManager.Instance.GetNTaskInfoByDefineId(define.ID)?.Status ?? TaskStatus.Unfinished) == TaskStatus.Unfinished)
             {
                 FinishBtn.gameObject.SetActive(false);
                 FinishBtn.onClick.RemoveAllListeners();
             }
-            else if (TaskManager.Instance.GetNTaskInfoByDefineId(define.ID).Status == TaskStatus.Submited)
+            else if (TaskManager.Instance.GetNTaskInfoByDefineId(define.ID)?.Status == TaskStatus.Submited)
             {
                 FinishBtn.gameObject.SetActive(true);
                 FinishBtn.interactable = false;

@@ -157,5 +157,6 @@ namespace DG.Tweening
 
         /// <summary>Kills the tweens of this target, firing their onKill.</summary>
         public static int DOKill(this Component target) { return Tween.Kill(target); }
+        public static int DOKill(this Material target) { return Tween.Kill(target); }
     }
 }

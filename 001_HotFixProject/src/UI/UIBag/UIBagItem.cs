@@ -86,9 +86,9 @@ namespace HotFix_Project.UI.UIBag
                 // missing from the table.
                 this.itemDefine = Singleton<DataManager>.Instance.ItemDefines[bagItem.ItemDefineId];
                 this.NumberText.text = bagItem.Count.ToString();
-                // The icon is replaced only when a sprite is already set and its name differs from
-                // the define's icon.
-                if (this.ItemIcon.sprite != null && this.ItemIcon.sprite.name != itemDefine.Icon)
+                // The icon is replaced when no sprite is set yet or its name differs from the
+                // define's icon.
+                if (this.ItemIcon.sprite == null || this.ItemIcon.sprite.name != itemDefine.Icon)
                     this.ItemIcon.sprite = CommonUtiles.GetSprite(itemDefine.Icon);
 
                 Item item = ItemManager.Instance.Items[this.bagItem.ItemDfid];

@@ -22,6 +22,10 @@ namespace HotFix_Project.UI.UIEquip
             UIGameObject = uiGameObject;
 
             ItemIcon = UIGameObject.GetChildCamponent<Image>("ItemIcon");
+            // The handler is static, so however many slots are made, and however often, one
+            // subscription shows the tip once.
+            ItemService.Instance.OnEquipItemResult -= OnEquipItemResult;
+            ItemService.Instance.OnEquipItemResult += OnEquipItemResult;
         }
 
         public void SetEquipData(Item equipItem)
@@ -33,11 +37,6 @@ namespace HotFix_Project.UI.UIEquip
             EventTriggerListener.Get(UIGameObject).onClick = (go) => OnClick();
             EventTriggerListener.Get(UIGameObject).onPress = (go) => OnPress();
             EventTriggerListener.Get(UIGameObject).onRelease = (go) => OnRelease();
-
-            // Unsubscribing first keeps each slot down to a single result subscription however
-            // many times it is filled.
-            ItemService.Instance.OnEquipItemResult -= OnEquipItemResult;
-            ItemService.Instance.OnEquipItemResult += OnEquipItemResult;
 
             ItemIcon.gameObject.SetActive(true);
 
@@ -78,7 +77,7 @@ namespace HotFix_Project.UI.UIEquip
             UIManager.Instance.Show<UIItemInfo>().SetItemData(item);
         }
 
-        public void OnEquipItemResult(Result result, string msg)
+        public static void OnEquipItemResult(Result result, string msg)
         {
             // Only success gets a short tip; failures show nothing here.
             if (result == Result.Success)

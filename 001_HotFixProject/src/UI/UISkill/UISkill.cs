@@ -830,7 +830,7 @@ namespace HotFix_Project.UI.UISkill
                 string[] buffArray = skill.SkillDefine.SkillBuffs.Split('|').Where(e => !string.IsNullOrEmpty(e)).ToArray();
                 foreach (string buff in buffArray)
                 {
-                    double[] numArray = buff.Split(',').Where(e => !string.IsNullOrEmpty(e)).Select(e => double.Parse(e)).ToArray();
+                    double[] numArray = buff.Split(',').Where(e => !string.IsNullOrEmpty(e)).Select(e => double.Parse(e, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
                     if (numArray.Length < 3)
                     {
                         Debug.LogErrorFormat("技能Buff有问题 SkillId={0}", skill.SkillDefine.ID);
