@@ -33,13 +33,7 @@ namespace Tests
                 // with no md5.json to be had the cached files are loaded; with no pdb nothing is loaded
                 Unserved("md5.json", () => Game.Boot(data));
                 log.Clear();
-                Unserved("HotFix_Project.pdb", () =>
-                {
-                    PlayerLoop.Reset();
-                    Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(data, "new"));
-                    Player.BuildScene();
-                    Game.Wait(1);
-                });
+                Unserved("HotFix_Project.pdb", () => { Game.Start(); Game.Wait(1); });
                 Assert.Contains(log, l => l.Contains("CheckHotUpdate dlldata or pdbdata is null"));
                 Assert.DoesNotContain(log, l => l.StartsWith("[Exception]"));
                 Assert.False(Game.Shown("UILogin"));

@@ -48,12 +48,19 @@ namespace Tests
         /// <summary>Boots to the login screen with persistentDataPath at dataDir (a new folder when null).</summary>
         public static string Boot(string dataDir = null)
         {
+            dataDir = Start(dataDir);
+            Until(() => PlayerInput.Find("UILogin") != null, "UILogin");
+            return dataDir;
+        }
+
+        /// <summary>Builds the boot scene with persistentDataPath at dataDir (a new folder when null), running no frame.</summary>
+        public static string Start(string dataDir = null)
+        {
             PlayerLoop.Reset();
             dataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataDir);
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataDir);
             Player.BuildScene();
-            Until(() => PlayerInput.Find("UILogin") != null, "UILogin");
             return dataDir;
         }
 

@@ -239,7 +239,8 @@ namespace Tests
             Game.Click("ConfirmShangJiaButton");
             Game.Until(() => Game.Shown("YiShangJiaItemPrefab"), "the second listing");
             bool done = false;
-            var listing = (List<NAuctionInfo>)Game.Get("Manager.AuctionManager").GetType().GetField("NAuctionInfos").GetValue(Game.Get("Manager.AuctionManager"));
+            var auctions = Game.Get("Manager.AuctionManager");
+            var listing = (List<NAuctionInfo>)auctions.GetType().GetField("NAuctionInfos").GetValue(auctions);
             Game.Call(Game.Get("Services.AuctionService"), "SendRemoveAuctionRequest", listing[0].AuctionDfid, (Action)(() => done = true));
             Game.Until(() => done, "the follow-up");
         }
