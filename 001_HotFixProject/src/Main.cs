@@ -55,7 +55,7 @@ namespace HotFix_Project
             Singleton<UIManager>.Instance.Show<UILogin>();
 
             //关闭加载数据的界面
-            MonoSingleton<StartGame>.Instance.CloseLadingForm();
+            MonoSingleton<StartGame>.Instance.CloseLoadingForm();
             yield return new WaitForFixedUpdate();
         }
 

@@ -32,15 +32,15 @@ public class EventTriggerListener : EventTrigger
     /// Hold time in seconds before onPress fires.
     /// </summary>
     public float interval = 0.3f;
-    bool hadInvokPress = false;
+    bool hadInvokedPress = false;
     bool isPointerDown = false;
     float recordTime = 0;
 
     public void Update()
     {
-        // A press fires at most once per hold; hadInvokPress stays set until the next click clears
+        // A press fires at most once per hold; hadInvokedPress stays set until the next click clears
         // it.
-        if (hadInvokPress || onPress == null)
+        if (hadInvokedPress || onPress == null)
         {
             return;
         }
@@ -51,7 +51,7 @@ public class EventTriggerListener : EventTrigger
             if (Time.time - recordTime > interval)
             {
                 onPress(gameObject);
-                hadInvokPress = true;
+                hadInvokedPress = true;
             }
         }
     }
@@ -90,13 +90,13 @@ public class EventTriggerListener : EventTrigger
     {
         base.OnPointerClick(eventData);
         // A click that ends a long press is swallowed, and that click is what rearms the press.
-        if (onClick != null && hadInvokPress==false)
+        if (onClick != null && hadInvokedPress==false)
         {
             onClick(gameObject);
         }
-        if (hadInvokPress)
+        if (hadInvokedPress)
         {
-            hadInvokPress = false;
+            hadInvokedPress = false;
         }
     }
 

@@ -21,7 +21,7 @@ internal class ILRuntimeWapper : MonoSingleton<ILRuntimeWapper>
     /// The streams stay open for the life of the component and are closed only in OnDestroy.
     /// </summary>
     MemoryStream dllStream;
-    MemoryStream pdbSream;
+    MemoryStream pdbStream;
 
     /// <summary>
     /// Creates the domain that LoadHotFixAssembly fills, so OnStart must run before any load.
@@ -39,13 +39,13 @@ internal class ILRuntimeWapper : MonoSingleton<ILRuntimeWapper>
     {
         // Loading from memory takes the assembly and symbols as bytes, with no files on disk.
         dllStream = new MemoryStream(dll);
-        pdbSream = new MemoryStream(pdb);
+        pdbStream = new MemoryStream(pdb);
 
 
         try
         {
             // If loading throws, the method returns false before any adaptor or delegate is registered.
-            appdomain.LoadAssembly(dllStream, pdbSream, new ILRuntime.Mono.Cecil.Pdb.PdbReaderProvider());
+            appdomain.LoadAssembly(dllStream, pdbStream, new ILRuntime.Mono.Cecil.Pdb.PdbReaderProvider());
         }
         catch (System.Exception e)
         {
@@ -298,11 +298,11 @@ internal class ILRuntimeWapper : MonoSingleton<ILRuntimeWapper>
         {
             dllStream.Close();
         }
-        if(pdbSream!=null)
+        if(pdbStream!=null)
         {
-            pdbSream.Close();
+            pdbStream.Close();
         }
         dllStream = null;
-        pdbSream = null;
+        pdbStream = null;
     }
 }

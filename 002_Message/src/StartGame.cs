@@ -22,7 +22,7 @@ public class StartGame : MonoSingleton<StartGame>
 
     Text loadingText;
     Text banbenText;
-    Slider lodingBraSlider;
+    Slider loadingBarSlider;
     GameObject loadingForm;
 
     IList<string> hotResourceKeys;
@@ -37,11 +37,11 @@ public class StartGame : MonoSingleton<StartGame>
         loadingForm = GameObject.Find("LodingForm");
         loadingText = GameObject.Find("LodingText").GetComponent<Text>();
         banbenText = GameObject.Find("Banben").GetComponent<Text>();
-        lodingBraSlider = GameObject.Find("LodingBra").GetComponent<Slider>();
+        loadingBarSlider = GameObject.Find("LodingBra").GetComponent<Slider>();
         hotResourceKeys = new List<string>() { "UIWindow", "Image", "Json" };
     }
 
-    public void CloseLadingForm()
+    public void CloseLoadingForm()
     {
         loadingForm.SetActive(false);
     }
@@ -80,8 +80,8 @@ public class StartGame : MonoSingleton<StartGame>
 
     IEnumerator CheckResourceUpdate()
     {
-        lodingBraSlider.value =0;
-        lodingBraSlider.gameObject.SetActive(false);
+        loadingBarSlider.value =0;
+        loadingBarSlider.gameObject.SetActive(false);
         loadingText.text = "正在初始化...";
         AsyncOperationHandle<IResourceLocator> init = Addressables.InitializeAsync();
         yield return init;
@@ -122,23 +122,23 @@ public class StartGame : MonoSingleton<StartGame>
             }
             if (sizeHandle.Result > 0)
             {
-                var downLoadHandler = Addressables.DownloadDependenciesAsync(hotResourceKeys, Addressables.MergeMode.Union, false);
-                lodingBraSlider.gameObject.SetActive(true);
-                while (!downLoadHandler.GetDownloadStatus().IsDone)
+                var downloadHandle = Addressables.DownloadDependenciesAsync(hotResourceKeys, Addressables.MergeMode.Union, false);
+                loadingBarSlider.gameObject.SetActive(true);
+                while (!downloadHandle.GetDownloadStatus().IsDone)
                 {
-                    this.loadingText.text = $"正在下载资源...{downLoadHandler.GetDownloadStatus().Percent.ToString("0.##%")} " +
-                    $"{(downLoadHandler.GetDownloadStatus().DownloadedBytes / 1024f / 1024f).ToString("0.000")}MB/{(downLoadHandler.GetDownloadStatus().TotalBytes / 1024f / 1024f).ToString("0.000")}MB";
+                    this.loadingText.text = $"正在下载资源...{downloadHandle.GetDownloadStatus().Percent.ToString("0.##%")} " +
+                    $"{(downloadHandle.GetDownloadStatus().DownloadedBytes / 1024f / 1024f).ToString("0.000")}MB/{(downloadHandle.GetDownloadStatus().TotalBytes / 1024f / 1024f).ToString("0.000")}MB";
 
-                    lodingBraSlider.value = downLoadHandler.GetDownloadStatus().Percent;
+                    loadingBarSlider.value = downloadHandle.GetDownloadStatus().Percent;
                     yield return new WaitForFixedUpdate();
                 }
-                if (downLoadHandler.Status != AsyncOperationStatus.Succeeded)
+                if (downloadHandle.Status != AsyncOperationStatus.Succeeded)
                 {
                     this.loadingText.text = "下载资源失败,请检查网络是否正常";
-                    Addressables.Release(downLoadHandler);
+                    Addressables.Release(downloadHandle);
                     yield break;
                 }
-                Addressables.Release(downLoadHandler);
+                Addressables.Release(downloadHandle);
             }
 
             Addressables.Release(sizeHandle);
@@ -157,23 +157,23 @@ public class StartGame : MonoSingleton<StartGame>
             }
             if (sizeHandle.Result > 0)
             {
-                var downLoadHandler = Addressables.DownloadDependenciesAsync(hotResourceKeys, Addressables.MergeMode.Union, false);
-                lodingBraSlider.gameObject.SetActive(true);
-                while (!downLoadHandler.GetDownloadStatus().IsDone)
+                var downloadHandle = Addressables.DownloadDependenciesAsync(hotResourceKeys, Addressables.MergeMode.Union, false);
+                loadingBarSlider.gameObject.SetActive(true);
+                while (!downloadHandle.GetDownloadStatus().IsDone)
                 {
-                    this.loadingText.text = $"正在下载资源...{downLoadHandler.GetDownloadStatus().Percent.ToString("0.##%")} " +
-                    $"{(downLoadHandler.GetDownloadStatus().DownloadedBytes / 1024f / 1024f).ToString("0.000")}MB/{(downLoadHandler.GetDownloadStatus().TotalBytes / 1024f / 1024f).ToString("0.000")}MB";
+                    this.loadingText.text = $"正在下载资源...{downloadHandle.GetDownloadStatus().Percent.ToString("0.##%")} " +
+                    $"{(downloadHandle.GetDownloadStatus().DownloadedBytes / 1024f / 1024f).ToString("0.000")}MB/{(downloadHandle.GetDownloadStatus().TotalBytes / 1024f / 1024f).ToString("0.000")}MB";
 
-                    lodingBraSlider.value = downLoadHandler.GetDownloadStatus().Percent;
+                    loadingBarSlider.value = downloadHandle.GetDownloadStatus().Percent;
                     yield return new WaitForFixedUpdate();
                 }
-                if (downLoadHandler.Status != AsyncOperationStatus.Succeeded)
+                if (downloadHandle.Status != AsyncOperationStatus.Succeeded)
                 {
                     this.loadingText.text = "下载资源失败,请检查网络是否正常";
-                    Addressables.Release(downLoadHandler);
+                    Addressables.Release(downloadHandle);
                     yield break;
                 }
-                Addressables.Release(downLoadHandler);
+                Addressables.Release(downloadHandle);
             }
             Addressables.Release(sizeHandle);
         }
@@ -274,7 +274,7 @@ public class StartGame : MonoSingleton<StartGame>
     byte[] GetHotResourceFile(string fileName, bool trustAllCert = false)
     {
 
-        var urlServerRoot = "http://hotres.example:20080/hotresource/"; ;
+        var urlServerRoot = "http://hotres.example:20080/hotresource/";
         var url = urlServerRoot + fileName;
         UnityWebRequest webRequest = UnityWebRequest.Get(url);
         if (trustAllCert)
