@@ -154,7 +154,7 @@ public class MapCreator : MonoBehaviour
         // red.
         foreach (var blockInfo in editorBlockInfos)
         {
-            blockInfo.blockGameObject.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1);//将所有地图块颜色默认设置为白色
+            blockInfo.blockGameObject.GetComponent<SpriteRenderer>().color = Color.white;//将所有地图块颜色默认设置为白色
         }
 
 
@@ -305,8 +305,7 @@ public class MapCreator : MonoBehaviour
     {
         str = str.Replace("(", " ").Replace(")", " ");
         var ss = str.Split(',');
-        Vector3 result = new Vector3(float.Parse(ss[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(ss[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(ss[2], System.Globalization.CultureInfo.InvariantCulture));
-        return result;
+        return new Vector3(float.Parse(ss[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(ss[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(ss[2], System.Globalization.CultureInfo.InvariantCulture));
     }
 
     public void OnTransferMapIdChange()
@@ -320,7 +319,7 @@ public class MapCreator : MonoBehaviour
         // An empty block-id field stores 0.
         if (!string.IsNullOrEmpty(TransferMapBlockIdInputField.text))
         {
-            selectededitorBlockInfo.mapBlockInfo.TransferMapBlockId = int.Parse(TransferMapBlockIdInputField.text.ToString());
+            selectededitorBlockInfo.mapBlockInfo.TransferMapBlockId = int.Parse(TransferMapBlockIdInputField.text);
         }
         else
         {
@@ -332,7 +331,7 @@ public class MapCreator : MonoBehaviour
         if (!string.IsNullOrEmpty(IsTransferInputField.text))
         {
             selectededitorBlockInfo.mapBlockInfo.IsTransfer = true;
-            selectededitorBlockInfo.mapBlockInfo.TransferMapDefineId = int.Parse(IsTransferInputField.text.ToString());
+            selectededitorBlockInfo.mapBlockInfo.TransferMapDefineId = int.Parse(IsTransferInputField.text);
         }
         else
         {
