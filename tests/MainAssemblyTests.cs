@@ -104,7 +104,7 @@ namespace Tests
             for (int i = 0; i < 30; i++) PlayerLoop.Step(1f / 60f);
             Assert.Equal(0, pressed);
 
-            UiManager.Instance.CloseUIFroms("ChengJIuForm");
+            UiManager.Instance.CloseUIForms("ChengJIuForm");
             Assert.False(form.activeSelf);
             Assert.False(mask.activeSelf);
         }

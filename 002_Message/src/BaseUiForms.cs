@@ -37,7 +37,7 @@ public class BaseUiForms : MonoBehaviour
 		gameObject.SetActive(false);
 		if (CurrentUIType.UIForm_Types == UIFormType.PopUp)
 		{
-			UIMaskMgr.GetUIMask().CanceMaskWindow();
+			UIMaskMgr.GetUIMask().CancelMaskWindow();
 		}
 	}
    
@@ -61,9 +61,9 @@ public class BaseUiForms : MonoBehaviour
 	/// <summary>
 	/// This assigns rather than adds, so it replaces any earlier click handler on that child.
 	/// </summary>
-	public void AddListener(string GameobjcetName, EventTriggerListener.VoidDelegate Handle)
+	public void AddListener(string GameObjectName, EventTriggerListener.VoidDelegate Handle)
 	{
-		GameObject button = UnityHelper.FindChildGameObject(this.gameObject, GameobjcetName)?.gameObject;
+		GameObject button = UnityHelper.FindChildGameObject(this.gameObject, GameObjectName)?.gameObject;
 		
 		if (button != null)
 		{
@@ -71,9 +71,9 @@ public class BaseUiForms : MonoBehaviour
 		}
 	}
 
-	public void RemoveAddListener(string butterName, EventTriggerListener.VoidDelegate Handle) 
+	public void RemoveAddListener(string buttonName, EventTriggerListener.VoidDelegate Handle) 
 	{
-		GameObject button = UnityHelper.FindChildGameObject(this.gameObject, butterName)?.gameObject;
+		GameObject button = UnityHelper.FindChildGameObject(this.gameObject, buttonName)?.gameObject;
 
 		if (button != null)
 		{
@@ -113,14 +113,14 @@ public class BaseUiForms : MonoBehaviour
 	public void OverUIForms()
 	{
 		// Closes the form by its runtime type name, so it must be registered under that same name.
-		string uiNmae = this.GetType().ToString();
-		UiManager.Instance.CloseUIFroms(uiNmae);
+		string uiName = this.GetType().ToString();
+		UiManager.Instance.CloseUIForms(uiName);
 	}
 
 
-	public void OverUIForms(string uiNmae)
+	public void OverUIForms(string uiName)
 	{
-		UiManager.Instance.CloseUIFroms(uiNmae);
+		UiManager.Instance.CloseUIForms(uiName);
 	}
 
 	//简写输出
@@ -133,7 +133,7 @@ public class BaseUiForms : MonoBehaviour
 	/// Searches in this order: a direct child of the root, then any active object in the scene,
 	/// then a deep search under ParentObj. If all fail, it logs an error and returns default.
 	/// </summary>
-	public  T MyGetComponet<T>(GameObject ParentObj, string objName) //优化获取组件低效
+	public  T MyGetComponent<T>(GameObject ParentObj, string objName) //优化获取组件低效
 	{
 		Transform transform = ParentObj.transform.root.Find(objName);
 		if (transform == null)
@@ -194,23 +194,23 @@ public class BaseUiForms : MonoBehaviour
 		}
 		return childGame;
 	}
-	public T GetChildCamponent<T>(GameObject Prent, string ChildName) where T : Component
+	public T GetChildCamponent<T>(GameObject Parent, string ChildName) where T : Component
 	{
-		var Tran = FindChildGameObject(Prent, ChildName);
+		var Tran = FindChildGameObject(Parent, ChildName);
 		if (Tran != null)
 		{
 			return Tran.GetComponent<T>();
 		}
-		Debug.LogError("父物体:" + Prent.name + ":下无法查找到:" + ChildName);
+		Debug.LogError("父物体:" + Parent.name + ":下无法查找到:" + ChildName);
 		return null;
     }
 
     /// <summary>
     /// Removes any existing T components on the child before adding a fresh one.
     /// </summary>
-    public T ChildAddComponent<T>(GameObject Parent, string ChildNme) where T : Component
+    public T ChildAddComponent<T>(GameObject Parent, string ChildName) where T : Component
     {
-		var Tran = FindChildGameObject(Parent, ChildNme);
+		var Tran = FindChildGameObject(Parent, ChildName);
 		if (Tran != null)
 		{
 			T[] ts = Tran.GetComponents<T>();
@@ -230,7 +230,7 @@ public class BaseUiForms : MonoBehaviour
 	/// Passing false for worldPositionStays keeps the local values, which are then reset to
 	/// identity.
 	/// </summary>
-	public void AddSetPareent(Transform Parent, Transform Child)
+	public void AddSetParent(Transform Parent, Transform Child)
 	{
 		Child.SetParent(Parent, false);
 		Child.localEulerAngles = Vector3.zero;
@@ -238,11 +238,11 @@ public class BaseUiForms : MonoBehaviour
 		Child.localScale = Vector3.one;
 	}
 
-	public void SetYuanDian(Transform ganeTran)
+	public void SetYuanDian(Transform gameTran)
 	{
-		ganeTran.transform.localEulerAngles = Vector3.zero;
-		ganeTran.transform.localPosition = Vector3.zero;
-		ganeTran.transform.localScale = Vector3.one;
+		gameTran.transform.localEulerAngles = Vector3.zero;
+		gameTran.transform.localPosition = Vector3.zero;
+		gameTran.transform.localScale = Vector3.one;
 	}
 
 	public void DestroyAllChild(Transform Parent)

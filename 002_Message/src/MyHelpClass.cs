@@ -28,42 +28,42 @@ public class MyHelpClass : MonoBehaviour
         return childGame;
     }
 
-    public static T GetChildCamponent<T>(GameObject Prent, string ChildName) where T : Component
+    public static T GetChildCamponent<T>(GameObject Parent, string ChildName) where T : Component
     {
-        Transform Tran = FindChildGameObject(Prent, ChildName);
+        Transform Tran = FindChildGameObject(Parent, ChildName);
         if (Tran != null)
         {
             return Tran.GetComponent<T>();
         }
 
-        Debug.LogError("父物体:" + Prent.name + ":下无法查找到:" + ChildName);
+        Debug.LogError("父物体:" + Parent.name + ":下无法查找到:" + ChildName);
         return null;
     }
 
-    public static T GetChildCamponent<T>(Transform Prent, string ChildName) where T : Component
+    public static T GetChildCamponent<T>(Transform Parent, string ChildName) where T : Component
     {
-        return GetChildCamponent<T>(Prent.gameObject, ChildName);
+        return GetChildCamponent<T>(Parent.gameObject, ChildName);
     }
 
-    public static GameObject GetChildGameObject(Transform Prent, string ChildName)
+    public static GameObject GetChildGameObject(Transform Parent, string ChildName)
     {
-        return GetChildGameObject(Prent.gameObject, ChildName);
+        return GetChildGameObject(Parent.gameObject, ChildName);
     }
-    public static GameObject GetChildGameObject(GameObject Prent, string ChildName)
+    public static GameObject GetChildGameObject(GameObject Parent, string ChildName)
     {
-        Transform Tran = FindChildGameObject(Prent, ChildName);
+        Transform Tran = FindChildGameObject(Parent, ChildName);
         if (Tran != null)
         {
             return Tran.gameObject;
         }
 
-        Debug.LogError("父物体:" + Prent.name + ":下无法查找到:" + ChildName);
+        Debug.LogError("父物体:" + Parent.name + ":下无法查找到:" + ChildName);
         return null;
     }
 
-    public static T ChildAddComponent<T>(GameObject Parent, string ChildNme) where T : Component
+    public static T ChildAddComponent<T>(GameObject Parent, string ChildName) where T : Component
     {
-        Transform Tran = FindChildGameObject(Parent, ChildNme);
+        Transform Tran = FindChildGameObject(Parent, ChildName);
         if (Tran != null)
         {
             T[] ts = Tran.GetComponents<T>();
@@ -81,7 +81,7 @@ public class MyHelpClass : MonoBehaviour
         return null;
     }
 
-    public static void AddSetPareent(Transform Parent, Transform Child)
+    public static void AddSetParent(Transform Parent, Transform Child)
     {
         Child.SetParent(Parent, false);
         Child.localEulerAngles = Vector3.zero;
@@ -89,11 +89,11 @@ public class MyHelpClass : MonoBehaviour
         Child.localScale = Vector3.one;
     }
     
-    public static void SetYuanDian(Transform ganeTran)
+    public static void SetYuanDian(Transform gameTran)
     {
-        ganeTran.transform.localEulerAngles = Vector3.zero;
-        ganeTran.transform.localPosition = Vector3.zero;
-        ganeTran.transform.localScale = Vector3.one;
+        gameTran.transform.localEulerAngles = Vector3.zero;
+        gameTran.transform.localPosition = Vector3.zero;
+        gameTran.transform.localScale = Vector3.one;
     }
 
     /// <summary>
@@ -222,7 +222,7 @@ public class MyHelpClass : MonoBehaviour
     /// </summary>
     public static void DFStartCoroutine(float time, Action<long> action)
     {
-        Observable.Timer(TimeSpan.FromSeconds((double)time))
+        Observable.Timer(TimeSpan.FromSeconds(time))
             .Subscribe(action);
     }
     

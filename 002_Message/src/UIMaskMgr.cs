@@ -6,23 +6,23 @@ public class UIMaskMgr : MonoBehaviour
     /// <summary>
     /// 遮罩管理器
     /// </summary>
-    private static UIMaskMgr _GetUIMask= null;
+    private static UIMaskMgr _Instance= null;
     /// <summary>
     /// Creates the manager lazily on first use; Awake then runs immediately and looks up the tagged
     /// canvas and camera, so both must already exist in the scene.
     /// </summary>
     public static UIMaskMgr GetUIMask()
     {
-        if(_GetUIMask == null)
+        if(_Instance == null)
         {
-            _GetUIMask = new GameObject("_UIMaskMgr").AddComponent<UIMaskMgr>();
+            _Instance = new GameObject("_UIMaskMgr").AddComponent<UIMaskMgr>();
         }
-        return _GetUIMask;
+        return _Instance;
     }
     //UI根节点
     private GameObject _GoCanvasRoot;
     //遮罩脚本对象
-    private Transform _Scipert;
+    private Transform _Script;
     //当前显示的UI窗体
     private GameObject _GoToPanel;
     //当前窗体下的遮罩
@@ -36,8 +36,8 @@ public class UIMaskMgr : MonoBehaviour
         //找到根画布
         _GoCanvasRoot = GameObject.FindGameObjectWithTag("gen");
         //控制遮罩脚本
-        _Scipert= UnityHelper.FindChildGameObject(_GoCanvasRoot, "_Script"); 
-        UnityHelper.AddSetPareent(_Scipert, this.gameObject.transform);
+        _Script= UnityHelper.FindChildGameObject(_GoCanvasRoot, "_Script"); 
+        UnityHelper.AddSetParent(_Script, this.gameObject.transform);
         _GoToPanel = _GoCanvasRoot;
         _GoMaskPanel = UnityHelper.FindChildGameObject(_GoCanvasRoot, "Zhezhao").gameObject;
         _UICamera = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<Camera>();
@@ -53,9 +53,9 @@ public class UIMaskMgr : MonoBehaviour
    /// <summary>
    /// 设置遮罩状态，预设加载出来的时候调用
    /// </summary>
-   /// <param name="goDisplayUIFroms">需要显示的窗体</param>
+   /// <param name="goDisplayUIForms">需要显示的窗体</param>
    /// <param name="lucencyType">遮罩类型</param>
-    public void SetMaskWindow(GameObject goDisplayUIFroms, UIFormLucencyType lucencyType = UIFormLucencyType.Lucency)
+    public void SetMaskWindow(GameObject goDisplayUIForms, UIFormLucencyType lucencyType = UIFormLucencyType.Lucency)
     {
         
         //当前点击的窗体在显示的时候，深度为最高
@@ -101,13 +101,13 @@ public class UIMaskMgr : MonoBehaviour
         _GoMaskPanel.transform.SetAsLastSibling();
 
         //需要显示的窗体一直处于遮罩窗体上面
-        goDisplayUIFroms.transform.SetAsLastSibling();
+        goDisplayUIForms.transform.SetAsLastSibling();
 
         //设置摄像机的UI层深
         if (_UICamera != null)
         {
             // Always 100 above the depth captured in Awake, however many windows open;
-            // CanceMaskWindow resets it to that value.
+            // CancelMaskWindow resets it to that value.
             _UICamera.depth = _UIDeepness + 100;
         }
     }
@@ -115,7 +115,7 @@ public class UIMaskMgr : MonoBehaviour
     /// <summary>
     /// 取消遮罩状态，UI关闭的时候调用
     /// </summary>
-    public void CanceMaskWindow()
+    public void CancelMaskWindow()
     {
         // Sending the root to first sibling reverses the SetAsLastSibling done in SetMaskWindow.
         _GoCanvasRoot.transform.SetAsFirstSibling();

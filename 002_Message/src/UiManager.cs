@@ -13,7 +13,7 @@ public class UiManager : MonoBehaviour
 	private Dictionary<string, string> _DicFormsPaths = new Dictionary<string, string>();
 	//已加载的窗体
 	private Dictionary<string, BaseUiForms> _DicAllUIForms = new Dictionary<string, BaseUiForms>();
-	private Transform _TraCanvasTransfrom = null;
+	private Transform _TraCanvasTransform = null;
 	private Transform _TraNormal = null;
 	private Transform _TraFixed = null;
 	private Transform _TraPopUp = null;
@@ -37,12 +37,12 @@ public class UiManager : MonoBehaviour
 		{
 			canvas = Instantiate(Resources.Load<GameObject>(SysDeFien.SYS_PATH_CANVAS));
 		}
-		_TraCanvasTransfrom = canvas.transform;
+		_TraCanvasTransform = canvas.transform;
 		_TraNormal = UnityHelper.FindChildGameObject(canvas, "Normal");
 		_TraFixed = UnityHelper.FindChildGameObject(canvas, "Fixed");
 		_TraPopUp = UnityHelper.FindChildGameObject(canvas, "PopUp");
 		transform.SetParent(UnityHelper.FindChildGameObject(canvas, SysDeFien.SYS_PATH_Script), false);
-		DontDestroyOnLoad(_TraCanvasTransfrom);
+		DontDestroyOnLoad(_TraCanvasTransform);
 
 		KeyValueInfo info = JsonConvert.DeserializeObject<KeyValueInfo>(Resources.Load<TextAsset>("UIFormsConfigInfo").text);
 		foreach (KeyValueNode node in info.ConfigInfo)
@@ -84,7 +84,7 @@ public class UiManager : MonoBehaviour
 	}
 
 	//关闭窗体
-	public void CloseUIFroms(string uiFormName)
+	public void CloseUIForms(string uiFormName)
 	{
 		BaseUiForms baseUiForm;
 		if (_DicAllUIForms.TryGetValue(uiFormName, out baseUiForm))

@@ -25,8 +25,8 @@ public class UnityHelper : MonoBehaviour
     }
 
 	//获取子组件
-	public static  T GetChildCamponent<T>(GameObject Prent ,string ChildName) where T : Component {
-		Transform Tran = FindChildGameObject(Prent,ChildName);
+	public static  T GetChildCamponent<T>(GameObject Parent ,string ChildName) where T : Component {
+		Transform Tran = FindChildGameObject(Parent,ChildName);
 		if (Tran != null)
 		{
 			return  Tran.GetComponent<T>();
@@ -38,9 +38,9 @@ public class UnityHelper : MonoBehaviour
 	/// Returns null if the child is not found. Otherwise any T already on the child is replaced by
 	/// a new one.
 	/// </summary>
-	public static T ChildAddComponent<T>(GameObject Parent,string ChildNme) where T : Component 
+	public static T ChildAddComponent<T>(GameObject Parent,string ChildName) where T : Component 
 	{
-		Transform Tran = FindChildGameObject(Parent, ChildNme);
+		Transform Tran = FindChildGameObject(Parent, ChildName);
 		if (Tran != null)
 		{
 			T[] ts = Tran.GetComponents<T>();
@@ -56,7 +56,7 @@ public class UnityHelper : MonoBehaviour
 		return null;
 	}
 
-	public static void AddSetPareent(Transform Parent,Transform Child)
+	public static void AddSetParent(Transform Parent,Transform Child)
 	{
 		Child.SetParent(Parent,false);
 		Child.localEulerAngles = Vector3.zero;
