@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J1–J7: boot, notice, register, login, intro and create, enter the world, disconnect.</summary>
+    /// <summary>Boot, notice, register, login, intro and create, enter the world, disconnect.</summary>
     public class AccountTests
     {
 

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J30–J31: a fight from a map block's entry (a skill on a target, its cool-down and tooltip, speed bars,
+    /// <summary>A fight from a map block's entry (a skill on a target, its cool-down and tooltip, speed bars,
     /// auto attack, the award or the loss, stopping auto-hunt), altar waves and the ad offer after a failure, ADManager.</summary>
     public class BattleTests
     {

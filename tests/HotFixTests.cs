@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J34: TimeUtil's conversions between DateTime and Unix seconds.</summary>
+    /// <summary>TimeUtil's conversions between DateTime and Unix seconds.</summary>
     public class HotFixTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J13–J20: bag, decompose, equipment, forge, properties and alchemy, talents, skills, level break,
+    /// <summary>Bag, decompose, equipment, forge, properties and alchemy, talents, skills, level break,
     /// on the starting things of GameServer's Handlers.StartingItems.</summary>
     public class ItemTests
     {

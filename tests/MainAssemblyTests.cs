@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J32–J34: the main assembly's own tools, run on the engine stand-in's frame loop.</summary>
+    /// <summary>The main assembly's own tools, run on the engine stand-in's frame loop.</summary>
     public class MainAssemblyTests
     {
         public MainAssemblyTests()

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J21–J24: quests (talk, deal, submit, accept, abandon), achievements, dialogue options.</summary>
+    /// <summary>Quests (talk, deal, submit, accept, abandon), achievements, dialogue options.</summary>
     public class QuestTests
     {
 

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J25–J29: chat, friends, team, mail and auction, with a second player on a raw connection.</summary>
+    /// <summary>Chat, friends, team, mail and auction, with a second player on a raw connection.</summary>
     public class SocialTests
     {
         /// <summary>A second player on a raw connection: registers, creates a character, enters; keeps what it receives.</summary>

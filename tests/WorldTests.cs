@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J8–J12: HUD status, the map and its lower panel, block actions, travel and auto-hunt, on the
+    /// <summary>HUD status, the map and its lower panel, block actions, travel and auto-hunt, on the
     /// blocks of map 1 and the starting things of GameServer's Handlers.StartingWorld.</summary>
     public class WorldTests
     {
