@@ -19,29 +19,29 @@ namespace HotFix_Project
             switch (isClass)
             {
                 case IsClass.Text:
-                    return parent.GetChildCamponent<Text>(componentName);
+                    return parent.GetChildComponent<Text>(componentName);
                 case IsClass.Button:
-                    return parent.GetChildCamponent<Button>(componentName);
+                    return parent.GetChildComponent<Button>(componentName);
                 case IsClass.Toggle:
-                    return parent.GetChildCamponent<Toggle>(componentName);
+                    return parent.GetChildComponent<Toggle>(componentName);
                 case IsClass.Slider:
-                    return parent.GetChildCamponent<Slider>(componentName);
+                    return parent.GetChildComponent<Slider>(componentName);
                 case IsClass.Image:
-                    return parent.GetChildCamponent<Image>(componentName);
+                    return parent.GetChildComponent<Image>(componentName);
                 case IsClass.InputField:
-                    return parent.GetChildCamponent<InputField>(componentName);
+                    return parent.GetChildComponent<InputField>(componentName);
                 case IsClass.ScrollRect:
-                    return parent.GetChildCamponent<ScrollRect>(componentName);
+                    return parent.GetChildComponent<ScrollRect>(componentName);
                 case IsClass.ToggleGroup:
-                    return parent.GetChildCamponent<ToggleGroup>(componentName);
+                    return parent.GetChildComponent<ToggleGroup>(componentName);
                 case IsClass.Sprite:
-                    return parent.GetChildCamponent<Image>(componentName).sprite;
+                    return parent.GetChildComponent<Image>(componentName).sprite;
                 case IsClass.GameObject:
-                   return parent.GetChildCamponent<Transform>(componentName).gameObject;
+                   return parent.GetChildComponent<Transform>(componentName).gameObject;
                 case IsClass.Dropdown:
-                    return parent.GetChildCamponent<Dropdown>(componentName);
+                    return parent.GetChildComponent<Dropdown>(componentName);
                 case IsClass.TextMeshProUGUI:
-                    return parent.GetChildCamponent<TMPro.TextMeshProUGUI>(componentName);
+                    return parent.GetChildComponent<TMPro.TextMeshProUGUI>(componentName);
                 default:
                     return null;
             }

@@ -4,13 +4,13 @@ namespace HotFix_Project
 {
     /// <summary>
     /// Extension forms of the MyHelpClass lookups, so a child can be found with
-    /// go.GetChildCamponent&lt;T&gt;(name) or btn.GetChildGameObject(name).
+    /// go.GetChildComponent&lt;T&gt;(name) or btn.GetChildGameObject(name).
     /// </summary>
     public static class GameObjectExtension
     {
-        public static T GetChildCamponent<T>(this GameObject parent, string childName) where T : Component
+        public static T GetChildComponent<T>(this GameObject parent, string childName) where T : Component
         {
-            return MyHelpClass.GetChildCamponent<T>(parent, childName);
+            return MyHelpClass.GetChildComponent<T>(parent, childName);
         }
 
         public static GameObject GetChildGameObject(this GameObject parent, string childName)

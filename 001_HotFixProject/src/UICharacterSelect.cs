@@ -34,21 +34,21 @@ namespace HotFix_Project
             // event from being wired twice.
             if (UIGameObject != null) return;
             UIGameObject = uiGameObject;
-            EnterGameButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "EnterGameButton");
+            EnterGameButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "EnterGameButton");
             EnterGameButton.onClick.AddListener(OnEnterGame);
             GenderToggle = MyHelpClass.GetChildGameObject(UIGameObject, "GenderToggle");
-            ManToggle = MyHelpClass.GetChildCamponent<Toggle>(UIGameObject, "ManToggle");
-            GirlToggle = MyHelpClass.GetChildCamponent<Toggle>(UIGameObject, "GirlToggle");
-            ClassNameImage = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "ClassNameImage");
-            ClassDescriptionImage = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "ClassDescriptionImage");
-            PlayerLevel = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "PlayerLevel");
-            PlayerName = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "PlayerName");
-            HeroBigBg = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "HeroBigBg");
+            ManToggle = MyHelpClass.GetChildComponent<Toggle>(UIGameObject, "ManToggle");
+            GirlToggle = MyHelpClass.GetChildComponent<Toggle>(UIGameObject, "GirlToggle");
+            ClassNameImage = MyHelpClass.GetChildComponent<Image>(UIGameObject, "ClassNameImage");
+            ClassDescriptionImage = MyHelpClass.GetChildComponent<Image>(UIGameObject, "ClassDescriptionImage");
+            PlayerLevel = MyHelpClass.GetChildComponent<Text>(UIGameObject, "PlayerLevel");
+            PlayerName = MyHelpClass.GetChildComponent<Text>(UIGameObject, "PlayerName");
+            HeroBigBg = MyHelpClass.GetChildComponent<Image>(UIGameObject, "HeroBigBg");
             // Expects children named SeleteToggle1 through SeleteToggle5; slot i maps to character
             // index i.
             for (int i = 0; i < 5; i++)
             {
-                Toggle toggle = MyHelpClass.GetChildCamponent<Toggle>(UIGameObject, string.Format("SeleteToggle{0}", i + 1));
+                Toggle toggle = MyHelpClass.GetChildComponent<Toggle>(UIGameObject, string.Format("SeleteToggle{0}", i + 1));
                 CharacterSelects.Add(toggle);
             }
             //注册角色面板事件
@@ -83,7 +83,7 @@ namespace HotFix_Project
                 // Clearing first stops listeners from earlier refreshes stacking up on the same
                 // toggle.
                 SeleteToggle.onValueChanged.RemoveAllListeners();
-                Image heroImage = MyHelpClass.GetChildCamponent<Image>(SeleteToggle.gameObject, "HeroImage");
+                Image heroImage = MyHelpClass.GetChildComponent<Image>(SeleteToggle.gameObject, "HeroImage");
                 heroImage.gameObject.SetActive(true);
                 //接下来判断当前这个人物图标处是否有人物，有就显示其职业图标，没有就显示加号的图标默认
                 if (User.Instance.nCharacterInfos.Count > i)

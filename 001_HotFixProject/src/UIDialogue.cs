@@ -29,19 +29,19 @@ namespace HotFix_Project
 
             UIGameObject = uiGameObject;
 
-            DialogueText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "DialogueText");
+            DialogueText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "DialogueText");
             NextBtn = UIGameObject.GetComponent<Button>();
 
-            NpcIconImage = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "NpcIconImage");
+            NpcIconImage = MyHelpClass.GetChildComponent<Image>(UIGameObject, "NpcIconImage");
 
-            OptionButton1 = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "OptionButton1");
-            btn1 = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "Btn1");
+            OptionButton1 = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "OptionButton1");
+            btn1 = MyHelpClass.GetChildComponent<Button>(UIGameObject, "Btn1");
 
-            OptionButton2 = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "OptionButton2");
-            btn2 = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "Btn2");
-            NpcName = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "NameText");
+            OptionButton2 = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "OptionButton2");
+            btn2 = MyHelpClass.GetChildComponent<Button>(UIGameObject, "Btn2");
+            NpcName = MyHelpClass.GetChildComponent<Text>(UIGameObject, "NameText");
 
-            Exit = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "ExitBtn");
+            Exit = MyHelpClass.GetChildComponent<Button>(UIGameObject, "ExitBtn");
             Exit.onClick.AddListener(() => Close());
         }
         public void SetDialogueText(string dialogueText)

@@ -44,10 +44,10 @@ namespace HotFix_Project
             var GonggaoBtn = AllComPonentsGameObjcet["GongGaoBtn"] as Button;
             GonggaoBtn.onClick.AddListener(() => Singleton<UIManager>.Instance.Show<UINotice>().ShowNewestNotice());
 
-            RegistButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "RegistButton");
-            ForgotPasswordButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "ForgotPasswordButton");
+            RegistButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "RegistButton");
+            ForgotPasswordButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "ForgotPasswordButton");
 
-            EnterGameButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "EnterGameButton");
+            EnterGameButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "EnterGameButton");
 
             var object1 = Addressables.InstantiateAsync("Lizi1", UIGameObject.transform).WaitForCompletion();
             var object2 = Addressables.InstantiateAsync("Lizi2", UIGameObject.transform, false, true).WaitForCompletion();

@@ -50,15 +50,15 @@ namespace HotFix_Project
                 return;
             UIGameObject = uiGameObject;
 
-            TitelText = UIGameObject.GetChildCamponent<Text>("TitelText");
-            ExitBtn = UIGameObject.GetChildCamponent<Button>("ExitBtn");
+            TitelText = UIGameObject.GetChildComponent<Text>("TitelText");
+            ExitBtn = UIGameObject.GetChildComponent<Button>("ExitBtn");
             ExitBtn.onClick.AddListener(() => Close());
-            ItemFormTog = UIGameObject.GetChildCamponent<Toggle>("ItemFormTog");
-            PropertiesFormTog = UIGameObject.GetChildCamponent<Toggle>("PropertiesFormTog");
-            TianFuFormTog = UIGameObject.GetChildCamponent<Toggle>("TianFuFormTog");
-            SkillFormTog = UIGameObject.GetChildCamponent<Toggle>("SkillFormTog");
-            LianDanFormTog = UIGameObject.GetChildCamponent<Toggle>("LianDanFormTog");
-            DuanZaoFormTog = UIGameObject.GetChildCamponent<Toggle>("DuanZaoFormTog");
+            ItemFormTog = UIGameObject.GetChildComponent<Toggle>("ItemFormTog");
+            PropertiesFormTog = UIGameObject.GetChildComponent<Toggle>("PropertiesFormTog");
+            TianFuFormTog = UIGameObject.GetChildComponent<Toggle>("TianFuFormTog");
+            SkillFormTog = UIGameObject.GetChildComponent<Toggle>("SkillFormTog");
+            LianDanFormTog = UIGameObject.GetChildComponent<Toggle>("LianDanFormTog");
+            DuanZaoFormTog = UIGameObject.GetChildComponent<Toggle>("DuanZaoFormTog");
 
             // Each toggle refreshes only when it turns on. Turning one off in the group does not
             // cause a second refresh.
@@ -69,13 +69,13 @@ namespace HotFix_Project
             LianDanFormTog.onValueChanged.AddListener((bool isOn) => { if (isOn) RefreshUIData(); });
             DuanZaoFormTog.onValueChanged.AddListener((bool isOn) => { if (isOn) RefreshUIData(); });
 
-            LeftEquipForm = UIGameObject.GetChildCamponent<Transform>("LeftEquipForm").gameObject;
-            RightItemForm = UIGameObject.GetChildCamponent<Transform>("RightItemForm").gameObject;
-            PropertiesForm = UIGameObject.GetChildCamponent<Transform>("PropertiesForm").gameObject;
-            LeftTalentForm = UIGameObject.GetChildCamponent<Transform>("LeftTalentForm").gameObject;
-            SkillForm = UIGameObject.GetChildCamponent<Transform>("SkillForm").gameObject;
-            LianDanForm = UIGameObject.GetChildCamponent<Transform>("LianDanForm").gameObject;
-            DuanZhaoForm = UIGameObject.GetChildCamponent<Transform>("DuanZhaoForm").gameObject;
+            LeftEquipForm = UIGameObject.GetChildComponent<Transform>("LeftEquipForm").gameObject;
+            RightItemForm = UIGameObject.GetChildComponent<Transform>("RightItemForm").gameObject;
+            PropertiesForm = UIGameObject.GetChildComponent<Transform>("PropertiesForm").gameObject;
+            LeftTalentForm = UIGameObject.GetChildComponent<Transform>("LeftTalentForm").gameObject;
+            SkillForm = UIGameObject.GetChildComponent<Transform>("SkillForm").gameObject;
+            LianDanForm = UIGameObject.GetChildComponent<Transform>("LianDanForm").gameObject;
+            DuanZhaoForm = UIGameObject.GetChildComponent<Transform>("DuanZhaoForm").gameObject;
 
             //背包面板初始化
             UIBag.Instance.Init(RightItemForm);

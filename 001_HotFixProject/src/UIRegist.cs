@@ -22,16 +22,16 @@ namespace HotFix_Project
         {
             if (UIGameObject != null) return;
             UIGameObject = uiGameObject;
-            CloseButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "CloseButton");
-            RegistBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "RegistBtn");
+            CloseButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "CloseButton");
+            RegistBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "RegistBtn");
 
-            zhinput = MyHelpClass.GetChildCamponent<InputField>(UIGameObject, "zhaohao");
+            zhinput = MyHelpClass.GetChildComponent<InputField>(UIGameObject, "zhaohao");
 
             zhinput.onValueChanged.AddListener(OnZhChange);
 
-            mminput = MyHelpClass.GetChildCamponent<InputField>(UIGameObject, "mima");
+            mminput = MyHelpClass.GetChildComponent<InputField>(UIGameObject, "mima");
 
-            qrmminput = MyHelpClass.GetChildCamponent<InputField>(UIGameObject, "querenmima");
+            qrmminput = MyHelpClass.GetChildComponent<InputField>(UIGameObject, "querenmima");
 
             RegistBtn.onClick.AddListener(OnRegistClick);
 

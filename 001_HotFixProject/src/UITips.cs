@@ -19,8 +19,8 @@ namespace HotFix_Project
             UIGameObject = uiGameObject;
 
             text = UIGameObject.GetComponent<Text>();
-            Bg = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "Bg");
-            ContentText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "ContentText");
+            Bg = MyHelpClass.GetChildComponent<Image>(UIGameObject, "Bg");
+            ContentText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "ContentText");
         }
 
         public override void OnDestroy()

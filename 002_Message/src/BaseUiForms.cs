@@ -194,7 +194,7 @@ public class BaseUiForms : MonoBehaviour
 		}
 		return childGame;
 	}
-	public T GetChildCamponent<T>(GameObject Parent, string ChildName) where T : Component
+	public T GetChildComponent<T>(GameObject Parent, string ChildName) where T : Component
 	{
 		var Tran = FindChildGameObject(Parent, ChildName);
 		if (Tran != null)

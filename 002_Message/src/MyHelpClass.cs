@@ -28,7 +28,7 @@ public class MyHelpClass : MonoBehaviour
         return childGame;
     }
 
-    public static T GetChildCamponent<T>(GameObject Parent, string ChildName) where T : Component
+    public static T GetChildComponent<T>(GameObject Parent, string ChildName) where T : Component
     {
         Transform Tran = FindChildGameObject(Parent, ChildName);
         if (Tran != null)
@@ -40,9 +40,9 @@ public class MyHelpClass : MonoBehaviour
         return null;
     }
 
-    public static T GetChildCamponent<T>(Transform Parent, string ChildName) where T : Component
+    public static T GetChildComponent<T>(Transform Parent, string ChildName) where T : Component
     {
-        return GetChildCamponent<T>(Parent.gameObject, ChildName);
+        return GetChildComponent<T>(Parent.gameObject, ChildName);
     }
 
     public static GameObject GetChildGameObject(Transform Parent, string ChildName)

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Static lookup helpers. GetChildCamponent here returns null without logging when the child is
+/// Static lookup helpers. GetChildComponent here returns null without logging when the child is
 /// missing.
 /// </summary>
 public class UnityHelper : MonoBehaviour
@@ -25,7 +25,7 @@ public class UnityHelper : MonoBehaviour
     }
 
 	//获取子组件
-	public static  T GetChildCamponent<T>(GameObject Parent ,string ChildName) where T : Component {
+	public static  T GetChildComponent<T>(GameObject Parent ,string ChildName) where T : Component {
 		Transform Tran = FindChildGameObject(Parent,ChildName);
 		if (Tran != null)
 		{

@@ -14,7 +14,7 @@ namespace HotFix_Project.Model
         public Player(GameObject gameObject)
         {
             this.GameObject = gameObject;
-            this.HeroIcon = MyHelpClass.GetChildCamponent<SpriteRenderer>(GameObject, "HeroIcon");
+            this.HeroIcon = MyHelpClass.GetChildComponent<SpriteRenderer>(GameObject, "HeroIcon");
         }
 
         /// <summary>

@@ -28,10 +28,10 @@ namespace HotFix_Project.UI
             if (UIGameObject != null)
                 return;
             UIGameObject = uiObj;
-            SkillIcon = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "SkillIcon");
-            SkillNameTextPro = MyHelpClass.GetChildCamponent<TextMeshProUGUI>(UIGameObject, "SkillNameTextPro");
-            SkillLvTextPro = MyHelpClass.GetChildCamponent<TextMeshProUGUI>(UIGameObject, "SkillLvTextPro");
-            SkillDescriptionTextPro = MyHelpClass.GetChildCamponent<TextMeshProUGUI>(UIGameObject, "SkillDescriptionTextPro");
+            SkillIcon = MyHelpClass.GetChildComponent<Image>(UIGameObject, "SkillIcon");
+            SkillNameTextPro = MyHelpClass.GetChildComponent<TextMeshProUGUI>(UIGameObject, "SkillNameTextPro");
+            SkillLvTextPro = MyHelpClass.GetChildComponent<TextMeshProUGUI>(UIGameObject, "SkillLvTextPro");
+            SkillDescriptionTextPro = MyHelpClass.GetChildComponent<TextMeshProUGUI>(UIGameObject, "SkillDescriptionTextPro");
         }
 
         public override void OnDestroy()
@@ -134,18 +134,18 @@ namespace HotFix_Project.UI
         public void Init(GameObject uiObj)
         {
             UIGameObject = uiObj;
-            WaveText = MyHelpClass.GetChildCamponent<Text>(uiObj, "WaveText");
-            CloseButton = MyHelpClass.GetChildCamponent<Button>(uiObj, "CloseButton");
+            WaveText = MyHelpClass.GetChildComponent<Text>(uiObj, "WaveText");
+            CloseButton = MyHelpClass.GetChildComponent<Button>(uiObj, "CloseButton");
             // Closing the panel counts as retreating, so the server always gets an answer to the
             // wave prompt.
             CloseButton.onClick.AddListener(OnRretreat);
-            ContinueButton = MyHelpClass.GetChildCamponent<Button>(uiObj, "ContinueButton");
+            ContinueButton = MyHelpClass.GetChildComponent<Button>(uiObj, "ContinueButton");
             ContinueButton.onClick.AddListener(OnContinue);
-            RretreatButton = MyHelpClass.GetChildCamponent<Button>(uiObj, "RretreatButton");
+            RretreatButton = MyHelpClass.GetChildComponent<Button>(uiObj, "RretreatButton");
             RretreatButton.onClick.AddListener(OnRretreat);
 
-            AltarCurrentWaveAwardItemCountText = MyHelpClass.GetChildCamponent<Text>(uiObj, "AltarCurrentWaveAwardItemCountText");
-            ItemIcon = MyHelpClass.GetChildCamponent<Image>(uiObj, "ItemIcon");
+            AltarCurrentWaveAwardItemCountText = MyHelpClass.GetChildComponent<Text>(uiObj, "AltarCurrentWaveAwardItemCountText");
+            ItemIcon = MyHelpClass.GetChildComponent<Image>(uiObj, "ItemIcon");
 
             UIGameObject.SetActive(false);
         }
@@ -211,10 +211,10 @@ namespace HotFix_Project.UI
         public void Init(GameObject uiObj)
         {
             UIGameObject = uiObj;
-            CloseButton = MyHelpClass.GetChildCamponent<Button>(uiObj, "CloseButton");
+            CloseButton = MyHelpClass.GetChildComponent<Button>(uiObj, "CloseButton");
             CloseButton.onClick.AddListener(Close);
 
-            AltarFinalAwardContent = MyHelpClass.GetChildCamponent<Transform>(uiObj, "AltarFinalAwardContent");
+            AltarFinalAwardContent = MyHelpClass.GetChildComponent<Transform>(uiObj, "AltarFinalAwardContent");
             AltarFinalAwardItemPrefab = MyHelpClass.GetChildGameObject(uiObj, "AltarFinalAwardItemPrefab");
 
             AltarFinalAwardItemPrefab.SetActive(false);
@@ -238,7 +238,7 @@ namespace HotFix_Project.UI
 
                 // The prefab was deactivated in Init, so each copy must be activated below.
                 GameObject AltarFinalAwardItemGameObj = GameObject.Instantiate(AltarFinalAwardItemPrefab, AltarFinalAwardContent, false);
-                MyHelpClass.GetChildCamponent<Image>(AltarFinalAwardItemGameObj, "ItemIcon").sprite = CommonUtiles.GetSprite(item.ItemDefine.Icon);
+                MyHelpClass.GetChildComponent<Image>(AltarFinalAwardItemGameObj, "ItemIcon").sprite = CommonUtiles.GetSprite(item.ItemDefine.Icon);
 
                 // Each closure captures its own loop item, so every row opens the details of its
                 // own reward.

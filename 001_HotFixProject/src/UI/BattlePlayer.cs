@@ -64,10 +64,10 @@ namespace HotFix_Project.UI
             Button = this.UIGameObject.GetComponent<Button>();
             Button.onClick.AddListener(OnClick);
             PlayerIcon = UIGameObject.GetComponent<Image>();
-            HPScrollbar = MyHelpClass.GetChildCamponent<Scrollbar>(UIGameObject, "HPScrollbar");
-            MPScrollbar = MyHelpClass.GetChildCamponent<Scrollbar>(UIGameObject, "MPScrollbar");
-            HDScrollbar = MyHelpClass.GetChildCamponent<Scrollbar>(UIGameObject, "HDScrollbar");
-            PlayerName = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "PlayerName");
+            HPScrollbar = MyHelpClass.GetChildComponent<Scrollbar>(UIGameObject, "HPScrollbar");
+            MPScrollbar = MyHelpClass.GetChildComponent<Scrollbar>(UIGameObject, "MPScrollbar");
+            HDScrollbar = MyHelpClass.GetChildComponent<Scrollbar>(UIGameObject, "HDScrollbar");
+            PlayerName = MyHelpClass.GetChildComponent<Text>(UIGameObject, "PlayerName");
 
             // Each portrait gets its own material copy, so fading one dead combatant's "Fade"
             // value leaves the other portraits untouched.

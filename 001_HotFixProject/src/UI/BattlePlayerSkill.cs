@@ -39,9 +39,9 @@ namespace HotFix_Project.UI
                 return;
             this.form = form;
             this.UIBattle = uiBattle;
-            CoolSlider = MyHelpClass.GetChildCamponent<Slider>(this.form, "CoolSlider");
-            SkillIcon = MyHelpClass.GetChildCamponent<Image>(this.form, "SkillIcon");
-            Mask = MyHelpClass.GetChildCamponent<Image>(this.form, "Mask");
+            CoolSlider = MyHelpClass.GetChildComponent<Slider>(this.form, "CoolSlider");
+            SkillIcon = MyHelpClass.GetChildComponent<Image>(this.form, "SkillIcon");
+            Mask = MyHelpClass.GetChildComponent<Image>(this.form, "Mask");
 
 
             CoolSlider.value = 0;

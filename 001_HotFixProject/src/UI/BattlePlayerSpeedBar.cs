@@ -30,8 +30,8 @@ namespace HotFix_Project.UI
                 return;
             UIGameObject = form;
             scrollbar = UIGameObject.GetComponent<Scrollbar>();
-            playerIcon = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "HandleHeroIcon");
-            ImageShowMe = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "ImageShowMe");
+            playerIcon = MyHelpClass.GetChildComponent<Image>(UIGameObject, "HandleHeroIcon");
+            ImageShowMe = MyHelpClass.GetChildComponent<Image>(UIGameObject, "ImageShowMe");
             UIGameObject.SetActive(true);
         }
 

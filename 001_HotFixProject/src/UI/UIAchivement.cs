@@ -33,15 +33,15 @@ namespace HotFix_Project.UI
             if (UIGameObject != null) return;
             UIGameObject = uiGameObject;
 
-            Mask = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "Mask").gameObject;
+            Mask = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "Mask").gameObject;
 
-            ExitBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "ExitBtn");
+            ExitBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "ExitBtn");
             ExitBtn.onClick.AddListener(() => { Close(); });
-            ItemBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "ItemBtn");
-            AttackBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "AttackBtn");
-            PlotBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "PlotBtn");
-            GameMethodBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "GameMethodBtn");
-            SocialContactBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "SocialContactBtn");
+            ItemBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "ItemBtn");
+            AttackBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "AttackBtn");
+            PlotBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "PlotBtn");
+            GameMethodBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "GameMethodBtn");
+            SocialContactBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "SocialContactBtn");
 
             ItemBtn.onClick.AddListener(() => { OnButtonClick(AchiveType.Item); });
             AttackBtn.onClick.AddListener(() => { OnButtonClick(AchiveType.Attack); });
@@ -51,7 +51,7 @@ namespace HotFix_Project.UI
 
 
 
-            AllAchivmentPoint = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "AllAchivmentPoint");
+            AllAchivmentPoint = MyHelpClass.GetChildComponent<Text>(UIGameObject, "AllAchivmentPoint");
             AchivementItemContent = MyHelpClass.GetChildGameObject(UIGameObject, "AchivementItemContent");
             AchivementItemPrefab = MyHelpClass.GetChildGameObject(UIGameObject, "AchivementItemPrefab");
             AchivementItemPrefab.SetActive(false);

@@ -31,13 +31,13 @@ namespace HotFix_Project.UI
             if (UIGameObject != null) return;
             this.UIGameObject = uiGameObject;
 
-            TiltleText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "TiltleText");
-            AchivementDescriptionText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "AchivementDescriptionText");
-            JinDuSlider = MyHelpClass.GetChildCamponent<Slider>(UIGameObject, "JinDuSlider");
-            JinDuText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "JinDuText");
-            AchivementPointText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "AchivementPointText");
-            CompleteAchivementButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "CompleteAchivementButton");
-            AchivementStatusText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "AchivementStatusText");
+            TiltleText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "TiltleText");
+            AchivementDescriptionText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "AchivementDescriptionText");
+            JinDuSlider = MyHelpClass.GetChildComponent<Slider>(UIGameObject, "JinDuSlider");
+            JinDuText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "JinDuText");
+            AchivementPointText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "AchivementPointText");
+            CompleteAchivementButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "CompleteAchivementButton");
+            AchivementStatusText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "AchivementStatusText");
             CompleteAchivementButton.onClick.AddListener(OnCompleteAchivementButtonClick);
             UIGameObject.SetActive(true);
         }

@@ -36,18 +36,18 @@ namespace HotFix_Project.UI
             UIGameObject = uiObj;
             Mask = MyHelpClass.GetChildGameObject(UIGameObject, "Mask");
             Mask.AddComponent<EventTriggerListener>().onClick = (GameObject obj) => Close();
-            AlienMapItemPrefabContent = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "AlienMapItemPrefabContent");
+            AlienMapItemPrefabContent = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "AlienMapItemPrefabContent");
             AlienMapItemPrefab = MyHelpClass.GetChildGameObject(UIGameObject, "AlienMapItemPrefab");
             // The template is hidden so it never shows as a real entry; RefreshUI activates each
             // clone.
             AlienMapItemPrefab.SetActive(false);
-            CurrentAlienMapTextPro = MyHelpClass.GetChildCamponent<TextMeshProUGUI>(UIGameObject, "CurrentAlienMapTextPro");
+            CurrentAlienMapTextPro = MyHelpClass.GetChildComponent<TextMeshProUGUI>(UIGameObject, "CurrentAlienMapTextPro");
             SelectedAlienMapItem = MyHelpClass.GetChildGameObject(UIGameObject, "SelectedAlienMapItem");
-            SelectedAlienMapItemIcon = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "SelectedAlienMapItemIcon");
+            SelectedAlienMapItemIcon = MyHelpClass.GetChildComponent<Image>(UIGameObject, "SelectedAlienMapItemIcon");
             SelectedAlienMapItemIcon.gameObject.SetActive(false);
-            SelectedAlienMapName = MyHelpClass.GetChildCamponent<TextMeshProUGUI>(UIGameObject, "SelectedAlienMapName");
+            SelectedAlienMapName = MyHelpClass.GetChildComponent<TextMeshProUGUI>(UIGameObject, "SelectedAlienMapName");
             SelectedAlienMapName.text = "";
-            EnterAlienMapButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "EnterAlienMapButton");
+            EnterAlienMapButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "EnterAlienMapButton");
 
             EnterAlienMapButton.onClick.AddListener(EnterAlienMap);
         }
@@ -116,7 +116,7 @@ namespace HotFix_Project.UI
             foreach (var mapItem in mapItems)
             {
                 GameObject go = GameObject.Instantiate(AlienMapItemPrefab, AlienMapItemPrefabContent, false);
-                Image mapItemIcon = MyHelpClass.GetChildCamponent<Image>(go, "ItemIcon");
+                Image mapItemIcon = MyHelpClass.GetChildComponent<Image>(go, "ItemIcon");
                 mapItemIcon.sprite = CommonUtiles.GetSprite(mapItem.ItemDefine.Icon);
                 EventTriggerListener listener = EventTriggerListener.Get(go);
                 // Holding an entry shows its details and releasing hides them, while a click

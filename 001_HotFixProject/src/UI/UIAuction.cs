@@ -56,24 +56,24 @@ namespace HotFix_Project.UI
             // added twice.
             if (UIGameObject != null) return;
             UIGameObject = uiGameObject;
-            MyHelpClass.GetChildCamponent<Button>(UIGameObject, "ExitBtn").onClick.AddListener(() => Close());
+            MyHelpClass.GetChildComponent<Button>(UIGameObject, "ExitBtn").onClick.AddListener(() => Close());
 
-            QueryItemNameInputField = MyHelpClass.GetChildCamponent<InputField>(UIGameObject, "QueryItemNameInputField");
-            QueryMinLevelFindInputField = MyHelpClass.GetChildCamponent<InputField>(UIGameObject, "QueryMinLevelFindInputField");
-            QueryMaxLevelFindInputField = MyHelpClass.GetChildCamponent<InputField>(UIGameObject, "QueryMaxLevelFindInputField");
-            QueryQualityDropdown = MyHelpClass.GetChildCamponent<Dropdown>(UIGameObject, "QueryQualityDropdown");
-            QueryButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "QueryButton"); QueryButton.onClick.AddListener(OnQueryButtonClick);//如果功能太多，把封装成函数，涵数的首字母为On
-            DefaultButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "DefaultButton"); DefaultButton.onClick.AddListener(OnResetButtonClick);  
+            QueryItemNameInputField = MyHelpClass.GetChildComponent<InputField>(UIGameObject, "QueryItemNameInputField");
+            QueryMinLevelFindInputField = MyHelpClass.GetChildComponent<InputField>(UIGameObject, "QueryMinLevelFindInputField");
+            QueryMaxLevelFindInputField = MyHelpClass.GetChildComponent<InputField>(UIGameObject, "QueryMaxLevelFindInputField");
+            QueryQualityDropdown = MyHelpClass.GetChildComponent<Dropdown>(UIGameObject, "QueryQualityDropdown");
+            QueryButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "QueryButton"); QueryButton.onClick.AddListener(OnQueryButtonClick);//如果功能太多，把封装成函数，涵数的首字母为On
+            DefaultButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "DefaultButton"); DefaultButton.onClick.AddListener(OnResetButtonClick);  
 
-            ShangJiaBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "ShangJiaBtn"); ShangJiaBtn.onClick.AddListener(OnShangJiaButtonClick);
+            ShangJiaBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "ShangJiaBtn"); ShangJiaBtn.onClick.AddListener(OnShangJiaButtonClick);
 
-            AuctionListScrollView = MyHelpClass.GetChildCamponent<ScrollRect>(UIGameObject, "AuctionListScrollView");
+            AuctionListScrollView = MyHelpClass.GetChildComponent<ScrollRect>(UIGameObject, "AuctionListScrollView");
             AuctionListContent = MyHelpClass.GetChildGameObject(UIGameObject, "AuctionListContent").transform;
             AuctionListItemPrefab = MyHelpClass.GetChildGameObject(UIGameObject, "AuctionListItemPrefab");
             AuctionListItemPrefab.SetActive(false);
-            PageNumberText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "PageNumberText");
-            LastPageButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "LastPageButton"); LastPageButton.onClick.AddListener(OnLastPageButtonClick);
-            NextPageButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "NextPageButton"); NextPageButton.onClick.AddListener(OnNextPageButtonClick);
+            PageNumberText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "PageNumberText");
+            LastPageButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "LastPageButton"); LastPageButton.onClick.AddListener(OnLastPageButtonClick);
+            NextPageButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "NextPageButton"); NextPageButton.onClick.AddListener(OnNextPageButtonClick);
 
             ShangJiaForm = MyHelpClass.GetChildGameObject(UIGameObject, "ShangJiaForm");
             ShangJiaForm.SetActive(false);
@@ -206,9 +206,9 @@ namespace HotFix_Project.UI
                 if (!DataManager.Instance.ItemDefines.TryGetValue(info.MoneyDefineId, out moneyItemDefine)) continue;
                 GameObject go = GameObject.Instantiate(AuctionListItemPrefab, AuctionListContent.transform,false);//放在content里面
 
-                MyHelpClass.GetChildCamponent<Image>(go, "AuctionItemIcon").sprite = CommonUtiles.GetSprite(itemDefine.Icon);
-                MyHelpClass.GetChildCamponent<Text>(go, "AuctionItemCountText").text = "x" + info.NItemInfo.Count.ToString();
-                GameObject itemObj= MyHelpClass.GetChildCamponent<Image>(go, "AuctionItemBg").gameObject;//背景上挂载脚本
+                MyHelpClass.GetChildComponent<Image>(go, "AuctionItemIcon").sprite = CommonUtiles.GetSprite(itemDefine.Icon);
+                MyHelpClass.GetChildComponent<Text>(go, "AuctionItemCountText").text = "x" + info.NItemInfo.Count.ToString();
+                GameObject itemObj= MyHelpClass.GetChildComponent<Image>(go, "AuctionItemBg").gameObject;//背景上挂载脚本
 
                 //按下显示物品信息，松开关闭
                 var trigger = EventTriggerListener.Get(itemObj);
@@ -222,17 +222,17 @@ namespace HotFix_Project.UI
                 };
 
 
-                MyHelpClass.GetChildCamponent<Text>(go, "ItemNameText").text = itemDefine.Name;
-                MyHelpClass.GetChildCamponent<Text>(go, "LevelNameText").text = itemDefine.LevelName;
+                MyHelpClass.GetChildComponent<Text>(go, "ItemNameText").text = itemDefine.Name;
+                MyHelpClass.GetChildComponent<Text>(go, "LevelNameText").text = itemDefine.LevelName;
                 // Remaining time uses the local clock; an auction already past expiry shows a
                 // negative number of hours.
                 double time = (info.ExpireDatetime.Value-DateTime.Now).TotalHours;//拍卖到期的剩余时间
-                MyHelpClass.GetChildCamponent<Text>(go, "TimeText").text=Math.Round(time, MidpointRounding.AwayFromZero).ToString()+"小时";
+                MyHelpClass.GetChildComponent<Text>(go, "TimeText").text=Math.Round(time, MidpointRounding.AwayFromZero).ToString()+"小时";
 
                 //money div
                 GameObject moneyItem = MyHelpClass.GetChildGameObject(go, "MoneyItem");
-                MyHelpClass.GetChildCamponent<Text>(moneyItem, "MoneyCountText").text = info.SumPrice.ToString();
-                MyHelpClass.GetChildCamponent<Image>(moneyItem, "MoneyItemIcon").sprite = CommonUtiles.GetSprite(moneyItemDefine.Icon);
+                MyHelpClass.GetChildComponent<Text>(moneyItem, "MoneyCountText").text = info.SumPrice.ToString();
+                MyHelpClass.GetChildComponent<Image>(moneyItem, "MoneyItemIcon").sprite = CommonUtiles.GetSprite(moneyItemDefine.Icon);
 
                 //按下显示货币信息，松开关闭
                 var trigger2 = EventTriggerListener.Get(moneyItem);
@@ -245,7 +245,7 @@ namespace HotFix_Project.UI
                     Singleton<UIManager>.Instance.Close<UIItemInfo>();
                 };
 
-                Button buyButton = MyHelpClass.GetChildCamponent<Button>(go, "BuyButton");
+                Button buyButton = MyHelpClass.GetChildComponent<Button>(go, "BuyButton");
                 //判断该拍卖是否在自己的拍卖列表中（对应dfid），是则隐藏购买按钮
                 bool isBuyed=Singleton<AuctionManager>.Instance.NAuctionInfos.Where(e => e.AuctionDfid == info.AuctionDfid).FirstOrDefault()!=null;
                 if (isBuyed)

@@ -74,10 +74,10 @@ namespace HotFix_Project.UI
         {
             UIGameObject = uiGameObject;
             //初始化关闭按钮
-            MyHelpClass.GetChildCamponent<Button>(UIGameObject, "ExittBtn").onClick.AddListener(() => Close());
+            MyHelpClass.GetChildComponent<Button>(UIGameObject, "ExittBtn").onClick.AddListener(() => Close());
             foreach (var toggleName in toggleNames)
             {
-                toggleDic[toggleName] = MyHelpClass.GetChildCamponent<Toggle>(uiGameObject, toggleName);
+                toggleDic[toggleName] = MyHelpClass.GetChildComponent<Toggle>(uiGameObject, toggleName);
                 GameObject hongYin = MyHelpClass.GetChildGameObject(toggleDic[toggleName].gameObject, "红缨");
                 hongYin.SetActive(toggleDic[toggleName].isOn);
                 // Each handler captures its own toggleName, so currentToggleName is set to the
@@ -103,8 +103,8 @@ namespace HotFix_Project.UI
                 });
             }
 
-            WeiShangJiaScrollView = MyHelpClass.GetChildCamponent<ScrollRect>(UIGameObject, "WeiShangJiaScrollView");
-            WeiShangJiaContent = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "WeiShangJiaContent");
+            WeiShangJiaScrollView = MyHelpClass.GetChildComponent<ScrollRect>(UIGameObject, "WeiShangJiaScrollView");
+            WeiShangJiaContent = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "WeiShangJiaContent");
             WeiShangJiaItemPrefab = MyHelpClass.GetChildGameObject(UIGameObject, "WeiShangJiaItemPrefab");
             WeiShangJiaItemPrefab.SetActive(false);
             float scrollWith = WeiShangJiaScrollView.GetComponent<RectTransform>().rect.width;
@@ -113,21 +113,21 @@ namespace HotFix_Project.UI
             float cellSize = (scrollWith - 70) / 6;
             WeiShangJiaContent.GetComponent<GridLayoutGroup>().cellSize = new Vector2(cellSize, cellSize);
 
-            YiShangJiaContent = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "YiShangJiaContent");
+            YiShangJiaContent = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "YiShangJiaContent");
             YiShangJiaItemPrefab = MyHelpClass.GetChildGameObject(UIGameObject, "YiShangJiaItemPrefab");
             YiShangJiaItemPrefab.SetActive(false);
 
             SelectedItem = MyHelpClass.GetChildGameObject(UIGameObject, "SelectedItem");
             SelectedMoneyItem = MyHelpClass.GetChildGameObject(UIGameObject, "SelectedMoneyItem");
-            MoneySelectDropdown = MyHelpClass.GetChildCamponent<Dropdown>(UIGameObject, "MoneySelectDropdown");
+            MoneySelectDropdown = MyHelpClass.GetChildComponent<Dropdown>(UIGameObject, "MoneySelectDropdown");
             MoneySelectDropdown.onValueChanged.AddListener(OnMoneyItemChange);
             // Called once directly so the currency preview matches the dropdown's starting value
             // before any change event.
             OnMoneyItemChange(MoneySelectDropdown.value);
 
-            ItemCountInputField = MyHelpClass.GetChildCamponent<InputField>(UIGameObject, "ItemCountInputField");
-            MoneyCountInputField = MyHelpClass.GetChildCamponent<InputField>(UIGameObject, "MoneyCountInputField");
-            ConfirmShangJiaButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "ConfirmShangJiaButton");
+            ItemCountInputField = MyHelpClass.GetChildComponent<InputField>(UIGameObject, "ItemCountInputField");
+            MoneyCountInputField = MyHelpClass.GetChildComponent<InputField>(UIGameObject, "MoneyCountInputField");
+            ConfirmShangJiaButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "ConfirmShangJiaButton");
             ConfirmShangJiaButton.onClick.AddListener(OnConfirmShangJiaButtonClick);
         }
 
@@ -237,12 +237,12 @@ namespace HotFix_Project.UI
             string quality = "";
             if (nAuctionInfo.NItemInfo.nItemMetadata != null) quality = CommonUtiles.GetItemQualityName(nAuctionInfo.NItemInfo.nItemMetadata.ItemQuality);
             else quality = CommonUtiles.GetItemQualityName(Singleton<DataManager>.Instance.ItemDefines[nAuctionInfo.NItemInfo.itemDefineId].Quality);
-            MyHelpClass.GetChildCamponent<Image>(go, "ItemBg").sprite = CommonUtiles.GetSprite("背包_" + quality);
-            MyHelpClass.GetChildCamponent<Image>(go, "ItemIcon").sprite = CommonUtiles.GetSprite(itemDefine.Icon);
-            MyHelpClass.GetChildCamponent<Text>(go, "ItemCount").text = nAuctionInfo.NItemInfo.Count.ToString();
+            MyHelpClass.GetChildComponent<Image>(go, "ItemBg").sprite = CommonUtiles.GetSprite("背包_" + quality);
+            MyHelpClass.GetChildComponent<Image>(go, "ItemIcon").sprite = CommonUtiles.GetSprite(itemDefine.Icon);
+            MyHelpClass.GetChildComponent<Text>(go, "ItemCount").text = nAuctionInfo.NItemInfo.Count.ToString();
 
-            MyHelpClass.GetChildCamponent<Text>(go, "ItemNameText").text = itemDefine.Name;
-            MyHelpClass.GetChildCamponent<Text>(go, "JingJieText").text = itemDefine.LevelName;
+            MyHelpClass.GetChildComponent<Text>(go, "ItemNameText").text = itemDefine.Name;
+            MyHelpClass.GetChildComponent<Text>(go, "JingJieText").text = itemDefine.LevelName;
 
             EventTriggerListener.Get(MyHelpClass.GetChildGameObject(go, "ItemBg")).onPress = (GameObject obj) => Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(new Model.Item(nAuctionInfo.NItemInfo));
             EventTriggerListener.Get(MyHelpClass.GetChildGameObject(go, "ItemBg")).onRelease = (GameObject obj) => Singleton<UIManager>.Instance.Close<UIItemInfo>();
@@ -250,11 +250,11 @@ namespace HotFix_Project.UI
             // Remaining hours rounded half away from zero, e.g. 2.5 h shows "3小时"; after expiry
             // the value goes negative.
             double time = (nAuctionInfo.ExpireDatetime.Value - DateTime.Now).TotalHours;
-            MyHelpClass.GetChildCamponent<Text>(go, "TimeText").text = Math.Round(time, MidpointRounding.AwayFromZero).ToString() + "小时";
-            MyHelpClass.GetChildCamponent<Text>(go, "MoneyNumberText").text = nAuctionInfo.SumPrice.ToString();
-            MyHelpClass.GetChildCamponent<Image>(go, "MoneyItemIcon").sprite = CommonUtiles.GetSprite(moneyItemDefine.Icon);
+            MyHelpClass.GetChildComponent<Text>(go, "TimeText").text = Math.Round(time, MidpointRounding.AwayFromZero).ToString() + "小时";
+            MyHelpClass.GetChildComponent<Text>(go, "MoneyNumberText").text = nAuctionInfo.SumPrice.ToString();
+            MyHelpClass.GetChildComponent<Image>(go, "MoneyItemIcon").sprite = CommonUtiles.GetSprite(moneyItemDefine.Icon);
             quality = CommonUtiles.GetItemQualityName(moneyItemDefine.Quality);
-            MyHelpClass.GetChildCamponent<Image>(go, "MoneyItemBg").sprite = CommonUtiles.GetSprite("背包_" + quality);
+            MyHelpClass.GetChildComponent<Image>(go, "MoneyItemBg").sprite = CommonUtiles.GetSprite("背包_" + quality);
 
             EventTriggerListener.Get(MyHelpClass.GetChildGameObject(go, "MoneyItemBg")).onPress = (GameObject obj) => Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(new Model.Item("", moneyItemDefine.ID, 1, null));
             EventTriggerListener.Get(MyHelpClass.GetChildGameObject(go, "MoneyItemBg")).onRelease = (GameObject obj) => Singleton<UIManager>.Instance.Close<UIItemInfo>();
@@ -275,8 +275,8 @@ namespace HotFix_Project.UI
             if (item.NItemMetadata != null) quality = CommonUtiles.GetItemQualityName(item.NItemMetadata.ItemQuality);
             else quality = CommonUtiles.GetItemQualityName(item.ItemDefine.Quality);
             go.GetComponent<Image>().sprite = CommonUtiles.GetSprite("背包_" + quality);
-            MyHelpClass.GetChildCamponent<Image>(go, "ItemIcon").sprite = CommonUtiles.GetSprite(item.ItemDefine.Icon);
-            MyHelpClass.GetChildCamponent<Text>(go, "ItemCount").text = item.Count.ToString();
+            MyHelpClass.GetChildComponent<Image>(go, "ItemIcon").sprite = CommonUtiles.GetSprite(item.ItemDefine.Icon);
+            MyHelpClass.GetChildComponent<Text>(go, "ItemCount").text = item.Count.ToString();
             EventTriggerListener listener = EventTriggerListener.Get(go);
             listener.onPress = (GameObject obj) => Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(item);
             listener.onRelease = (GameObject obj) => Singleton<UIManager>.Instance.Close<UIItemInfo>();
@@ -299,13 +299,13 @@ namespace HotFix_Project.UI
             else
             {
                 SelectItem = item;
-                Image itemQualityBg = MyHelpClass.GetChildCamponent<Image>(SelectedItem, "ItemQualityBg");
+                Image itemQualityBg = MyHelpClass.GetChildComponent<Image>(SelectedItem, "ItemQualityBg");
                 string quality = "";
                 if (item.NItemMetadata != null) quality = CommonUtiles.GetItemQualityName(item.NItemMetadata.ItemQuality);
                 else quality = CommonUtiles.GetItemQualityName(item.ItemDefine.Quality);
                 itemQualityBg.sprite = CommonUtiles.GetSprite("背包_" + quality);
                 itemQualityBg.gameObject.SetActive(true);
-                MyHelpClass.GetChildCamponent<Image>(SelectedItem, "ItemIcon").sprite = CommonUtiles.GetSprite(item.ItemDefine.Icon);
+                MyHelpClass.GetChildComponent<Image>(SelectedItem, "ItemIcon").sprite = CommonUtiles.GetSprite(item.ItemDefine.Icon);
                 EventTriggerListener.Get(SelectedItem).onPress = (GameObject obj) => Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(item);
                 EventTriggerListener.Get(SelectedItem).onRelease = (GameObject obj) => Singleton<UIManager>.Instance.Close<UIItemInfo>();
                 ItemCountInputField.text = item.Count.ToString();
@@ -321,8 +321,8 @@ namespace HotFix_Project.UI
             // is null and the next line throws.
             ItemDefine itemDefine = Singleton<DataManager>.Instance.ItemDefines.Values.Where(e => e.SecondType == itemSecondType).FirstOrDefault();
             string quality = CommonUtiles.GetItemQualityName(itemDefine.Quality);
-            MyHelpClass.GetChildCamponent<Image>(SelectedMoneyItem, "ItemQualityBg").sprite = CommonUtiles.GetSprite("背包_" + quality);
-            MyHelpClass.GetChildCamponent<Image>(SelectedMoneyItem, "ItemIcon").sprite = CommonUtiles.GetSprite(itemDefine.Icon);
+            MyHelpClass.GetChildComponent<Image>(SelectedMoneyItem, "ItemQualityBg").sprite = CommonUtiles.GetSprite("背包_" + quality);
+            MyHelpClass.GetChildComponent<Image>(SelectedMoneyItem, "ItemIcon").sprite = CommonUtiles.GetSprite(itemDefine.Icon);
             EventTriggerListener.Get(SelectedMoneyItem).onPress = (GameObject obj) => Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(new Model.Item("", itemDefine.ID, 1, null));
             EventTriggerListener.Get(SelectedMoneyItem).onRelease = (GameObject obj) => Singleton<UIManager>.Instance.Close<UIItemInfo>();
         }

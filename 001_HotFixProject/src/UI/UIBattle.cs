@@ -41,25 +41,25 @@ namespace HotFix_Project.UI
             UIGameObject = uiGameObject;
             this.FinishMask = MyHelpClass.GetChildGameObject(UIGameObject, "FinishMask");
             EventTriggerListener.Get(FinishMask).onClick = (GameObject obj) => Close();
-            PlayerSpeedBarPrefab = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "PlayerSpeedBarPrefab").gameObject;
+            PlayerSpeedBarPrefab = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "PlayerSpeedBarPrefab").gameObject;
             PlayerSpeedBarPrefab.SetActive(false);
-            DamageTextPro = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "DamageTextPro").gameObject;
+            DamageTextPro = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "DamageTextPro").gameObject;
             DamageTextPro.SetActive(false);
-            SpeedScrollbarRoot = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "SpeedScrollbarRoot");
+            SpeedScrollbarRoot = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "SpeedScrollbarRoot");
             // Both position parents use the same ten child names. PlayerPos and EnemyPos therefore
             // each hold ten slots, and slot i lines up with entry i of the matching side's info
             // list.
             List<string> posstrs = new List<string>() { "Pos1", "Pos2", "Pos3", "Pos4", "Pos5", "Pos1-2", "Pos2-2", "Pos3-2", "Pos4-2", "Pos5-2" };
-            var temp = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "PlayerPosPanrent");
-            var temp1 = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "EnemyPosPanrent");
+            var temp = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "PlayerPosPanrent");
+            var temp1 = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "EnemyPosPanrent");
             foreach (var pos in posstrs)
             {
-                GameObject go = MyHelpClass.GetChildCamponent<Transform>(temp.gameObject, pos).gameObject;
+                GameObject go = MyHelpClass.GetChildComponent<Transform>(temp.gameObject, pos).gameObject;
                 BattlePlayer battlePlayers = new BattlePlayer();
                 battlePlayers.Init(go, this);
                 this.PlayerPos.Add(battlePlayers);
 
-                GameObject go1 = MyHelpClass.GetChildCamponent<Transform>(temp1.gameObject, pos).gameObject;
+                GameObject go1 = MyHelpClass.GetChildComponent<Transform>(temp1.gameObject, pos).gameObject;
                 BattlePlayer battlePlayers1 = new BattlePlayer();
                 battlePlayers1.Init(go1, this);
                 this.EnemyPos.Add(battlePlayers1);
@@ -74,7 +74,7 @@ namespace HotFix_Project.UI
             // four entries.
             for (int i = 1; i <= 4; i++)
             {
-                GameObject go1 = MyHelpClass.GetChildCamponent<Transform>(this.UIGameObject, string.Format("SkillButton{0}", i)).gameObject;
+                GameObject go1 = MyHelpClass.GetChildComponent<Transform>(this.UIGameObject, string.Format("SkillButton{0}", i)).gameObject;
                 BattlePlayerSkill battlePlayerSkill = new BattlePlayerSkill();
                 battlePlayerSkill.Init(go1, this);
                 this.PlayerSkills.Add(battlePlayerSkill);
@@ -83,9 +83,9 @@ namespace HotFix_Project.UI
             AltarCurrentWaveAwardPanel.Init(MyHelpClass.GetChildGameObject(UIGameObject, "AltarCurrentWaveAwardPanel"));
             AltarFinalAwardPanel = new AltarFinalAwardPanel();
             AltarFinalAwardPanel.Init(MyHelpClass.GetChildGameObject(UIGameObject, "AltarFinalAwardPanel"));
-            GuaJiButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "GuaJiButton");
+            GuaJiButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "GuaJiButton");
             GuaJiButton.onClick.AddListener(GuaJi);
-            SheYaoButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "SheYaoButton");
+            SheYaoButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "SheYaoButton");
             SheYaoButton.onClick.AddListener(() => { Singleton<BattleService>.Instance.SendAutoAttackMonsterRequest(false); SheYaoButton.gameObject.SetActive(false); });
             // Removing before adding keeps exactly one UpdateBattleInfo subscription on the shared
             // BattleManager, even if this runs again.
@@ -159,19 +159,19 @@ namespace HotFix_Project.UI
             SelectNextEnemyTarget();
             if (IsGuaJiIng)
             {
-                MyHelpClass.GetChildCamponent<Text>(GuaJiButton.gameObject, "GuaJiButtonText").text = "停止";
+                MyHelpClass.GetChildComponent<Text>(GuaJiButton.gameObject, "GuaJiButtonText").text = "停止";
             }
             else
             {
-                MyHelpClass.GetChildCamponent<Text>(GuaJiButton.gameObject, "GuaJiButtonText").text = "自动攻击";
+                MyHelpClass.GetChildComponent<Text>(GuaJiButton.gameObject, "GuaJiButtonText").text = "自动攻击";
                 // A skill chosen earlier is kept between battles. Only an empty choice falls back
                 // to the first filled button.
                 if (LastDischargeSkill == null)
                     LastDischargeSkill = this.PlayerSkills.Where(e => e.skill != null).FirstOrDefault();
                 if (LastDischargeSkill == null)
-                    MyHelpClass.GetChildCamponent<Text>(GuaJiButton.gameObject, "GuaJiInfoText").text = "自动使用 无技能";
+                    MyHelpClass.GetChildComponent<Text>(GuaJiButton.gameObject, "GuaJiInfoText").text = "自动使用 无技能";
                 else
-                    MyHelpClass.GetChildCamponent<Text>(GuaJiButton.gameObject, "GuaJiInfoText").text = "自动使用 " + LastDischargeSkill.skill.SkillDefine.Name;
+                    MyHelpClass.GetChildComponent<Text>(GuaJiButton.gameObject, "GuaJiInfoText").text = "自动使用 " + LastDischargeSkill.skill.SkillDefine.Name;
             }
         }
 
@@ -472,13 +472,13 @@ namespace HotFix_Project.UI
             IsGuaJiIng = !IsGuaJiIng;
             if (IsGuaJiIng)
             {
-                MyHelpClass.GetChildCamponent<Text>(GuaJiButton.gameObject, "GuaJiButtonText").text = "停止";
+                MyHelpClass.GetChildComponent<Text>(GuaJiButton.gameObject, "GuaJiButtonText").text = "停止";
                 if (LastDischargeSkill == null)
                 {
                     LastDischargeSkill = this.PlayerSkills.Where(e => e.skill != null).FirstOrDefault();
                 }
                 if (LastDischargeSkill == null)
-                    MyHelpClass.GetChildCamponent<Text>(GuaJiButton.gameObject, "GuaJiInfoText").text = "自动使用 无技能";
+                    MyHelpClass.GetChildComponent<Text>(GuaJiButton.gameObject, "GuaJiInfoText").text = "自动使用 无技能";
                 else
                 {
                     var bp = GetCurrentCharacterBattlePlayer();
@@ -498,7 +498,7 @@ namespace HotFix_Project.UI
             }
             else
             {
-                MyHelpClass.GetChildCamponent<Text>(GuaJiButton.gameObject, "GuaJiButtonText").text = "自动攻击";
+                MyHelpClass.GetChildComponent<Text>(GuaJiButton.gameObject, "GuaJiButtonText").text = "自动攻击";
             }
         }
         /// <summary>
@@ -508,7 +508,7 @@ namespace HotFix_Project.UI
         internal void SetLastDischargeSkill(BattlePlayerSkill battlePlayerSkill)
         {
             this.LastDischargeSkill = battlePlayerSkill;
-            MyHelpClass.GetChildCamponent<Text>(GuaJiButton.gameObject, "GuaJiInfoText").text = "自动使用 " + LastDischargeSkill.skill.SkillDefine.Name;
+            MyHelpClass.GetChildComponent<Text>(GuaJiButton.gameObject, "GuaJiInfoText").text = "自动使用 " + LastDischargeSkill.skill.SkillDefine.Name;
         }
         /// <summary>
         /// 伤害数字

@@ -40,9 +40,9 @@ namespace HotFix_Project.UI
             MyHelpClass.GetChildGameObject(UIGameObject, "Mask").AddComponent<EventTriggerListener>().onClick = (obj)=>Close();
 
 
-            ZhangJieGroup = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "ZhangJieGroup");
-            MapGroup = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "MapGroup");
-            ButtonGroup = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "ButtonGroup");
+            ZhangJieGroup = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "ZhangJieGroup");
+            MapGroup = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "MapGroup");
+            ButtonGroup = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "ButtonGroup");
 
             ZhangJieGroupButtonPrefab = MyHelpClass.GetChildGameObject(UIGameObject, "ZhangJieGroupButtonPrefab");
             MapGroupButtonPrefab = MyHelpClass.GetChildGameObject(UIGameObject, "MapGroupButtonPrefab");
@@ -73,7 +73,7 @@ namespace HotFix_Project.UI
             {
                 GameObject go = GameObject.Instantiate(ZhangJieGroupButtonPrefab, ZhangJieGroup,false);
                 go.GetComponent<Button>().onClick.AddListener(() => OnZhangJieClick(define));
-                MyHelpClass.GetChildCamponent<Text>(go, "Text").text = define.Name;//子物体改名
+                MyHelpClass.GetChildComponent<Text>(go, "Text").text = define.Name;//子物体改名
                 go.SetActive(true);
                 ZhangJieButtons.Add(go);
             }
@@ -104,7 +104,7 @@ namespace HotFix_Project.UI
                 GameObject go = GameObject.Instantiate(MapGroupButtonPrefab, MapGroup, false);
                 go.GetComponent<Button>().onClick.AddListener(() => OnMapClick(mapId,blockId));
                 //这样获取更加灵活
-                MyHelpClass.GetChildCamponent<Text>(go, "Text").text = DataManager.Instance.MapDefine[mapId].Name;
+                MyHelpClass.GetChildComponent<Text>(go, "Text").text = DataManager.Instance.MapDefine[mapId].Name;
                 go.SetActive(true);
                 MapButtons.Add(go);
                

@@ -33,10 +33,10 @@ namespace HotFix_Project.UI
             // added twice.
             if (UIGameObject != null) return;
             UIGameObject = uiObj;
-            CharacterBigBg = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "CharacterBigBg");
-            ClassName = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "ClassName");
-            ClassDescription = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "ClassDescription");
-            LeftBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "LeftBtn");
+            CharacterBigBg = MyHelpClass.GetChildComponent<Image>(UIGameObject, "CharacterBigBg");
+            ClassName = MyHelpClass.GetChildComponent<Image>(UIGameObject, "ClassName");
+            ClassDescription = MyHelpClass.GetChildComponent<Image>(UIGameObject, "ClassDescription");
+            LeftBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "LeftBtn");
             LeftBtn.onClick.AddListener(() =>
             {
                 // Left steps backwards through the ring God, Saiman, Gargon, Peri, Engineering and
@@ -61,7 +61,7 @@ namespace HotFix_Project.UI
                 }
                 RefreshUI();
             });
-            RightBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "RightBtn");
+            RightBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "RightBtn");
             RightBtn.onClick.AddListener(() =>
             {
                 // Right walks the same ring forwards, so one Left after one Right returns to the
@@ -86,20 +86,20 @@ namespace HotFix_Project.UI
                 }
                 RefreshUI();
             });
-            ManToggle = MyHelpClass.GetChildCamponent<Toggle>(UIGameObject, "ManToggle");
+            ManToggle = MyHelpClass.GetChildComponent<Toggle>(UIGameObject, "ManToggle");
             // Both toggles refresh the picture; only GirlToggle is read for the portrait, and only
             // ManToggle for the gender sent.
             ManToggle.onValueChanged.AddListener((bool isOn) =>
             {
                 RefreshUI();
             });
-            GirlToggle = MyHelpClass.GetChildCamponent<Toggle>(UIGameObject, "GirlToggle");
+            GirlToggle = MyHelpClass.GetChildComponent<Toggle>(UIGameObject, "GirlToggle");
             GirlToggle.onValueChanged.AddListener((bool isOn) =>
             {
                 RefreshUI();
             });
-            NameInputField = MyHelpClass.GetChildCamponent<InputField>(UIGameObject, "NameInputField");
-            CreateCharacterButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "CreateCharacterButton");
+            NameInputField = MyHelpClass.GetChildComponent<InputField>(UIGameObject, "NameInputField");
+            CreateCharacterButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "CreateCharacterButton");
             CreateCharacterButton.onClick.AddListener(OnCreateButtonClick);
             //创建角色时获取的默认角色为天才少年
             characterClass = CharacterClass.God;

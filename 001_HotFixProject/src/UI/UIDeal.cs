@@ -53,27 +53,27 @@ namespace HotFix_Project.UI
             if (UIGameObject != null) return;
             UIGameObject = uiObj;
 
-            ExitBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "ExitBtn");
+            ExitBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "ExitBtn");
             ExitBtn.onClick.AddListener(()=> { Close(); });
-            MyIcon = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "MyIcon");
-            MyNameText=MyHelpClass.GetChildCamponent<Text>(UIGameObject, "MyNameText");
-            OthersIcon = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "OthersIcon");
-            OthersNameText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "OthersNameText");
-            MyDealContent = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "MyDealContent");
-            MyDealItemPrefab = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "MyDealItemPrefab").gameObject;
+            MyIcon = MyHelpClass.GetChildComponent<Image>(UIGameObject, "MyIcon");
+            MyNameText=MyHelpClass.GetChildComponent<Text>(UIGameObject, "MyNameText");
+            OthersIcon = MyHelpClass.GetChildComponent<Image>(UIGameObject, "OthersIcon");
+            OthersNameText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "OthersNameText");
+            MyDealContent = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "MyDealContent");
+            MyDealItemPrefab = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "MyDealItemPrefab").gameObject;
             MyDealItemPrefab.SetActive(false);
-            OthersDealContent = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "OthersDealContent");
-            OthersDealItemPrefab = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "OthersDealItemPrefab").gameObject;
+            OthersDealContent = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "OthersDealContent");
+            OthersDealItemPrefab = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "OthersDealItemPrefab").gameObject;
             OthersDealItemPrefab.SetActive(false);
-            BagItemContent = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "BagItemContent");
-            BagItemPrefab = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "BagItemPrefab").gameObject;
+            BagItemContent = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "BagItemContent");
+            BagItemPrefab = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "BagItemPrefab").gameObject;
             BagItemPrefab.SetActive(false);
-            MyDealBg = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "MyDealBg");
-            OthersDealBg = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "OthersDealBg");
-            BagItemBg = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "BagItemBg");
-            SuodingBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "SuodingBtn");
+            MyDealBg = MyHelpClass.GetChildComponent<Image>(UIGameObject, "MyDealBg");
+            OthersDealBg = MyHelpClass.GetChildComponent<Image>(UIGameObject, "OthersDealBg");
+            BagItemBg = MyHelpClass.GetChildComponent<Image>(UIGameObject, "BagItemBg");
+            SuodingBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "SuodingBtn");
             SuodingBtn.onClick.AddListener(Suoding);
-            QuedingBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "QuedingBtn");
+            QuedingBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "QuedingBtn");
             QuedingBtn.onClick.AddListener(Queding);
         }
 
@@ -181,7 +181,7 @@ namespace HotFix_Project.UI
                 EventTriggerListener.Get(go).onPress = (GameObject obj) => Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(item);
                 EventTriggerListener.Get(go).onRelease = (GameObject obj) => Singleton<UIManager>.Instance.Close<UIItemInfo>();
 
-                MyHelpClass.GetChildCamponent<Image>(go, "ItemIcon").sprite = CommonUtiles.GetSprite(itemDefine.Icon);
+                MyHelpClass.GetChildComponent<Image>(go, "ItemIcon").sprite = CommonUtiles.GetSprite(itemDefine.Icon);
                 BagItemObjs.Add(go);
                 go.SetActive(true);
             }
@@ -211,7 +211,7 @@ namespace HotFix_Project.UI
             EventTriggerListener.Get(go).onPress = (GameObject obj) => Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(item);
             EventTriggerListener.Get(go).onRelease = (GameObject obj) => Singleton<UIManager>.Instance.Close<UIItemInfo>();
 
-            MyHelpClass.GetChildCamponent<Image>(go, "ItemIcon").sprite = CommonUtiles.GetSprite(item.ItemDefine.Icon);
+            MyHelpClass.GetChildComponent<Image>(go, "ItemIcon").sprite = CommonUtiles.GetSprite(item.ItemDefine.Icon);
             // The offer clone is the key, so the same bag item can be offered only once while its
             // bag entry stays hidden.
             MyDealItemObjs[go] = item;

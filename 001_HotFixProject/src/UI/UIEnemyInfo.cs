@@ -32,20 +32,20 @@ namespace HotFix_Project.UI
             // Clicking the dark mask or the exit button closes the popup; it starts hidden until
             // SetEnemyData fills it.
             EventTriggerListener.Get(MyHelpClass.GetChildGameObject(uiObj, "Mask")).onClick = delegate (GameObject obj) { Close(); };
-            MyHelpClass.GetChildCamponent<Button>(uiObj, "ExitBtn").onClick.AddListener(() => { Close(); });
+            MyHelpClass.GetChildComponent<Button>(uiObj, "ExitBtn").onClick.AddListener(() => { Close(); });
 
-            NpcIcon = MyHelpClass.GetChildCamponent<Image>(uiObj,"NpcIcon");
-            NpcName=MyHelpClass.GetChildCamponent<Text>(uiObj,"NpcName");
-            Level = MyHelpClass.GetChildCamponent<Text>(uiObj,"Level");
-            SM = MyHelpClass.GetChildCamponent<Text>(uiObj,"SM");
-            ZQ= MyHelpClass.GetChildCamponent<Text>(uiObj,"ZQ");
-            GJ = MyHelpClass.GetChildCamponent<Text>(uiObj, "GJ");
-            BJL= MyHelpClass.GetChildCamponent<Text>(uiObj,"BJL");
-            DBL=MyHelpClass.GetChildCamponent<Text>(uiObj,"DBL");
-            MZL=MyHelpClass.GetChildCamponent<Text>(uiObj,"MZL");
-            Speed=MyHelpClass.GetChildCamponent<Text>(uiObj,"Speed");
-            WXKX=MyHelpClass.GetChildCamponent<Text>(uiObj,"WXKX");
-            ZZSSJM=MyHelpClass.GetChildCamponent<Text>(uiObj,"ZZSSJM");
+            NpcIcon = MyHelpClass.GetChildComponent<Image>(uiObj,"NpcIcon");
+            NpcName=MyHelpClass.GetChildComponent<Text>(uiObj,"NpcName");
+            Level = MyHelpClass.GetChildComponent<Text>(uiObj,"Level");
+            SM = MyHelpClass.GetChildComponent<Text>(uiObj,"SM");
+            ZQ= MyHelpClass.GetChildComponent<Text>(uiObj,"ZQ");
+            GJ = MyHelpClass.GetChildComponent<Text>(uiObj, "GJ");
+            BJL= MyHelpClass.GetChildComponent<Text>(uiObj,"BJL");
+            DBL=MyHelpClass.GetChildComponent<Text>(uiObj,"DBL");
+            MZL=MyHelpClass.GetChildComponent<Text>(uiObj,"MZL");
+            Speed=MyHelpClass.GetChildComponent<Text>(uiObj,"Speed");
+            WXKX=MyHelpClass.GetChildComponent<Text>(uiObj,"WXKX");
+            ZZSSJM=MyHelpClass.GetChildComponent<Text>(uiObj,"ZZSSJM");
             UIGameObject.SetActive(false);
         }
 

@@ -23,14 +23,14 @@ namespace HotFix_Project.UI
             EventTriggerListener.Get(MyHelpClass.GetChildGameObject(uiObj, "ExitBtn")).onClick = delegate (GameObject obj) { Close(); };
             // Order matters: the toggle at index n covers quality n+1, so the first toggle covers
             // quality 1.
-            Toggles.Add(MyHelpClass.GetChildCamponent<Toggle>(uiObj, "Bai"));
-            Toggles.Add(MyHelpClass.GetChildCamponent<Toggle>(uiObj, "Lan"));
-            Toggles.Add(MyHelpClass.GetChildCamponent<Toggle>(uiObj, "Zi"));
-            Toggles.Add(MyHelpClass.GetChildCamponent<Toggle>(uiObj, "Fen"));
-            Toggles.Add(MyHelpClass.GetChildCamponent<Toggle>(uiObj, "Cheng"));
-            Toggles.Add(MyHelpClass.GetChildCamponent<Toggle>(uiObj, "Hong"));
+            Toggles.Add(MyHelpClass.GetChildComponent<Toggle>(uiObj, "Bai"));
+            Toggles.Add(MyHelpClass.GetChildComponent<Toggle>(uiObj, "Lan"));
+            Toggles.Add(MyHelpClass.GetChildComponent<Toggle>(uiObj, "Zi"));
+            Toggles.Add(MyHelpClass.GetChildComponent<Toggle>(uiObj, "Fen"));
+            Toggles.Add(MyHelpClass.GetChildComponent<Toggle>(uiObj, "Cheng"));
+            Toggles.Add(MyHelpClass.GetChildComponent<Toggle>(uiObj, "Hong"));
 
-            MyHelpClass.GetChildCamponent<Button>(uiObj, "FenJieBtn").onClick.AddListener(OnFenJieClick);
+            MyHelpClass.GetChildComponent<Button>(uiObj, "FenJieBtn").onClick.AddListener(OnFenJieClick);
         }
 
         public override void OnDestroy()

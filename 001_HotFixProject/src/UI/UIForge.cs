@@ -41,10 +41,10 @@ namespace HotFix_Project.UI
             ShiTouItemPrefab.SetActive(false);
             SelectEquipItem = MyHelpClass.GetChildGameObject(UIGameObject, "SelectEquipItem");
             // The selection slots show no icon until something is selected.
-            MyHelpClass.GetChildCamponent<Image>(SelectEquipItem, "ItemIcon").gameObject.SetActive(false);
+            MyHelpClass.GetChildComponent<Image>(SelectEquipItem, "ItemIcon").gameObject.SetActive(false);
             SelectShiTouItem = MyHelpClass.GetChildGameObject(UIGameObject, "SelectShiTouItem");
-            MyHelpClass.GetChildCamponent<Image>(SelectShiTouItem, "ItemIcon").gameObject.SetActive(false);
-            XiLianButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "XiLianButton");
+            MyHelpClass.GetChildComponent<Image>(SelectShiTouItem, "ItemIcon").gameObject.SetActive(false);
+            XiLianButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "XiLianButton");
             XiLianButton.onClick.AddListener(OnXiLianClick);
             EquipInfoPanel = MyHelpClass.GetChildGameObject(UIGameObject, "EquipInfoPanel");
             EquipInfoPanel.SetActive(false);
@@ -87,7 +87,7 @@ namespace HotFix_Project.UI
             {
                 Item item = Singleton<ItemManager>.Instance.Items[bagItem.ItemDfid];
                 GameObject itemEquipObj = GameObject.Instantiate(EquipItemPrefab, LeftEquipContent.transform);
-                MyHelpClass.GetChildCamponent<Image>(itemEquipObj, "ItemIcon").sprite = CommonUtiles.GetSprite(item.ItemDefine.Icon);
+                MyHelpClass.GetChildComponent<Image>(itemEquipObj, "ItemIcon").sprite = CommonUtiles.GetSprite(item.ItemDefine.Icon);
                 // 事件
                 EventTriggerListener itemEquipObjEventTriggerListener = EventTriggerListener.Get(itemEquipObj);
                 // Each loop iteration has its own item variable, so every entry's handlers refer
@@ -123,9 +123,9 @@ namespace HotFix_Project.UI
             {
                 Item item = Singleton<ItemManager>.Instance.Items[bagItem.ItemDfid];
                 GameObject itemObj = GameObject.Instantiate(ShiTouItemPrefab, RightShiTouContent.transform);
-                MyHelpClass.GetChildCamponent<Image>(itemObj, "ItemIcon").sprite=CommonUtiles.GetSprite(item.ItemDefine.Icon);
+                MyHelpClass.GetChildComponent<Image>(itemObj, "ItemIcon").sprite=CommonUtiles.GetSprite(item.ItemDefine.Icon);
                 // The count label shows the bag stack size for this entry.
-                MyHelpClass.GetChildCamponent<Text>(itemObj, "CountText").text = bagItem.Count.ToString();
+                MyHelpClass.GetChildComponent<Text>(itemObj, "CountText").text = bagItem.Count.ToString();
                 // 事件
                 EventTriggerListener itemObjEventTriggerListener = EventTriggerListener.Get(itemObj);
                 itemObjEventTriggerListener.onClick = (obj) => OnShiTouItemSelect(item);
@@ -170,7 +170,7 @@ namespace HotFix_Project.UI
             EventTriggerListener.Get(SelectEquipItem).onPress = (obj) => Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(item);
             EventTriggerListener.Get(SelectEquipItem).onRelease = (obj) => Singleton<UIManager>.Instance.Close<UIItemInfo>();
             EventTriggerListener.Get(SelectEquipItem).onClick = (obj) => OnUnEquipItemSelect();
-            Image selectEquipImage = MyHelpClass.GetChildCamponent<Image>(SelectEquipItem, "ItemIcon");
+            Image selectEquipImage = MyHelpClass.GetChildComponent<Image>(SelectEquipItem, "ItemIcon");
             selectEquipImage.sprite = CommonUtiles.GetSprite(item.ItemDefine.Icon);
             selectEquipImage.gameObject.SetActive(true);
             SetSelectEquipUIItemInfoData(item);
@@ -185,7 +185,7 @@ namespace HotFix_Project.UI
             EquipInfoPanel.SetActive(false);
             EventTriggerListener.Get(SelectEquipItem).onPress = null;
             EventTriggerListener.Get(SelectEquipItem).onRelease = null;
-            MyHelpClass.GetChildCamponent<Image>(SelectEquipItem, "ItemIcon").gameObject.SetActive(false);
+            MyHelpClass.GetChildComponent<Image>(SelectEquipItem, "ItemIcon").gameObject.SetActive(false);
             XiLianButton.interactable = (SelectedEquipItem != null && SelectedShiTouItem != null);
 
             RefreshAvailableItem();
@@ -200,7 +200,7 @@ namespace HotFix_Project.UI
             EventTriggerListener.Get(SelectShiTouItem).onPress = (obj) => Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(item);
             EventTriggerListener.Get(SelectShiTouItem).onRelease = (obj) => Singleton<UIManager>.Instance.Close<UIItemInfo>();
             EventTriggerListener.Get(SelectShiTouItem).onClick = (obj) => OnUnShiTouItemSelect();
-            Image selectedShiTouImage = MyHelpClass.GetChildCamponent<Image>(SelectShiTouItem, "ItemIcon");
+            Image selectedShiTouImage = MyHelpClass.GetChildComponent<Image>(SelectShiTouItem, "ItemIcon");
             selectedShiTouImage.sprite = CommonUtiles.GetSprite(item.ItemDefine.Icon); 
             selectedShiTouImage.gameObject.SetActive(true);
             XiLianButton.interactable = (SelectedEquipItem != null && SelectedShiTouItem != null);
@@ -213,7 +213,7 @@ namespace HotFix_Project.UI
             SelectedShiTouItem = null;
             EventTriggerListener.Get(SelectShiTouItem).onPress = null;
             EventTriggerListener.Get(SelectShiTouItem).onRelease = null;
-            MyHelpClass.GetChildCamponent<Image>(SelectShiTouItem, "ItemIcon").gameObject.SetActive(false);
+            MyHelpClass.GetChildComponent<Image>(SelectShiTouItem, "ItemIcon").gameObject.SetActive(false);
             XiLianButton.interactable = (SelectedEquipItem != null && SelectedShiTouItem != null);
 
             RefreshAvailableEquip();
@@ -227,7 +227,7 @@ namespace HotFix_Project.UI
                 // this, gear greyed by an earlier material would stay unclickable.
                 EventTriggerListener.Get(item.Key).onClick = (obj) => OnEquipSelect(item.Value);
                 item.Key.GetComponent<Image>().color = new Color(1, 1, 1);
-                MyHelpClass.GetChildCamponent<Image>(item.Key, "ItemIcon").color = new Color(1, 1, 1);
+                MyHelpClass.GetChildComponent<Image>(item.Key, "ItemIcon").color = new Color(1, 1, 1);
             }
 
             // 没有选中
@@ -282,7 +282,7 @@ namespace HotFix_Project.UI
                 // Greyed entries are tinted to 0.4 of full brightness on both the frame and the
                 // icon; restoring sets them back to white (1, 1, 1).
                 item.GetComponent<Image>().color = new Color(0.4f, 0.4f, 0.4f);
-                MyHelpClass.GetChildCamponent<Image>(item, "ItemIcon").color = new Color(0.4f, 0.4f, 0.4f);
+                MyHelpClass.GetChildComponent<Image>(item, "ItemIcon").color = new Color(0.4f, 0.4f, 0.4f);
 
             }
         }
@@ -294,7 +294,7 @@ namespace HotFix_Project.UI
                 // The click handler is restored because an earlier greying pass set it to null.
                 EventTriggerListener.Get(item.Key).onClick = (obj) => OnShiTouItemSelect(item.Value);
                 item.Key.GetComponent<Image>().color = new Color(1, 1, 1);
-                MyHelpClass.GetChildCamponent<Image>(item.Key, "ItemIcon").color = new Color(1, 1, 1);
+                MyHelpClass.GetChildComponent<Image>(item.Key, "ItemIcon").color = new Color(1, 1, 1);
             }
 
             // 没有选中
@@ -344,7 +344,7 @@ namespace HotFix_Project.UI
             {
                 EventTriggerListener.Get(item).onClick = null;
                 item.GetComponent<Image>().color = new Color(0.4f, 0.4f, 0.4f);
-                MyHelpClass.GetChildCamponent<Image>(item, "ItemIcon").color = new Color(0.4f, 0.4f, 0.4f);
+                MyHelpClass.GetChildComponent<Image>(item, "ItemIcon").color = new Color(0.4f, 0.4f, 0.4f);
 
                 //判断当前被选中的物品是否已经无法作用于当前装备
                 if (SelectedShiTouItem == ShiTouItemList[item]) OnUnShiTouItemSelect();
@@ -353,15 +353,15 @@ namespace HotFix_Project.UI
 
         public void SetSelectEquipUIItemInfoData(Item item)
         {
-            Image EquipIcon = MyHelpClass.GetChildCamponent<Image>(EquipInfoPanel, "EquipIcon");
-            Text EquipName = MyHelpClass.GetChildCamponent<Text>(EquipInfoPanel, "EquipName");
-            Text EquipLevelName = MyHelpClass.GetChildCamponent<Text>(EquipInfoPanel, "EquipLevelName");
-            Text EquipQualityName = MyHelpClass.GetChildCamponent<Text>(EquipInfoPanel, "EquipQualityName");
+            Image EquipIcon = MyHelpClass.GetChildComponent<Image>(EquipInfoPanel, "EquipIcon");
+            Text EquipName = MyHelpClass.GetChildComponent<Text>(EquipInfoPanel, "EquipName");
+            Text EquipLevelName = MyHelpClass.GetChildComponent<Text>(EquipInfoPanel, "EquipLevelName");
+            Text EquipQualityName = MyHelpClass.GetChildComponent<Text>(EquipInfoPanel, "EquipQualityName");
             List<Text> EquipAffixNames = new List<Text>();
             // The panel has six fixed affix labels, named EquipAffix0 to EquipAffix5.
             for (int i = 0; i < 6; i++)
             {
-                EquipAffixNames.Add(MyHelpClass.GetChildCamponent<Text>(EquipInfoPanel, $"EquipAffix{i}"));
+                EquipAffixNames.Add(MyHelpClass.GetChildComponent<Text>(EquipInfoPanel, $"EquipAffix{i}"));
             }
 
             EquipIcon.sprite = CommonUtiles.GetSprite(item.ItemDefine.Icon);

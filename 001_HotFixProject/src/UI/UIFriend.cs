@@ -39,13 +39,13 @@ namespace HotFix_Project.UI
         public override void Init(GameObject uiObj)
         {
             UIGameObject = uiObj;
-            UIGameObject.GetChildCamponent<Button>("ExitBtn").onClick.AddListener(() => { Close(); });
+            UIGameObject.GetChildComponent<Button>("ExitBtn").onClick.AddListener(() => { Close(); });
 
-            FindFriendNameInputField=UIGameObject.GetChildCamponent<InputField>("FindFriendNameInputField");
-            FriendNumberText=UIGameObject.GetChildCamponent<Text>("FriendNumberText");
-            FindBtn=UIGameObject.GetChildCamponent<Button>("FindBtn");
+            FindFriendNameInputField=UIGameObject.GetChildComponent<InputField>("FindFriendNameInputField");
+            FriendNumberText=UIGameObject.GetChildComponent<Text>("FriendNumberText");
+            FindBtn=UIGameObject.GetChildComponent<Button>("FindBtn");
             FindBtn.onClick.AddListener(RefreshUI);
-            FriendListContent=UIGameObject.GetChildCamponent<Transform>("FriendListContent");
+            FriendListContent=UIGameObject.GetChildComponent<Transform>("FriendListContent");
 
             FriendItemTogPrefab= UIGameObject.GetChildGameObject("FriendItemTogPrefab");
             FriendItemTogPrefab.SetActive(false);
@@ -53,15 +53,15 @@ namespace HotFix_Project.UI
             PrivateChatBg=UIGameObject.GetChildGameObject("PrivateChatBg");
             PrivateChatBg.SetActive(false);
 
-            PrivateTargetPlayerNameText=UIGameObject.GetChildCamponent<Text>("PrivateTargetPlayerNameText");
-            ChatMessageScrollView=UIGameObject.GetChildCamponent<ScrollRect>("ChatMessageScrollView");
-            ChatMessageContent=UIGameObject.GetChildCamponent<Transform>("ChatMessageContent");
+            PrivateTargetPlayerNameText=UIGameObject.GetChildComponent<Text>("PrivateTargetPlayerNameText");
+            ChatMessageScrollView=UIGameObject.GetChildComponent<ScrollRect>("ChatMessageScrollView");
+            ChatMessageContent=UIGameObject.GetChildComponent<Transform>("ChatMessageContent");
             ChatItemLeft=UIGameObject.GetChildGameObject("ChatItemLeft");
             ChatItemLeft.SetActive(false);
             ChatItemRight = UIGameObject.GetChildGameObject("ChatItemRight");
             ChatItemRight.SetActive(false);
-            MessageInputField=UIGameObject.GetChildCamponent<InputField>("MessageInputField");
-            SendMessageButton=UIGameObject.GetChildCamponent<Button>("SendMessageButton");
+            MessageInputField=UIGameObject.GetChildComponent<InputField>("MessageInputField");
+            SendMessageButton=UIGameObject.GetChildComponent<Button>("SendMessageButton");
 
             SendMessageButton.onClick.AddListener(OnSendMessageButtonClick);
 
@@ -129,11 +129,11 @@ namespace HotFix_Project.UI
                 //头像
                 string tempStr = CommonUtiles.GetClassStr(nFriendInfo.NCharacterInfo.Class);
                 tempStr += nFriendInfo.NCharacterInfo.Gender == Gender.Man ? "男头像Icon" : "女头像Icon";
-                Image playerIcon = friendItemGo.GetChildCamponent<Image>("PlayerIcon");
+                Image playerIcon = friendItemGo.GetChildComponent<Image>("PlayerIcon");
                 playerIcon.sprite = CommonUtiles.GetSprite(tempStr);
 
                 //名字
-                Text nameText = friendItemGo.GetChildCamponent<Text>("NameText");
+                Text nameText = friendItemGo.GetChildComponent<Text>("NameText");
                 nameText.text = nFriendInfo.NCharacterInfo.Name;
 
                 //境界
@@ -141,14 +141,14 @@ namespace HotFix_Project.UI
                     .Where(e => e.Level == nFriendInfo.NCharacterInfo.Level)
                     .FirstOrDefault()
                     .LevelName;
-                Text levelText = friendItemGo.GetChildCamponent<Text>("LevelText");
+                Text levelText = friendItemGo.GetChildComponent<Text>("LevelText");
                 levelText.text = "境界：" + wuxingName ;
 
                 //在线
-                Image isOnLineIcon = friendItemGo.GetChildCamponent<Image>("IsOnLineIcon");
+                Image isOnLineIcon = friendItemGo.GetChildComponent<Image>("IsOnLineIcon");
                 isOnLineIcon.sprite = CommonUtiles.GetSprite(nFriendInfo.Status == 0? "离线Icon" : "在线Icon");
 
-                Text isOnLineText = friendItemGo.GetChildCamponent<Text>("IsOnLineText");
+                Text isOnLineText = friendItemGo.GetChildComponent<Text>("IsOnLineText");
                 isOnLineText.text = nFriendInfo.Status == 0 ? "离线" : "在线";
 
                 Toggle toggle=friendItemGo.GetComponent<Toggle>();
@@ -233,18 +233,18 @@ namespace HotFix_Project.UI
                 //头像
                 if(chatMessage.FromNCharacterInfo != null)
                 {
-                    Image playerIocn = chatItemGO.GetChildCamponent<Image>("PlayerIocn");
+                    Image playerIocn = chatItemGO.GetChildComponent<Image>("PlayerIocn");
                     string tempStr = CommonUtiles.GetClassStr(chatMessage.FromNCharacterInfo.Class);
                     tempStr += chatMessage.FromNCharacterInfo.Gender == Gender.Man ? "男头像Icon" : "女头像Icon";
                     playerIocn.sprite = CommonUtiles.GetSprite(tempStr);
                 }
 
                 //聊天消息
-                Text contentText= chatItemGO.GetChildCamponent<Text>("ContentText");
+                Text contentText= chatItemGO.GetChildComponent<Text>("ContentText");
                 contentText.text= chatMessage.Message;
 
                 //调整聊天气泡大小
-                RectTransform contentBg = chatItemGO.GetChildCamponent<RectTransform>("ContentBg");
+                RectTransform contentBg = chatItemGO.GetChildComponent<RectTransform>("ContentBg");
                 // The bubble grows with the text: when the text is 40 high, the background becomes
                 // 65 high and the row becomes 120, keeping a fixed 25 and 80 of padding.
                 contentBg.sizeDelta = new Vector2(contentBg.sizeDelta.x, 25 + contentText.preferredHeight);

@@ -37,21 +37,21 @@ namespace HotFix_Project.UI
                 Close();
             };
 
-            ContentGameObject = UIGameObject.GetChildCamponent<Image>("Content").gameObject;
-            ItemIconBg = UIGameObject.GetChildCamponent<Image>("ItemIconBg");
-            ItemIcon = UIGameObject.GetChildCamponent<Image>("ItemIcon");
-            ItemNameText = UIGameObject.GetChildCamponent<Text>("ItemNameText");
-            ItemLvText = UIGameObject.GetChildCamponent<Text>("ItemLvText");
-            ItemQualityText = UIGameObject.GetChildCamponent<Text>("ItemQualityText");
-            FuZhouItemWuXingText = UIGameObject.GetChildCamponent<Text>("FuZhouItemWuXingText");
-            FuZhouItemEXPText = UIGameObject.GetChildCamponent<Text>("FuZhouItemEXPText");
-            ItemDescriptionText = UIGameObject.GetChildCamponent<Text>("ItemDescriptionText");
+            ContentGameObject = UIGameObject.GetChildComponent<Image>("Content").gameObject;
+            ItemIconBg = UIGameObject.GetChildComponent<Image>("ItemIconBg");
+            ItemIcon = UIGameObject.GetChildComponent<Image>("ItemIcon");
+            ItemNameText = UIGameObject.GetChildComponent<Text>("ItemNameText");
+            ItemLvText = UIGameObject.GetChildComponent<Text>("ItemLvText");
+            ItemQualityText = UIGameObject.GetChildComponent<Text>("ItemQualityText");
+            FuZhouItemWuXingText = UIGameObject.GetChildComponent<Text>("FuZhouItemWuXingText");
+            FuZhouItemEXPText = UIGameObject.GetChildComponent<Text>("FuZhouItemEXPText");
+            ItemDescriptionText = UIGameObject.GetChildComponent<Text>("ItemDescriptionText");
 
             // Six affix lines, numbered 0 to 5, are looked up, so an item with more than six
             // affixes would index past the end of this list.
             for (int i = 0; i <= 5; i++)
             {
-                Text text= UIGameObject.GetChildCamponent<Text>(string.Format("AffixInfoItemText{0}",i));
+                Text text= UIGameObject.GetChildComponent<Text>(string.Format("AffixInfoItemText{0}",i));
                 AffixInfoItemTextPros.Add(text);
             }
 

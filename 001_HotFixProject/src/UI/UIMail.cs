@@ -36,26 +36,26 @@ namespace HotFix_Project.UI
             // calls return early so listeners are not added twice.
             if (UIGameObject != null) return;
             UIGameObject = uiObj;
-            ExitBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "ExitBtn");
+            ExitBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "ExitBtn");
             ExitBtn.onClick.AddListener(() => this.Close());
-            GetAwardAllBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "GetAwardAllBtn");
+            GetAwardAllBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "GetAwardAllBtn");
             GetAwardAllBtn.onClick.AddListener(GetAllEmailAward);
-            DeleteAllBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "DeleteAllBtn");
+            DeleteAllBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "DeleteAllBtn");
             DeleteAllBtn.onClick.AddListener(DeleteAllEmail);
             GameObject AllMailScrollView = MyHelpClass.GetChildGameObject(UIGameObject, "AllMailScrollView");
             AllMailScrollViewContent = MyHelpClass.GetChildGameObject(AllMailScrollView, "AllMailScrollViewContent");
             MailListItemPrefab = MyHelpClass.GetChildGameObject(AllMailScrollView, "MailListItemPrefab");
             MailListItemPrefab.SetActive(false);
             RightPanel = MyHelpClass.GetChildGameObject(UIGameObject, "RightPanel");
-            TitleText = MyHelpClass.GetChildCamponent<Text>(RightPanel, "TitleText");
-            ContentText = MyHelpClass.GetChildCamponent<Text>(RightPanel, "ContentText");
+            TitleText = MyHelpClass.GetChildComponent<Text>(RightPanel, "TitleText");
+            ContentText = MyHelpClass.GetChildComponent<Text>(RightPanel, "ContentText");
             GameObject AllAwardItem = MyHelpClass.GetChildGameObject(UIGameObject, "AllAwardItem");
             AwardItemContent = MyHelpClass.GetChildGameObject(AllAwardItem, "AwardItemContent");
             AwardItemPrefab = MyHelpClass.GetChildGameObject(RightPanel, "AwardItemPrefab");
             AwardItemPrefab.SetActive(false);
-            GetMailAwardBtn = MyHelpClass.GetChildCamponent<Button>(RightPanel, "GetMailAwardBtn");
+            GetMailAwardBtn = MyHelpClass.GetChildComponent<Button>(RightPanel, "GetMailAwardBtn");
             GetMailAwardBtn.onClick.AddListener(GetSelecteEMailAward);
-            DeleteMailBtn = MyHelpClass.GetChildCamponent<Button>(RightPanel, "DeleteMailBtn");
+            DeleteMailBtn = MyHelpClass.GetChildComponent<Button>(RightPanel, "DeleteMailBtn");
             DeleteMailBtn.onClick.AddListener(DeleteSelecteEMail);
             // Removing before adding keeps exactly one RefreshUI subscription even if this handler
             // was registered before.
@@ -219,8 +219,8 @@ namespace HotFix_Project.UI
             UIGameObject.AddComponent<EventTriggerListener>();
             EventTriggerListener.Get(UIGameObject).onPress = ((GameObject p) => onEnter());
             EventTriggerListener.Get(UIGameObject).onRelease = ((GameObject p) => OnExit());
-            ItemIcon = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "ItemIcon");
-            AwardCount= MyHelpClass.GetChildCamponent<Text>(UIGameObject, "AwardCount");
+            ItemIcon = MyHelpClass.GetChildComponent<Image>(UIGameObject, "ItemIcon");
+            AwardCount= MyHelpClass.GetChildComponent<Text>(UIGameObject, "AwardCount");
             UIGameObject.SetActive(true);
         }
 
@@ -268,8 +268,8 @@ namespace HotFix_Project.UI
             UIMail = uIMail;
             ItemButton = UIGameObject.GetComponent<Button>();
             ItemButton.onClick.AddListener(OnClick);
-            MailTitleText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "MailTitleText");
-            ReadedImage = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "ReadedImage");
+            MailTitleText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "MailTitleText");
+            ReadedImage = MyHelpClass.GetChildComponent<Image>(UIGameObject, "ReadedImage");
             UIGameObject.SetActive(true);
         }
 

@@ -34,13 +34,13 @@ namespace HotFix_Project.UI
             if (UIGameObject != null) return;
             UIGameObject = uiGameObject;
             UIGameObject.transform.position = new Vector2(0f, 0f);
-            Title = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "Title");
-            Content = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "Content");
-            YESButtonText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "YESButtonText");
-            NOButtonText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "NOButtonText");
-            YESButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "YESButton");
-            NOButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "NOButton");
-            AwardExpText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "AwardExpText");
+            Title = MyHelpClass.GetChildComponent<Text>(UIGameObject, "Title");
+            Content = MyHelpClass.GetChildComponent<Text>(UIGameObject, "Content");
+            YESButtonText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "YESButtonText");
+            NOButtonText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "NOButtonText");
+            YESButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "YESButton");
+            NOButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "NOButton");
+            AwardExpText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "AwardExpText");
             AwardItemContent = MyHelpClass.GetChildGameObject(UIGameObject, "AwardItemContent");
             AwardItemPrefab = MyHelpClass.GetChildGameObject(UIGameObject, "AwardItemPrefab");
 
@@ -79,8 +79,8 @@ namespace HotFix_Project.UI
                     // Indexing the defines throws if the server sends an item id that has no
                     // define.
                     string iconName = Singleton<DataManager>.Instance.ItemDefines[item.itemDefineId].Icon;
-                    MyHelpClass.GetChildCamponent<Image>(go, "Image").sprite = CommonUtiles.GetSprite(iconName);
-                    MyHelpClass.GetChildCamponent<Text>(go, "Count").text = item.Count.ToString();
+                    MyHelpClass.GetChildComponent<Image>(go, "Image").sprite = CommonUtiles.GetSprite(iconName);
+                    MyHelpClass.GetChildComponent<Text>(go, "Count").text = item.Count.ToString();
                     var triggerListener = go.AddComponent<EventTriggerListener>();
                     // Press and release show the item details only while the icon is held down.
                     triggerListener.interval = 0.1f;
@@ -149,8 +149,8 @@ namespace HotFix_Project.UI
             {
                 GameObject go = GameObject.Instantiate(AwardItemPrefab, AwardItemContent.transform, false);
                 string iconName = Singleton<DataManager>.Instance.ItemDefines[item.itemDefineId].Icon;
-                MyHelpClass.GetChildCamponent<Image>(go, "Image").sprite = CommonUtiles.GetSprite(iconName);
-                MyHelpClass.GetChildCamponent<Text>(go, "Count").text = item.Count.ToString();
+                MyHelpClass.GetChildComponent<Image>(go, "Image").sprite = CommonUtiles.GetSprite(iconName);
+                MyHelpClass.GetChildComponent<Text>(go, "Count").text = item.Count.ToString();
                 var triggerListener = go.AddComponent<EventTriggerListener>();
                 triggerListener.onPress = obj => { Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(new Model.Item(item)); };
                 triggerListener.onRelease = obj => { Singleton<UIManager>.Instance.Close<UIItemInfo>(); };

@@ -22,10 +22,10 @@ namespace HotFix_Project.UI
         {
             if (UIGameObject != null) return;
             UIGameObject = uiObj;
-            ShowContent = MyHelpClass.GetChildCamponent<Text>(uiObj, "ShowContent");
-            JumpBtn = MyHelpClass.GetChildCamponent<Button>(uiObj, "JumpBtn");
-            NextBtn = MyHelpClass.GetChildCamponent<Button>(uiObj, "NextBtn");
-            ChoiceBtn = MyHelpClass.GetChildCamponent<Button>(uiObj, "ChoiceBtn");
+            ShowContent = MyHelpClass.GetChildComponent<Text>(uiObj, "ShowContent");
+            JumpBtn = MyHelpClass.GetChildComponent<Button>(uiObj, "JumpBtn");
+            NextBtn = MyHelpClass.GetChildComponent<Button>(uiObj, "NextBtn");
+            ChoiceBtn = MyHelpClass.GetChildComponent<Button>(uiObj, "ChoiceBtn");
             // Starts hidden; ShowMovie makes it visible.
             UIGameObject.SetActive(false);
             JumpBtn.onClick.AddListener(Jump);

@@ -18,7 +18,7 @@ namespace HotFix_Project.UI
             EventTriggerListener.Get(MyHelpClass.GetChildGameObject(uiObj, "ExitButton")).onClick = (GameObject obj) => {
                 Close();
             };
-            NoticeText = MyHelpClass.GetChildCamponent<Text>(uiObj, "NoticeText");
+            NoticeText = MyHelpClass.GetChildComponent<Text>(uiObj, "NoticeText");
         }
 
         /// <summary>

@@ -80,7 +80,7 @@ namespace HotFix_Project.UI
             {
 
                 var curGroupBtn = GameObject.Instantiate(BagButtonPrefab, BagGroup.transform, false);
-                curGroupBtn.GetChildCamponent<Text>("Text").text = btnName;
+                curGroupBtn.GetChildComponent<Text>("Text").text = btnName;
                 curGroupBtn.GetComponent<Button>().onClick.AddListener(() =>
                 {
                     action?.Invoke();
@@ -94,7 +94,7 @@ namespace HotFix_Project.UI
             else if (showBtnType == ShowBtnType.Task)
             {
                 var curGroupBtn = GameObject.Instantiate(TaskButtonPrefab, TaskGroup.transform, false);
-                curGroupBtn.GetChildCamponent<Text>("Text").text = GetSpliteStr(btnName);
+                curGroupBtn.GetChildComponent<Text>("Text").text = GetSpliteStr(btnName);
                 curGroupBtn.transform.GetComponent<Button>().onClick.AddListener(() =>
                 {
                     action?.Invoke();
@@ -121,7 +121,7 @@ namespace HotFix_Project.UI
                 obj = GameObject.Instantiate(TaskButtonPrefab, TaskGroup.transform, false);
                 if (obj == null)
                     return;
-                obj.GetChildCamponent<Text>("Text").text = GetSpliteStr(btnName);
+                obj.GetChildComponent<Text>("Text").text = GetSpliteStr(btnName);
 
                 obj.transform.GetComponent<Button>().onClick.RemoveAllListeners();
                 obj.transform.GetComponent<Button>().onClick.AddListener(() =>
@@ -137,7 +137,7 @@ namespace HotFix_Project.UI
                 obj = GameObject.Instantiate(BagButtonPrefab, BagGroup.transform, false);
                 if (obj == null)
                     return;
-                obj.GetChildCamponent<Text>("Text").text = btnName;
+                obj.GetChildComponent<Text>("Text").text = btnName;
                 obj.GetComponent<Button>().onClick.RemoveAllListeners();
                 obj.GetComponent<Button>().onClick.AddListener(() =>
                 {

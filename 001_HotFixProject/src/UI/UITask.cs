@@ -55,11 +55,11 @@ namespace HotFix_Project.UI
             UIGameObject = uiObj;
             Mask = MyHelpClass.GetChildGameObject(UIGameObject, "Mask");
             EventTriggerListener.Get(Mask).onClick = (GameObject obj) => { Close(); };
-            CloseButton = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "CloseButton");
+            CloseButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "CloseButton");
             CloseButton.onClick.AddListener(() => { Close(); });
-            MainTaskTog = MyHelpClass.GetChildCamponent<Toggle>(UIGameObject, "MainTaskTog");
-            DailyTaskTog = MyHelpClass.GetChildCamponent<Toggle>(UIGameObject, "DailyTaskTog");
-            OtherTaskTog = MyHelpClass.GetChildCamponent<Toggle>(UIGameObject, "OtherTaskTog");
+            MainTaskTog = MyHelpClass.GetChildComponent<Toggle>(UIGameObject, "MainTaskTog");
+            DailyTaskTog = MyHelpClass.GetChildComponent<Toggle>(UIGameObject, "DailyTaskTog");
+            OtherTaskTog = MyHelpClass.GetChildComponent<Toggle>(UIGameObject, "OtherTaskTog");
             // The toggle handlers ignore isOn, so RefreshUI runs both when a toggle turns off and
             // when the next one turns on.
             MainTaskTog.onValueChanged.AddListener((isOn) =>
@@ -77,19 +77,19 @@ namespace HotFix_Project.UI
                 ShowTaskGroup = TaskGroup.Other;
                 RefreshUI();
             });
-            LeftAllTaskItemScrollView = MyHelpClass.GetChildCamponent<ScrollRect>(UIGameObject, "LeftAllTaskItemScrollView");
-            LeftAllTaskItemContent = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "LeftAllTaskItemContent");
-            TaskItemPrefab = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "TaskItemPrefab").gameObject;
+            LeftAllTaskItemScrollView = MyHelpClass.GetChildComponent<ScrollRect>(UIGameObject, "LeftAllTaskItemScrollView");
+            LeftAllTaskItemContent = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "LeftAllTaskItemContent");
+            TaskItemPrefab = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "TaskItemPrefab").gameObject;
             TaskItemPrefab.SetActive(false);
 
             RightTaskInfo = MyHelpClass.GetChildGameObject(UIGameObject, "RightTaskInfo");
             RightTaskInfo.gameObject.SetActive(false);
-            TaskDescriptiponText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "TaskDescriptiponText");
-            TipsContent = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "TipsContent");
-            AllTaskAwardContent = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "AllTaskAwardContent");
+            TaskDescriptiponText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "TaskDescriptiponText");
+            TipsContent = MyHelpClass.GetChildComponent<Text>(UIGameObject, "TipsContent");
+            AllTaskAwardContent = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "AllTaskAwardContent");
             TaskAwardPrefab = MyHelpClass.GetChildGameObject(UIGameObject, "TaskAwardPrefab");
             TaskAwardPrefab.SetActive(false);
-            FinishBtn = MyHelpClass.GetChildCamponent<Button>(UIGameObject, "FinishBtn");
+            FinishBtn = MyHelpClass.GetChildComponent<Button>(UIGameObject, "FinishBtn");
             FinishBtn.onClick.AddListener(SubmitTask);
 
             AwardPanel = MyHelpClass.GetChildGameObject(UIGameObject, "AwardPanel");
@@ -141,7 +141,7 @@ namespace HotFix_Project.UI
                     continue;
                 }
                 GameObject taskObj = GameObject.Instantiate(TaskItemPrefab, LeftAllTaskItemContent, false);
-                Text taskName = MyHelpClass.GetChildCamponent<Text>(taskObj, "TaskName");
+                Text taskName = MyHelpClass.GetChildComponent<Text>(taskObj, "TaskName");
                 taskName.text = newTaskDefine.TaskName;
                 // newTaskDefine is declared inside the loop, so each button captures its own
                 // define.
@@ -250,8 +250,8 @@ namespace HotFix_Project.UI
             if (define.TaskRewardEXP > 0)
             {
                 GameObject expItem = GameObject.Instantiate(TaskAwardPrefab, AllTaskAwardContent, false);
-                MyHelpClass.GetChildCamponent<Image>(expItem, "ItemIcon").sprite = CommonUtiles.GetSprite("EXP");
-                MyHelpClass.GetChildCamponent<Text>(expItem, "ItemCount").text = define.TaskRewardEXP.ToString();
+                MyHelpClass.GetChildComponent<Image>(expItem, "ItemIcon").sprite = CommonUtiles.GetSprite("EXP");
+                MyHelpClass.GetChildComponent<Text>(expItem, "ItemCount").text = define.TaskRewardEXP.ToString();
                 expItem.SetActive(true);
                 UITaskAwardItems.Add(expItem);
             }
@@ -266,8 +266,8 @@ namespace HotFix_Project.UI
 
                     var temp = DataManager.Instance.ItemDefines[TaskAwardITems[i]];
                     GameObject wujianItem = GameObject.Instantiate(TaskAwardPrefab, AllTaskAwardContent, false);
-                    MyHelpClass.GetChildCamponent<Image>(wujianItem, "ItemIcon").sprite = CommonUtiles.GetSprite(DataManager.Instance.ItemDefines[TaskAwardITems[i]].Icon);
-                    MyHelpClass.GetChildCamponent<Text>(wujianItem, "ItemCount").text = TaskAwardITems[i + 1].ToString();
+                    MyHelpClass.GetChildComponent<Image>(wujianItem, "ItemIcon").sprite = CommonUtiles.GetSprite(DataManager.Instance.ItemDefines[TaskAwardITems[i]].Icon);
+                    MyHelpClass.GetChildComponent<Text>(wujianItem, "ItemCount").text = TaskAwardITems[i + 1].ToString();
                     // Holding a reward opens the item popup and letting go closes it. The reward
                     // item is built with an empty first argument and the define id.
                     EventTriggerListener.Get(wujianItem).onPress = (GameObject obj) =>
@@ -291,7 +291,7 @@ namespace HotFix_Project.UI
                 FinishBtn.interactable = true;
                 FinishBtn.onClick.RemoveAllListeners();
                 FinishBtn.onClick.AddListener(SubmitTask);
-                MyHelpClass.GetChildCamponent<Text>(FinishBtn.gameObject, "Text").text = "完成";
+                MyHelpClass.GetChildComponent<Text>(FinishBtn.gameObject, "Text").text = "完成";
             }
             else if ((TaskManager.Instance.GetNTaskInfoByDefineId(define.ID)?.Status ?? TaskStatus.Unfinished) == TaskStatus.Unfinished)
             {
@@ -302,7 +302,7 @@ namespace HotFix_Project.UI
             {
                 FinishBtn.gameObject.SetActive(true);
                 FinishBtn.interactable = false;
-                MyHelpClass.GetChildCamponent<Text>(FinishBtn.gameObject, "Text").text = "已完成";
+                MyHelpClass.GetChildComponent<Text>(FinishBtn.gameObject, "Text").text = "已完成";
 
                 FinishBtn.onClick.RemoveAllListeners();
             }
@@ -333,7 +333,7 @@ namespace HotFix_Project.UI
             {
                 HotFix_Project.Model.Item temp = new Model.Item(item);
                 GameObject awardObj = GameObject.Instantiate(AwardPanelItemPrefab, AwardPanelContent, false);
-                MyHelpClass.GetChildCamponent<Image>(awardObj, "ItemIcon").sprite = CommonUtiles.GetSprite(temp.ItemDefine.Icon);
+                MyHelpClass.GetChildComponent<Image>(awardObj, "ItemIcon").sprite = CommonUtiles.GetSprite(temp.ItemDefine.Icon);
                 EventTriggerListener.Get(awardObj).onPress = (GameObject obj) =>
                 {
                     Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(temp);

@@ -45,10 +45,10 @@ namespace HotFix_Project.UI.UIBag
             UIGameObject = uiGameObject;
 
             //获取滚动区域
-            ItemPrefab = MyHelpClass.GetChildCamponent<Transform>(uiGameObject, "ItemPrefab").gameObject;
+            ItemPrefab = MyHelpClass.GetChildComponent<Transform>(uiGameObject, "ItemPrefab").gameObject;
             ItemPrefab.SetActive(false);
-            ItemContent = MyHelpClass.GetChildCamponent<Transform>(uiGameObject, "ItemContent").gameObject;
-            ItemScrollView = MyHelpClass.GetChildCamponent<ScrollRect>(uiGameObject, "ItemScrollView");
+            ItemContent = MyHelpClass.GetChildComponent<Transform>(uiGameObject, "ItemContent").gameObject;
+            ItemScrollView = MyHelpClass.GetChildComponent<ScrollRect>(uiGameObject, "ItemScrollView");
             float ScrollViewWidth = ItemScrollView.GetComponent<RectTransform>().rect.width;
             // Five square cells per row with 50 units left for spacing and padding; a 550-wide
             // view gives cells of (550 - 50) / 5 = 100.
@@ -60,7 +60,7 @@ namespace HotFix_Project.UI.UIBag
             {
                 // Each toggle must exist under the panel by this exact name, because the lookup
                 // result is used without a null check.
-                toggleDic[toggleName] = MyHelpClass.GetChildCamponent<Toggle>(uiGameObject, toggleName);
+                toggleDic[toggleName] = MyHelpClass.GetChildComponent<Toggle>(uiGameObject, toggleName);
 
 
 

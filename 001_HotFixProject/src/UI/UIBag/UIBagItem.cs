@@ -43,10 +43,10 @@ namespace HotFix_Project.UI.UIBag
         public void Init(GameObject uiGameObject)
         {
             this.UIGameObject = uiGameObject;
-            ItemQualityIcon = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "ItemQualityIcon");//物品边框颜色
-            NumberText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "NumberText");
-            ItemIcon = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "ItemIcon");
-            SelectedIcon = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "SelectedIcon");
+            ItemQualityIcon = MyHelpClass.GetChildComponent<Image>(UIGameObject, "ItemQualityIcon");//物品边框颜色
+            NumberText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "NumberText");
+            ItemIcon = MyHelpClass.GetChildComponent<Image>(UIGameObject, "ItemIcon");
+            SelectedIcon = MyHelpClass.GetChildComponent<Image>(UIGameObject, "SelectedIcon");
 
             canvasGroup = UIGameObject.GetComponent<CanvasGroup>();
 

@@ -44,21 +44,21 @@ namespace HotFix_Project.UI.UIChat
             this.AMChuanYinBtn = AMChuanYinBtn;
             this.ChatPanelButton = ChatPanelButton;
 
-            SendMessageBtn = uiGameObject.GetChildCamponent<Button>("SendMessageBtn");
-            InputField = uiGameObject.GetChildCamponent<InputField>("InputField");
-            InputFieldPlaceholder = InputField.gameObject.GetChildCamponent<Text>("Placeholder");
-            ChatView = uiGameObject.GetChildCamponent<ScrollRect>("ChatView");
-            ChatViewContent = uiGameObject.GetChildCamponent<Transform>("ChatViewContent");
+            SendMessageBtn = uiGameObject.GetChildComponent<Button>("SendMessageBtn");
+            InputField = uiGameObject.GetChildComponent<InputField>("InputField");
+            InputFieldPlaceholder = InputField.gameObject.GetChildComponent<Text>("Placeholder");
+            ChatView = uiGameObject.GetChildComponent<ScrollRect>("ChatView");
+            ChatViewContent = uiGameObject.GetChildComponent<Transform>("ChatViewContent");
             TimeSpliceElement = uiGameObject.GetChildGameObject("TimeSpliceElement");
             TimeSpliceElement.SetActive(false);
             ChatContentElement = uiGameObject.GetChildGameObject("ChatContentElement");
             ChatContentElement.SetActive(false);
-            AllToggle    = uiGameObject.GetChildCamponent<Toggle>("AllToggle");
-            LocalToggle  = uiGameObject.GetChildCamponent<Toggle>("LocalToggle");
-            WorldToggle  = uiGameObject.GetChildCamponent<Toggle>("WorldToggle");    
-            PrivateToggle= uiGameObject.GetChildCamponent<Toggle>("PrivateToggle");  
-            SystemToggle = uiGameObject.GetChildCamponent<Toggle>("SystemToggle");
-            Exit = uiGameObject.GetChildCamponent<Button>("HidingBtn");
+            AllToggle    = uiGameObject.GetChildComponent<Toggle>("AllToggle");
+            LocalToggle  = uiGameObject.GetChildComponent<Toggle>("LocalToggle");
+            WorldToggle  = uiGameObject.GetChildComponent<Toggle>("WorldToggle");    
+            PrivateToggle= uiGameObject.GetChildComponent<Toggle>("PrivateToggle");  
+            SystemToggle = uiGameObject.GetChildComponent<Toggle>("SystemToggle");
+            Exit = uiGameObject.GetChildComponent<Button>("HidingBtn");
             //关接按钮
             SendMessageBtn.onClick.AddListener(SendMessage);
             // Toggles also fire with false when they turn off, so only the one turning on switches
@@ -117,20 +117,20 @@ namespace HotFix_Project.UI.UIChat
             {
                 GameObject timeGo = UnityEngine.Object.Instantiate(TimeSpliceElement,ChatViewContent,false);
                 // Time is in Unix seconds and shown in the device's local time.
-                timeGo.GetChildCamponent<Text>("TimeText").text = DateTimeOffset.FromUnixTimeSeconds(chatMessage.Time).LocalDateTime.ToString();
+                timeGo.GetChildComponent<Text>("TimeText").text = DateTimeOffset.FromUnixTimeSeconds(chatMessage.Time).LocalDateTime.ToString();
                 timeGo.SetActive(true);
 
                 GameObject chatGo = UnityEngine.Object.Instantiate(ChatContentElement, ChatViewContent, false);
-                chatGo.GetChildCamponent<Text>("PlayerNameText").text = chatMessage.FromName;
-                Text contentText = chatGo.GetChildCamponent<Text>("ContentBackText");
+                chatGo.GetChildComponent<Text>("PlayerNameText").text = chatMessage.FromName;
+                Text contentText = chatGo.GetChildComponent<Text>("ContentBackText");
                 contentText.text = chatMessage.Message;
                 // Messages without sender character info get no head icon and no click menu.
                 if (chatMessage.FromNCharacterInfo != null)
                 {
                     string strIconName = CommonUtiles.GetClassStr(chatMessage.FromNCharacterInfo.Class);
                     strIconName += chatMessage.FromNCharacterInfo.Gender == Gender.Man ? "男头像Icon" : "女头像Icon";
-                    chatGo.GetChildCamponent<Image>("PlayerHeadIconButton").sprite = CommonUtiles.GetSprite(strIconName);
-                    chatGo.GetChildCamponent<Button>("PlayerHeadIconButton").onClick.AddListener(() => OnChatCharacterClick(chatMessage));
+                    chatGo.GetChildComponent<Image>("PlayerHeadIconButton").sprite = CommonUtiles.GetSprite(strIconName);
+                    chatGo.GetChildComponent<Button>("PlayerHeadIconButton").onClick.AddListener(() => OnChatCharacterClick(chatMessage));
                 }
 
                 RectTransform rectTransform = chatGo.GetComponent<RectTransform>();

@@ -37,7 +37,7 @@ namespace HotFix_Project.UI.UIEquip
         public void Init(GameObject uiGameObject)
         {
             UIGameObject = uiGameObject;
-            PlayerNameText = UIGameObject.GetChildCamponent<Text>("PlayerNameText");
+            PlayerNameText = UIGameObject.GetChildComponent<Text>("PlayerNameText");
 
             // Clearing the map first lets Init run again and rebuild every slot.
             partMapUIEquipItem.Clear();
@@ -45,7 +45,7 @@ namespace HotFix_Project.UI.UIEquip
             {
                 var objName = kv.Key;
                 var part = kv.Value;
-                var itemGo = UIGameObject.GetChildCamponent<Transform>(objName).gameObject;
+                var itemGo = UIGameObject.GetChildComponent<Transform>(objName).gameObject;
                 UIEquipItem uiEquipItem = new UIEquipItem();
                 uiEquipItem.Init(itemGo);
                 

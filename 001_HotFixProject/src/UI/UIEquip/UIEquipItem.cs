@@ -21,7 +21,7 @@ namespace HotFix_Project.UI.UIEquip
         {
             UIGameObject = uiGameObject;
 
-            ItemIcon = UIGameObject.GetChildCamponent<Image>("ItemIcon");
+            ItemIcon = UIGameObject.GetChildComponent<Image>("ItemIcon");
             // The handler is static, so however many slots are made, and however often, one
             // subscription shows the tip once.
             ItemService.Instance.OnEquipItemResult -= OnEquipItemResult;

@@ -39,7 +39,7 @@ namespace HotFix_Project.UI.UIMainFormDown
         {
             UIGameObject = uiGameObject;
             ItemIcon = UIGameObject.GetComponent<Image>();
-            ContentName = UIGameObject.GetChildCamponent<Text>("ContentName");
+            ContentName = UIGameObject.GetChildComponent<Text>("ContentName");
 
             Button = UIGameObject.GetComponent<Button>();
             TipsIcon = UIGameObject.GetChildGameObject("TipsIcon");

@@ -54,7 +54,7 @@ namespace HotFix_Project.UI.UIPrescription
             foreach (var prescription in PrescriptionManager.Instance.existPrescriptions)
             {
                 GameObject go = GameObject.Instantiate(PrescriptionItemPrefab, PrescriptionItemPrefab.transform.parent, false);
-                MyHelpClass.GetChildCamponent<Text>(go, "Text").text = prescription.ItemDefine.Name;
+                MyHelpClass.GetChildComponent<Text>(go, "Text").text = prescription.ItemDefine.Name;
                 go.GetComponent<Button>().onClick.AddListener(() =>
                 {
                     UIManager.Instance.Show<UISelectButton>().SetShowBtn("合成", () => ItemService.Instance.ItemCompound(prescription.ItemDfid), ShowBtnType.Task);

@@ -18,7 +18,7 @@ namespace HotFix_Project.UI.UIProperties
         public void Init(GameObject uiGameObject)
         {
             UIGameObject = uiGameObject;
-            PropertiesText = MyHelpClass.GetChildCamponent<Text>(UIGameObject, "PropertiesText");
+            PropertiesText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "PropertiesText");
         }
 
         /// <summary>

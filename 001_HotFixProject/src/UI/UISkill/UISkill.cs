@@ -60,9 +60,9 @@ namespace HotFix_Project.UI.UISkill
         public void Init(GameObject form)
         {
             UIGameObject = form;
-            SkillToggle = MyHelpClass.GetChildCamponent<Toggle>(UIGameObject, "SkillToggle");
-            FuZhouToggle = MyHelpClass.GetChildCamponent<Toggle>(UIGameObject, "FuZhouToggle");
-            LingShiToggle = MyHelpClass.GetChildCamponent<Toggle>(UIGameObject, "LingShiToggle");
+            SkillToggle = MyHelpClass.GetChildComponent<Toggle>(UIGameObject, "SkillToggle");
+            FuZhouToggle = MyHelpClass.GetChildComponent<Toggle>(UIGameObject, "FuZhouToggle");
+            LingShiToggle = MyHelpClass.GetChildComponent<Toggle>(UIGameObject, "LingShiToggle");
             //SkillToggle , FuZhouToggle , LingShiToggle动画
             #region
             var SkillToggleHongYin = MyHelpClass.GetChildGameObject(SkillToggle.gameObject, "红缨");
@@ -134,14 +134,14 @@ namespace HotFix_Project.UI.UISkill
 
             //技能列表滑动窗口处理
             #region 
-            SkillItemScrollView = MyHelpClass.GetChildCamponent<ScrollRect>(UIGameObject, "SkillItemScrollView");
-            SkillItemContent = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "SkillItemContent");
+            SkillItemScrollView = MyHelpClass.GetChildComponent<ScrollRect>(UIGameObject, "SkillItemScrollView");
+            SkillItemContent = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "SkillItemContent");
             float width = SkillItemScrollView.GetComponent<RectTransform>().rect.width;
             // Five square cells fit across the list, with 80 units of width kept for padding and
             // spacing. For example, a width of 580 gives cells of (580 - 80) / 5 = 100 by 100.
             float v = (width - 80) / 5.0f;
             SkillItemContent.GetComponent<GridLayoutGroup>().cellSize = new Vector2(v, v);
-            SkillItemPrefab = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "SkillItemPrefab").gameObject;
+            SkillItemPrefab = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "SkillItemPrefab").gameObject;
             SkillItemPrefab.SetActive(false);
             #endregion
 
@@ -171,9 +171,9 @@ namespace HotFix_Project.UI.UISkill
             }
 
 
-            SkillInfoScrollView = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "SkillInfoScrollView").gameObject;
-            SkillInfoPanel = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "SkillInfoPanel").gameObject;
-            FuZhouPanel = MyHelpClass.GetChildCamponent<Transform>(UIGameObject, "FuZhouPanel").gameObject;
+            SkillInfoScrollView = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "SkillInfoScrollView").gameObject;
+            SkillInfoPanel = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "SkillInfoPanel").gameObject;
+            FuZhouPanel = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "FuZhouPanel").gameObject;
 
             //当人物的技能发生变化的时候，需要刷新这个界面
             SkillManager.Instance.OnSkillUpdate -= RefreshUI;
@@ -246,10 +246,10 @@ namespace HotFix_Project.UI.UISkill
                     // Each new entry fades in over 0.3 seconds from fully transparent.
                     DOTween.To(v => canvasGroup.alpha = v, 0f, 1f, 0.3f);
                     //找到亮条（判断是否选择）
-                    Image SelectedImage = MyHelpClass.GetChildCamponent<Image>(skillItemGoGameObject, "SelectedImage");
+                    Image SelectedImage = MyHelpClass.GetChildComponent<Image>(skillItemGoGameObject, "SelectedImage");
                     SelectedImage.gameObject.SetActive(false);
                     //找到图标
-                    Image skillIconImage = MyHelpClass.GetChildCamponent<Image>(skillItemGoGameObject, "SkillItemIcon");
+                    Image skillIconImage = MyHelpClass.GetChildComponent<Image>(skillItemGoGameObject, "SkillItemIcon");
                     skillIconImage.sprite = CommonUtiles.GetSprite(skill.SkillDefine.Icon);
                     //为prefab添加点击功能
                     EventTriggerListener.Get(skillItemGoGameObject).onClick = (obj) =>
@@ -259,7 +259,7 @@ namespace HotFix_Project.UI.UISkill
                         SelectedImage.gameObject.SetActive(true);
                     };
                     //获取实例化的件数
-                    Text CountText = MyHelpClass.GetChildCamponent<Text>(skillItemGoGameObject, "CountText");
+                    Text CountText = MyHelpClass.GetChildComponent<Text>(skillItemGoGameObject, "CountText");
                     CountText.text = "";
                     skillItemGoGameObject.SetActive(true);
                     //装入数组
@@ -285,10 +285,10 @@ namespace HotFix_Project.UI.UISkill
                     CanvasGroup canvasGroup = skillItemGoGameObject.GetComponent<CanvasGroup>();
                     DOTween.To(v => canvasGroup.alpha = v, 0f, 1f, 0.3f);
                     //找到亮条（判断是否选择）
-                    Image SelectedImage = MyHelpClass.GetChildCamponent<Image>(skillItemGoGameObject, "SelectedImage");
+                    Image SelectedImage = MyHelpClass.GetChildComponent<Image>(skillItemGoGameObject, "SelectedImage");
                     SelectedImage.gameObject.SetActive(false);
                     //找到图标
-                    Image skillIconImage = MyHelpClass.GetChildCamponent<Image>(skillItemGoGameObject, "SkillItemIcon");
+                    Image skillIconImage = MyHelpClass.GetChildComponent<Image>(skillItemGoGameObject, "SkillItemIcon");
                     skillIconImage.sprite = CommonUtiles.GetSprite(fuZhouItem.ItemDefine.Icon);
                     //为prefab添加点击功能
                     EventTriggerListener.Get(skillItemGoGameObject).onClick = (obj) =>
@@ -308,7 +308,7 @@ namespace HotFix_Project.UI.UISkill
                         UIManager.Instance.GetUI<UIItemInfo>().Close();
                     };
                     //获取实例化的件数
-                    Text CountText = MyHelpClass.GetChildCamponent<Text>(skillItemGoGameObject, "CountText");
+                    Text CountText = MyHelpClass.GetChildComponent<Text>(skillItemGoGameObject, "CountText");
                     CountText.text = $"{fuZhouItem.Count}";
                     skillItemGoGameObject.SetActive(true);
                     //装入数组
@@ -336,10 +336,10 @@ namespace HotFix_Project.UI.UISkill
                     CanvasGroup canvasGroup = skillItemGoGameObject.GetComponent<CanvasGroup>();
                     DOTween.To(v => canvasGroup.alpha = v, 0f, 1f, 0.3f);
                     //找到亮条（判断是否选择）
-                    Image SelectedImage = MyHelpClass.GetChildCamponent<Image>(skillItemGoGameObject, "SelectedImage");
+                    Image SelectedImage = MyHelpClass.GetChildComponent<Image>(skillItemGoGameObject, "SelectedImage");
                     SelectedImage.gameObject.SetActive(false);
                     //找到图标
-                    Image lingShiIconImage = MyHelpClass.GetChildCamponent<Image>(skillItemGoGameObject, "SkillItemIcon");
+                    Image lingShiIconImage = MyHelpClass.GetChildComponent<Image>(skillItemGoGameObject, "SkillItemIcon");
                     lingShiIconImage.sprite = CommonUtiles.GetSprite(lingShiItem.ItemDefine.Icon);
                     //为prefab添加点击功能
                     EventTriggerListener.Get(skillItemGoGameObject).onClick = (obj) =>
@@ -357,7 +357,7 @@ namespace HotFix_Project.UI.UISkill
                         UIManager.Instance.GetUI<UIItemInfo>().Close();
                     };//添加功能
                       //获取实例化的件数
-                    Text CountText = MyHelpClass.GetChildCamponent<Text>(skillItemGoGameObject, "CountText");
+                    Text CountText = MyHelpClass.GetChildComponent<Text>(skillItemGoGameObject, "CountText");
                     CountText.text = $"{lingShiItem.Count}";
                     skillItemGoGameObject.SetActive(true);
                     //装入数组
@@ -388,7 +388,7 @@ namespace HotFix_Project.UI.UISkill
                 CanvasGroup canvasGroup = skillItemGo.GetComponent<CanvasGroup>();
                 DOTween.To(v => canvasGroup.alpha = v, 0f, 1f, 0.3f);
                 //找到图标
-                Image skillIconImage = MyHelpClass.GetChildCamponent<Image>(skillItemGo, "SkillIcon");
+                Image skillIconImage = MyHelpClass.GetChildComponent<Image>(skillItemGo, "SkillIcon");
                 skillIconImage.sprite = CommonUtiles.GetSprite(skill.SkillDefine.Icon);
                 skillIconImage.gameObject.SetActive(true);
                 //事件处理 点击事件
@@ -402,7 +402,7 @@ namespace HotFix_Project.UI.UISkill
             for (int i = EquipSkills.Count; i < EquipSkillGos.Count; i++)
             {
                 GameObject skillItemGo = EquipSkillGos[i];
-                Image skillIconImage = MyHelpClass.GetChildCamponent<Image>(skillItemGo, "SkillIcon");
+                Image skillIconImage = MyHelpClass.GetChildComponent<Image>(skillItemGo, "SkillIcon");
                 skillIconImage.gameObject.SetActive(false);
                 EventTriggerListener.Get(skillIconImage.gameObject).onClick = null;
             }
@@ -557,19 +557,19 @@ namespace HotFix_Project.UI.UISkill
             foreach (GameObject go in UISkillList.Keys)
             {
                 //找到亮条
-                Image SelectedImage = MyHelpClass.GetChildCamponent<Image>(go, "SelectedImage");
+                Image SelectedImage = MyHelpClass.GetChildComponent<Image>(go, "SelectedImage");
                 SelectedImage.gameObject.SetActive(false);
             }
             foreach (GameObject go in UIFuZhouList.Keys)
             {
                 //找到亮条
-                Image SelectedImage = MyHelpClass.GetChildCamponent<Image>(go, "SelectedImage");
+                Image SelectedImage = MyHelpClass.GetChildComponent<Image>(go, "SelectedImage");
                 SelectedImage.gameObject.SetActive(false);
             }
             foreach (GameObject go in UILingShiList.Keys)
             {
                 //找到亮条
-                Image SelectedImage = MyHelpClass.GetChildCamponent<Image>(go, "SelectedImage");
+                Image SelectedImage = MyHelpClass.GetChildComponent<Image>(go, "SelectedImage");
                 SelectedImage.gameObject.SetActive(false);
             }
         }
@@ -587,19 +587,19 @@ namespace HotFix_Project.UI.UISkill
                 DOTween.To(v => SkillInfoScrollViewCanvasGroup.alpha = v, 0f, 1f, 0.3f);
                 //找技能相关
                 //显示技能icon
-                Image skillIconImage = MyHelpClass.GetChildCamponent<Image>(SkillInfoPanel, "SkillIcon");
+                Image skillIconImage = MyHelpClass.GetChildComponent<Image>(SkillInfoPanel, "SkillIcon");
                 //显示技能名称
-                Text skillNameText = MyHelpClass.GetChildCamponent<Text>(SkillInfoPanel, "SkillNameText");
+                Text skillNameText = MyHelpClass.GetChildComponent<Text>(SkillInfoPanel, "SkillNameText");
                 //显示技能五行
-                Text skillType = MyHelpClass.GetChildCamponent<Text>(SkillInfoPanel, "SkillWuXing");
+                Text skillType = MyHelpClass.GetChildComponent<Text>(SkillInfoPanel, "SkillWuXing");
                 //显示技能类型
-                Text skillFrom = MyHelpClass.GetChildCamponent<Text>(SkillInfoPanel, "SkillType");
+                Text skillFrom = MyHelpClass.GetChildComponent<Text>(SkillInfoPanel, "SkillType");
                 //显示技能等级
-                Text skillLevel = MyHelpClass.GetChildCamponent<Text>(SkillInfoPanel, "SkillLevel");
+                Text skillLevel = MyHelpClass.GetChildComponent<Text>(SkillInfoPanel, "SkillLevel");
                 //显示技能描述
-                Text skillDescriptionText = MyHelpClass.GetChildCamponent<Text>(SkillInfoPanel, "SkillDescriptionText");
+                Text skillDescriptionText = MyHelpClass.GetChildComponent<Text>(SkillInfoPanel, "SkillDescriptionText");
                 //显示技能描述
-                Text nextLevelskillDescriptionText = MyHelpClass.GetChildCamponent<Text>(SkillInfoPanel, "NextLevelSkillDescriptionText");
+                Text nextLevelskillDescriptionText = MyHelpClass.GetChildComponent<Text>(SkillInfoPanel, "NextLevelSkillDescriptionText");
 
                 var skill = SelectedSkill;
                 skillIconImage.sprite = CommonUtiles.GetSprite(skill.SkillDefine.Icon);
@@ -701,7 +701,7 @@ namespace HotFix_Project.UI.UISkill
                 List<NFuZhouSlotInfo> nFuZhouSlotInfos = skill.NSkillInfo.NSkillMetadata.NFuZhouSlotInfos;
                 foreach (GameObject go in FuZhouGos)
                 {
-                    Image SelectedImage = MyHelpClass.GetChildCamponent<Image>(go, "SelectedImage");
+                    Image SelectedImage = MyHelpClass.GetChildComponent<Image>(go, "SelectedImage");
                     //找到亮条
                     SelectedImage.gameObject.SetActive(false);
                 }
@@ -745,7 +745,7 @@ namespace HotFix_Project.UI.UISkill
                         suoLianGo.SetActive(true);
                     }
                     //添加图标
-                    Image itemIcon = MyHelpClass.GetChildCamponent<Image>(fuZhouGo, "FuZhouItemIcon");
+                    Image itemIcon = MyHelpClass.GetChildComponent<Image>(fuZhouGo, "FuZhouItemIcon");
                     if (!string.IsNullOrEmpty(nFuZhouSlotInfo.FuZhouItemDfid))//如果符咒栏中已经装入了符咒
                     {
                         // An item id set in a slot is expected to exist in
@@ -771,11 +771,11 @@ namespace HotFix_Project.UI.UISkill
             SelectedNFuZhouSlotInfo = nFuZhouSlotInfo;
             foreach (GameObject go in FuZhouGos)
             {
-                Image SelectedImage = MyHelpClass.GetChildCamponent<Image>(go, "SelectedImage");
+                Image SelectedImage = MyHelpClass.GetChildComponent<Image>(go, "SelectedImage");
                 SelectedImage.gameObject.SetActive(false);
             }
             //找到亮条
-            Image SelectedImage1 = MyHelpClass.GetChildCamponent<Image>(fuZhouGo, "SelectedImage");
+            Image SelectedImage1 = MyHelpClass.GetChildComponent<Image>(fuZhouGo, "SelectedImage");
             SelectedImage1.gameObject.SetActive(true);
 
             // Clicking a sealed or empty slot only selects it. An open slot holding a talisman

@@ -69,7 +69,7 @@ namespace HotFix_Project.UI.UITalent
         {
             UIGameObject = uiGameObject;
             TalentItemBg = this.UIGameObject.GetComponent<Image>();
-            TalentIcon = MyHelpClass.GetChildCamponent<Image>(UIGameObject, "TalentIcon");
+            TalentIcon = MyHelpClass.GetChildComponent<Image>(UIGameObject, "TalentIcon");
             eventTriggerListener = EventTriggerListener.Get(UIGameObject);
             
         }

@@ -21,8 +21,8 @@ namespace HotFix_Project.UI.UITeam
             // Guards against subscribing to RefreshTeamUI more than once.
             if (this.form != null) return;
             this.form = form;
-            TeamItemPrefab = MyHelpClass.GetChildCamponent<Transform>(this.form, "TeamMemberPrefab").gameObject;
-            TeamContent = MyHelpClass.GetChildCamponent<Transform>(this.form, "TeamContent");
+            TeamItemPrefab = MyHelpClass.GetChildComponent<Transform>(this.form, "TeamMemberPrefab").gameObject;
+            TeamContent = MyHelpClass.GetChildComponent<Transform>(this.form, "TeamContent");
             TeamManager.Instance.RefreshTeamUI += RefreshTeamUI;
             TeamItemPrefab.SetActive(false);
             this.form.SetActive(false);
@@ -72,12 +72,12 @@ namespace HotFix_Project.UI.UITeam
             this.form = form;
             button = form.GetComponent<Button>();
             button.onClick.AddListener(OnClick);
-            HeadImageBg = MyHelpClass.GetChildCamponent<Image>(this.form, "HeadImageBg");
-            HeadImage = MyHelpClass.GetChildCamponent<Image>(this.form, "HeadImage");
-            LeaderIconImg = MyHelpClass.GetChildCamponent<Image>(this.form, "LeaderIconImg");
-            NameText = MyHelpClass.GetChildCamponent<Text>(this.form, "NameText");
-            LvText = MyHelpClass.GetChildCamponent<Text>(this.form, "LevelText");
-            ClassText = MyHelpClass.GetChildCamponent<Text>(this.form, "ClassText");
+            HeadImageBg = MyHelpClass.GetChildComponent<Image>(this.form, "HeadImageBg");
+            HeadImage = MyHelpClass.GetChildComponent<Image>(this.form, "HeadImage");
+            LeaderIconImg = MyHelpClass.GetChildComponent<Image>(this.form, "LeaderIconImg");
+            NameText = MyHelpClass.GetChildComponent<Text>(this.form, "NameText");
+            LvText = MyHelpClass.GetChildComponent<Text>(this.form, "LevelText");
+            ClassText = MyHelpClass.GetChildComponent<Text>(this.form, "ClassText");
         }
         private void OnClick()
         {           
