@@ -14,9 +14,9 @@ namespace Tests
             long unix = local.ToUnixTimestamp();
             Assert.Equal(new DateTimeOffset(local).ToUnixTimeSeconds(), unix);
             Assert.Equal(unix, TimeUtil.GetTimestamp(local));
-            Assert.Equal(local, unix.ToLocalTimeTime());
-            Assert.Throws<ArgumentException>(() => 0L.ToLocalTimeTime(false));
-            Assert.Equal(DateTimeOffset.FromUnixTimeSeconds(0).ToLocalTime().DateTime, 0L.ToLocalTimeTime(true));
+            Assert.Equal(local, unix.ToLocalDateTime());
+            Assert.Throws<ArgumentException>(() => 0L.ToLocalDateTime(false));
+            Assert.Equal(DateTimeOffset.FromUnixTimeSeconds(0).ToLocalTime().DateTime, 0L.ToLocalDateTime(true));
         }
     }
 }

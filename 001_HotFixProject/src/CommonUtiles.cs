@@ -175,22 +175,22 @@ namespace HotFix_Project
             }
             return Chs;
         }
-        public static Dictionary<string, Sprite> SpritePoll = new Dictionary<string, Sprite>();
+        public static Dictionary<string, Sprite> SpritePool = new Dictionary<string, Sprite>();
         public static Sprite GetSprite(string addressableName)
         {
             Sprite addressable = null;
-            if (SpritePoll.TryGetValue(addressableName,out addressable))
+            if (SpritePool.TryGetValue(addressableName,out addressable))
             {
                 return addressable;
             }
             try
             {
                 addressable = Addressables.LoadAssetAsync<Sprite>(addressableName).WaitForCompletion();
-                SpritePoll[addressableName] = addressable;              
+                SpritePool[addressableName] = addressable;              
             }
             catch (System.Exception ex)
             {
-                SpritePoll.Remove(addressableName);
+                SpritePool.Remove(addressableName);
 
                 Debug.LogErrorFormat("load sprite error : {0}", ex.Message);
             }

@@ -88,14 +88,14 @@ namespace HotFix_Project
         /// duplicates of an id overwrite earlier ones. Returns at once, the work runs when the
         /// asset load completes.
         /// </summary>
-        private void LoadOneTable<T>(Dictionary<int,T> defines, string tabelName)
+        private void LoadOneTable<T>(Dictionary<int,T> defines, string tableName)
         {
             
             // Completion callbacks can arrive in any order, so no code may assume one table is
             // filled before another until loadFinish is true.
-            Addressables.LoadAssetAsync<TextAsset>(tabelName).Completed += (handle) =>
+            Addressables.LoadAssetAsync<TextAsset>(tableName).Completed += (handle) =>
             {
-                Debug.LogFormat("LoadOneTable:{0}", tabelName);
+                Debug.LogFormat("LoadOneTable:{0}", tableName);
                 try
                 {
                     // The asset text must be a JSON object whose keys parse as integers; each
@@ -119,7 +119,7 @@ namespace HotFix_Project
                     }
                 }catch(Exception e)
                 {
-                    Debug.LogErrorFormat("LoadOneTableError:{0} {1} {2}", tabelName, e.ToString(), e.StackTrace);
+                    Debug.LogErrorFormat("LoadOneTableError:{0} {1} {2}", tableName, e.ToString(), e.StackTrace);
                 }
             };
         }

@@ -51,13 +51,13 @@ namespace HotFix_Project
         /// Each key is both the child name searched for and the key in the result. Keys come from a
         /// dictionary, so Add never meets a duplicate. Values may be null, as described above.
         /// </summary>
-        public Dictionary<string, UnityEngine.Object> GetAllComPonentsGameObjcet(GameObject Panrent,Dictionary<string,IsClass> ComponentsName) 
+        public Dictionary<string, UnityEngine.Object> GetAllComponents(GameObject Parent,Dictionary<string,IsClass> ComponentsName) 
         {
             Dictionary<string, UnityEngine.Object> Components = new Dictionary<string, UnityEngine.Object>();
 
             foreach (var name in ComponentsName.Keys) 
             {
-                Components.Add(name, GetComponentByClass(Panrent, name,ComponentsName[name]));
+                Components.Add(name, GetComponentByClass(Parent, name,ComponentsName[name]));
             }
             return Components;
         }

@@ -78,12 +78,12 @@ namespace HotFix_Project
             //默认5个人物都未登录，
             for (int i = 0; i < CharacterSelects.Count; i++)
             {
-                Toggle SeleteToggle = CharacterSelects[i];
-                GameObject go_PlusObj = MyHelpClass.GetChildGameObject(SeleteToggle.gameObject, "加号");
+                Toggle selectToggle = CharacterSelects[i];
+                GameObject go_PlusObj = MyHelpClass.GetChildGameObject(selectToggle.gameObject, "加号");
                 // Clearing first stops listeners from earlier refreshes stacking up on the same
                 // toggle.
-                SeleteToggle.onValueChanged.RemoveAllListeners();
-                Image heroImage = MyHelpClass.GetChildComponent<Image>(SeleteToggle.gameObject, "HeroImage");
+                selectToggle.onValueChanged.RemoveAllListeners();
+                Image heroImage = MyHelpClass.GetChildComponent<Image>(selectToggle.gameObject, "HeroImage");
                 heroImage.gameObject.SetActive(true);
                 //接下来判断当前这个人物图标处是否有人物，有就显示其职业图标，没有就显示加号的图标默认
                 if (User.Instance.nCharacterInfos.Count > i)
@@ -98,7 +98,7 @@ namespace HotFix_Project
                     else s += "男Icon";
                     heroImage.sprite = CommonUtiles.GetSprite(s);
                     //为这个切换单选按钮添加事件 传入菜单界面人物信息界面显示引用
-                    SeleteToggle.onValueChanged.AddListener((bool isOn) =>
+                    selectToggle.onValueChanged.AddListener((bool isOn) =>
                     {
                         if (isOn) OnCharacterSelect(info);
                     });
@@ -107,7 +107,7 @@ namespace HotFix_Project
                 else
                 {
                     heroImage.gameObject.SetActive(false);
-                    SeleteToggle.onValueChanged.AddListener((bool isOn) =>
+                    selectToggle.onValueChanged.AddListener((bool isOn) =>
                     {
                         // An empty slot opens character creation when characters already exist,
                         // but plays the intro movie when the account has none.

@@ -52,10 +52,10 @@ namespace HotFix_Project
         /// <summary>
         /// 需要点击下一步
         /// </summary>
-        public void DoDialogue(Sprite npcIcon, string npcName, string dailogText, Action dailogEndAction = null, Action option1Action = null, Action option2Action = null, Action option3Action = null)
+        public void DoDialogue(Sprite npcIcon, string npcName, string dialogText, Action dialogEndAction = null, Action option1Action = null, Action option2Action = null, Action option3Action = null)
         {
             ClearButtons();
-            if (string.IsNullOrEmpty(dailogText))
+            if (string.IsNullOrEmpty(dialogText))
             {
                 Close();
                 return;
@@ -64,13 +64,13 @@ namespace HotFix_Project
 
             NpcName.text = npcName;
 
-            List<string> DlgContents = dailogText.Split('\n').Where(e => !string.IsNullOrEmpty(e)).ToList();
+            List<string> DlgContents = dialogText.Split('\n').Where(e => !string.IsNullOrEmpty(e)).ToList();
             int index = 0;
             DialogueText.text = DlgContents[index++];
 
             if (index == DlgContents.Count)
             {
-                SetOptionsAndEndAction(dailogEndAction, option1Action, option2Action, option3Action);
+                SetOptionsAndEndAction(dialogEndAction, option1Action, option2Action, option3Action);
                 return;
             }
 
@@ -79,14 +79,14 @@ namespace HotFix_Project
             {
                 if (index == DlgContents.Count)
                 {
-                    SetOptionsAndEndAction(dailogEndAction, option1Action, option2Action, option3Action);
+                    SetOptionsAndEndAction(dialogEndAction, option1Action, option2Action, option3Action);
                 }
                 else
                     DialogueText.text = DlgContents[index++];
             });
         }
 
-        public void DoDialogue(Sprite npcIcon, DailogDefine dailogDefine, Action dailogEndAction = null, Action option1Action = null, Action option2Action = null, Action option3Action = null)
+        public void DoDialogue(Sprite npcIcon, DailogDefine dailogDefine, Action dialogEndAction = null, Action option1Action = null, Action option2Action = null, Action option3Action = null)
         {
             ClearButtons();
             List<string> DlgContents=null;
@@ -117,7 +117,7 @@ namespace HotFix_Project
                 }
                 else
                 {
-                    SetOptionsAndEndAction(dailogEndAction, option1Action, option2Action, option3Action);
+                    SetOptionsAndEndAction(dialogEndAction, option1Action, option2Action, option3Action);
                     return;
                 }
             }
@@ -136,7 +136,7 @@ namespace HotFix_Project
                         IsFrontAsideIng = false;
                     }
                     else
-                        SetOptionsAndEndAction(dailogEndAction, option1Action, option2Action, option3Action);
+                        SetOptionsAndEndAction(dialogEndAction, option1Action, option2Action, option3Action);
 
                 }
                 else
@@ -157,16 +157,16 @@ namespace HotFix_Project
             btn2.gameObject.SetActive(false);
         }
 
-        void SetOptionsAndEndAction(Action dailogEndAction, Action option1Action = null, Action option2Action = null, Action option3Action = null)
+        void SetOptionsAndEndAction(Action dialogEndAction, Action option1Action = null, Action option2Action = null, Action option3Action = null)
         {
             ClearButtons();
 
-            if (dailogEndAction != null)
+            if (dialogEndAction != null)
             {
                 NextBtn.onClick.AddListener(() =>
                 {
                     Close();
-                    dailogEndAction.Invoke();
+                    dialogEndAction.Invoke();
                 });
             }
             else if (option1Action == null && option2Action == null)

@@ -26,7 +26,7 @@ namespace HotFix_Project
 
         Coroutine coroutine;
 
-        Dictionary<string, UnityEngine.Object> AllComPonentsGameObjcet;
+        Dictionary<string, UnityEngine.Object> AllComponents;
 
         public override void Init(GameObject uiGameObject)
         {
@@ -35,13 +35,13 @@ namespace HotFix_Project
 
             UIGameObject = uiGameObject;
 
-            AllComPonentsGameObjcet = Singleton<GameObjectClass>.Instance.GetAllComPonentsGameObjcet(UIGameObject, ComponentsName);
+            AllComponents = Singleton<GameObjectClass>.Instance.GetAllComponents(UIGameObject, ComponentsName);
 
-            UserNameInputField = AllComPonentsGameObjcet["UserNameInputField"] as InputField;
-            PasswordInputField = AllComPonentsGameObjcet["PasswordInputField"] as InputField;
-            RememberUserNameTog = AllComPonentsGameObjcet["RememberUserNameTog"] as Toggle;
-            RememberPasswordTog = AllComPonentsGameObjcet["RememberPasswordTog"] as Toggle;
-            var GonggaoBtn = AllComPonentsGameObjcet["GongGaoBtn"] as Button;
+            UserNameInputField = AllComponents["UserNameInputField"] as InputField;
+            PasswordInputField = AllComponents["PasswordInputField"] as InputField;
+            RememberUserNameTog = AllComponents["RememberUserNameTog"] as Toggle;
+            RememberPasswordTog = AllComponents["RememberPasswordTog"] as Toggle;
+            var GonggaoBtn = AllComponents["GongGaoBtn"] as Button;
             GonggaoBtn.onClick.AddListener(() => Singleton<UIManager>.Instance.Show<UINotice>().ShowNewestNotice());
 
             RegistButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "RegistButton");
@@ -53,7 +53,7 @@ namespace HotFix_Project
             var object2 = Addressables.InstantiateAsync("Lizi2", UIGameObject.transform, false, true).WaitForCompletion();
             var object3 = Addressables.InstantiateAsync("ImageAndAnimations", UIGameObject.transform.GetChild(0).transform).WaitForCompletion();
 
-            ServerListDropdown = AllComPonentsGameObjcet["ServerList"] as Dropdown;
+            ServerListDropdown = AllComponents["ServerList"] as Dropdown;
             ServerListDropdown.options.Clear();
 
             Dropdown.OptionData data = new Dropdown.OptionData("测试服务器");

@@ -14,7 +14,7 @@ namespace HotFix_Project
         #region 成员变量
 
         public GameObject UIGameObject;
-        Dictionary<string, UnityEngine.Object> AllComPonentsName;
+        Dictionary<string, UnityEngine.Object> AllComponents;
         #endregion
         #region 字符串查找法
 
@@ -48,12 +48,12 @@ namespace HotFix_Project
         /// 获得主界面GameObject上的所需组件
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        T GetComPonent<T>(string Name) where T : class
+        T GetComponent<T>(string Name) where T : class
         {
             // An unknown name returns null rather than throwing. The cast also gives null when the
             // stored object is not of type T.
-            if (AllComPonentsName.Keys.Contains(Name))
-                return AllComPonentsName[Name] as T;
+            if (AllComponents.Keys.Contains(Name))
+                return AllComponents[Name] as T;
             else return default(T);
         }
         #endregion
@@ -67,25 +67,25 @@ namespace HotFix_Project
             if (UIGameObject != null)
                 return;
             UIGameObject = uiGameObject;
-            // Every later GetComPonent call looks things up in this map. A name missing from
+            // Every later GetComponent call looks things up in this map. A name missing from
             // ComponentsName or from the hierarchy comes back null, and the caller then throws.
-            AllComPonentsName = GameObjectClass.Instance.GetAllComPonentsGameObjcet(UIGameObject, ComponentsName);
+            AllComponents = GameObjectClass.Instance.GetAllComponents(UIGameObject, ComponentsName);
             //左侧面板默认为关
-            GetComPonent<GameObject>("LeftChatPanel").SetActive(false);
+            GetComponent<GameObject>("LeftChatPanel").SetActive(false);
 
             //NPC按钮面板初始化
-            UI.UIMainFormDown.UIMainFormDown.Instance.Init(GetComPonent<GameObject>("MiddleItemNpc"));
+            UI.UIMainFormDown.UIMainFormDown.Instance.Init(GetComponent<GameObject>("MiddleItemNpc"));
 
             //聊天面板初始化
-            UI.UIChat.UIChat.Instance.Init(GetComPonent<GameObject>("LeftChatPanel"), GetComPonent<Button>("AMChuanYinBtn"), GetComPonent<Button>("ChatPanelButton"));
+            UI.UIChat.UIChat.Instance.Init(GetComponent<GameObject>("LeftChatPanel"), GetComponent<Button>("AMChuanYinBtn"), GetComponent<Button>("ChatPanelButton"));
 
             //组队面板初始化
             //全局组队窗口
-            UI.UITeam.UITeam.Instance.Init(GetComPonent<GameObject>("TeamPanel"));
+            UI.UITeam.UITeam.Instance.Init(GetComponent<GameObject>("TeamPanel"));
             //功能面板事件
 
             //洞府按钮
-            GetComPonent<Button>("dongfuBtn").onClick.AddListener
+            GetComponent<Button>("dongfuBtn").onClick.AddListener
                 (
                     () =>
                     {
@@ -93,11 +93,11 @@ namespace HotFix_Project
                     }
                 );
             //背包按钮
-            GetComPonent<Button>("KnapsackBtn").onClick.AddListener
+            GetComponent<Button>("KnapsackBtn").onClick.AddListener
                 (
                     () =>
                     {
-                        var btn = GetComPonent<Button>("KnapsackBtn");
+                        var btn = GetComponent<Button>("KnapsackBtn");
                         // The "NO" child marks the window as open. The close callback set below
                         // hides it again.
                         btn.GetChildGameObject("NO").SetActive(true);
@@ -110,11 +110,11 @@ namespace HotFix_Project
                 );
 
             //成就按钮
-            GetComPonent<Button>("AchivementBtn").onClick.AddListener
+            GetComponent<Button>("AchivementBtn").onClick.AddListener
                 (
                      () =>
                      {
-                         var btn = GetComPonent<Button>("AchivementBtn");
+                         var btn = GetComponent<Button>("AchivementBtn");
                          btn.GetChildGameObject("NO").SetActive(true);
                          UIAchivement ui = UIManager.Instance.Show<UIAchivement>();
                          ui.RefreshUI();
@@ -122,11 +122,11 @@ namespace HotFix_Project
                      }
                 );
             //任务按钮
-            GetComPonent<Button>("TaskBtn").onClick.AddListener
+            GetComponent<Button>("TaskBtn").onClick.AddListener
               (
                 () =>
                 {
-                    var btn = GetComPonent<Button>("TaskBtn");
+                    var btn = GetComponent<Button>("TaskBtn");
                     btn.GetChildGameObject("NO").SetActive(true);
                     // Killing the tween triggers the onKill set in OnTaskCompleted, which restores
                     // full alpha before the window opens.
@@ -138,11 +138,11 @@ namespace HotFix_Project
                 }
               );
             //拍卖行按钮
-            GetComPonent<Button>("miaowufangBtn").onClick.AddListener
+            GetComponent<Button>("miaowufangBtn").onClick.AddListener
                 (
                     () =>
                     {
-                        var btn = GetComPonent<Button>("miaowufangBtn");
+                        var btn = GetComponent<Button>("miaowufangBtn");
                         btn.GetChildGameObject("NO").SetActive(true);
                         UIAuction ui = UIManager.Instance.Show<UIAuction>();
                         ui.RefreshUI();
@@ -151,41 +151,41 @@ namespace HotFix_Project
                     }
                 );
             //聊天按钮
-            GetComPonent<Button>("ChatPanelButton").onClick.AddListener
+            GetComponent<Button>("ChatPanelButton").onClick.AddListener
                 (
                     () =>
                     {
                         // These steps match the "AMChuanYinBtn" handler below. Either button opens
                         // the chat panel and puts back the plain chat button.
-                        GetComPonent<GameObject>("LeftChatPanel").SetActive(true);
-                        GetComPonent<Button>("AMChuanYinBtn").gameObject.SetActive(false);
-                        GetComPonent<Button>("ChatPanelButton").gameObject.SetActive(true);
+                        GetComponent<GameObject>("LeftChatPanel").SetActive(true);
+                        GetComponent<Button>("AMChuanYinBtn").gameObject.SetActive(false);
+                        GetComponent<Button>("ChatPanelButton").gameObject.SetActive(true);
 
                     }
                 );
             //有新消息按钮
-            GetComPonent<Button>("AMChuanYinBtn").onClick.AddListener
+            GetComponent<Button>("AMChuanYinBtn").onClick.AddListener
                 (
                     () =>
                     {
-                        GetComPonent<GameObject>("LeftChatPanel").SetActive(true);
-                        GetComPonent<Button>("AMChuanYinBtn").gameObject.SetActive(false);
-                        GetComPonent<Button>("ChatPanelButton").gameObject.SetActive(true);
+                        GetComponent<GameObject>("LeftChatPanel").SetActive(true);
+                        GetComponent<Button>("AMChuanYinBtn").gameObject.SetActive(false);
+                        GetComponent<Button>("ChatPanelButton").gameObject.SetActive(true);
                     }
                 );
             //聊天按钮
-            GetComPonent<Button>("ChatPanelButton").gameObject.SetActive(true);
+            GetComponent<Button>("ChatPanelButton").gameObject.SetActive(true);
             //有新消息按钮
-            GetComPonent<Button>("AMChuanYinBtn").gameObject.SetActive(false);
+            GetComponent<Button>("AMChuanYinBtn").gameObject.SetActive(false);
             //邮件按钮
             var HaveUnReadMail = Manager.EMailManager.Instance.HaveUnReadEMail();
 
             // Exactly one of the two mail buttons is visible. AMailBtn shows when there is unread
             // mail.
-            GetComPonent<Button>("AMailBtn").gameObject.SetActive(HaveUnReadMail);
-            GetComPonent<Button>("MailBtn").gameObject.SetActive(!HaveUnReadMail);
+            GetComponent<Button>("AMailBtn").gameObject.SetActive(HaveUnReadMail);
+            GetComponent<Button>("MailBtn").gameObject.SetActive(!HaveUnReadMail);
 
-            GetComPonent<Button>("MailBtn").onClick.AddListener
+            GetComponent<Button>("MailBtn").onClick.AddListener
             (
              () =>
                   {
@@ -195,7 +195,7 @@ namespace HotFix_Project
             );
 
             //有新邮件按钮
-            GetComPonent<Button>("AMailBtn").onClick.AddListener
+            GetComponent<Button>("AMailBtn").onClick.AddListener
                 (
                     () =>
                     {
@@ -203,26 +203,26 @@ namespace HotFix_Project
                         ui.RefreshUI();
                         // Opening mail from the alert button swaps back to the plain mail button.
                         // The plain button's own handler leaves the pair as it is.
-                        GetComPonent<Button>("AMailBtn").gameObject.SetActive(false);
-                        GetComPonent<Button>("MailBtn").gameObject.SetActive(true);
+                        GetComponent<Button>("AMailBtn").gameObject.SetActive(false);
+                        GetComponent<Button>("MailBtn").gameObject.SetActive(true);
                     }
                 );
 
             //好友按钮
-            GetComPonent<Button>("HaoYouBtn").onClick.AddListener
+            GetComponent<Button>("HaoYouBtn").onClick.AddListener
                 (
                    () =>
                    {
                        UIManager.Instance.Show<UIFriend>();
-                       Manager.FriendManager.Instance.GetNewtesNFriendInfos();
-                       var HaoYouButton = GetComPonent<Button>("HaoYouBtn");
+                       Manager.FriendManager.Instance.GetNewestNFriendInfos();
+                       var HaoYouButton = GetComponent<Button>("HaoYouBtn");
                        HaoYouButton.GetChildGameObject("NO").SetActive(false);
                    }
                   );
 
             //头像按钮
-            GetComPonent<Button>("HeroIconButton").onClick.RemoveAllListeners();
-            GetComPonent<Button>("HeroIconButton").onClick.AddListener
+            GetComponent<Button>("HeroIconButton").onClick.RemoveAllListeners();
+            GetComponent<Button>("HeroIconButton").onClick.AddListener
                 (
                     () =>
                     {
@@ -269,31 +269,31 @@ namespace HotFix_Project
         /// </summary>
         public void PlayerEnterGame()
         {
-            // currentNCaracterInfo is read here before the null check below, so that check does
+            // currentNCharacterInfo is read here before the null check below, so that check does
             // not guard this line.
-            Manager.MapManager.Instance.PlayerEnterMap(User.Instance.currentNCaracterInfo.mapBlockId);
-            if (User.Instance.currentNCaracterInfo != null)
+            Manager.MapManager.Instance.PlayerEnterMap(User.Instance.currentNCharacterInfo.mapBlockId);
+            if (User.Instance.currentNCharacterInfo != null)
             {
                 //名字
-                GetComPonent<Text>("NameText").text = User.Instance.currentNCaracterInfo.Name;
+                GetComponent<Text>("NameText").text = User.Instance.currentNCharacterInfo.Name;
                 //头像
-                var str = CommonUtiles.GetClassStr(User.Instance.currentNCaracterInfo.Class);
-                if (User.Instance.currentNCaracterInfo.Gender == Gender.Female)
+                var str = CommonUtiles.GetClassStr(User.Instance.currentNCharacterInfo.Class);
+                if (User.Instance.currentNCharacterInfo.Gender == Gender.Female)
                     str = str + "女头像Icon";
                 else str = str + "男头像Icon";
                 // The sprite name is the class string plus a gender suffix. Any gender other than
                 // Female falls back to the male icon.
-                GetComPonent<Button>("HeroIconButton").GetComponent<Image>().sprite = CommonUtiles.GetSprite(str);
+                GetComponent<Button>("HeroIconButton").GetComponent<Image>().sprite = CommonUtiles.GetSprite(str);
                 //刷新属性UI
                 RefreshPropertiesUI();
                 //新手引导
-                if (User.Instance.currentNCaracterInfo.Level <= 1)
+                if (User.Instance.currentNCharacterInfo.Level <= 1)
                 {
                     
                     // A character at level 1 or below gets the task window opened through the
                     // button's own click handler. This runs the same "NO" marker and
                     // close-callback setup as a real click.
-                    GetComPonent<Button>("TaskBtn").onClick.Invoke();
+                    GetComponent<Button>("TaskBtn").onClick.Invoke();
                 }
             }
         }
@@ -309,7 +309,7 @@ namespace HotFix_Project
                 // Auto-hunt stops as soon as the AttackMonsterLeftTime property drops to zero or
                 // below. The flag is cleared before the message box is shown, so the box opens
                 // only once per expiry and not on every fixed update.
-                if (Manager.MapManager.Instance.AutoAttackMonster && User.Instance.currentNCaracterInfo.Properties[(int)NumbericTypes.AttackMonsterLeftTime] <= 0)
+                if (Manager.MapManager.Instance.AutoAttackMonster && User.Instance.currentNCharacterInfo.Properties[(int)NumbericTypes.AttackMonsterLeftTime] <= 0)
                 {
                     //停自动摄妖
                     Manager.MapManager.Instance.AutoAttackMonster = false;
@@ -371,9 +371,9 @@ namespace HotFix_Project
             // When the active alien map is the current map, its item name is shown instead of the
             // map name.
             if (Manager.MapManager.Instance.ActiveAlienMapDefine != null && Manager.MapManager.Instance.ActiveAlienMapDefine.ID == Manager.MapManager.Instance.CurrentMapDefine.ID)
-                GetComPonent<Text>("MapNameText").text = Manager.MapManager.Instance.ActiveAlienMapItem.ItemDefine.Name;
+                GetComponent<Text>("MapNameText").text = Manager.MapManager.Instance.ActiveAlienMapItem.ItemDefine.Name;
             else
-                GetComPonent<Text>("MapNameText").text = Manager.MapManager.Instance.CurrentMapDefine.Name;
+                GetComponent<Text>("MapNameText").text = Manager.MapManager.Instance.CurrentMapDefine.Name;
         }
 
         /// <summary>
@@ -381,25 +381,25 @@ namespace HotFix_Project
         /// </summary>
         void RefreshPropertiesUI()
         {
-            if (User.Instance.currentNCaracterInfo != null)
+            if (User.Instance.currentNCharacterInfo != null)
             {
-                var properties = User.Instance.currentNCaracterInfo.Properties;
-                GetComPonent<Slider>("SMSlider").maxValue = properties[(int)NumbericTypes.MaxHP];
-                GetComPonent<Slider>("SMSlider").minValue = 0;
-                GetComPonent<Slider>("SMSlider").value = properties[(int)NumbericTypes.HP];
-                GetComPonent<Slider>("ZQSlider").maxValue = properties[(int)NumbericTypes.MaxMP];
-                GetComPonent<Slider>("ZQSlider").minValue = 0;
-                GetComPonent<Slider>("ZQSlider").value = properties[(int)NumbericTypes.MP];
+                var properties = User.Instance.currentNCharacterInfo.Properties;
+                GetComponent<Slider>("SMSlider").maxValue = properties[(int)NumbericTypes.MaxHP];
+                GetComponent<Slider>("SMSlider").minValue = 0;
+                GetComponent<Slider>("SMSlider").value = properties[(int)NumbericTypes.HP];
+                GetComponent<Slider>("ZQSlider").maxValue = properties[(int)NumbericTypes.MaxMP];
+                GetComponent<Slider>("ZQSlider").minValue = 0;
+                GetComponent<Slider>("ZQSlider").value = properties[(int)NumbericTypes.MP];
                 // The stamina bar is always shown full. It is fixed at 1 of 1 and not read from
                 // properties.
-                GetComPonent<Slider>("TiliSlider").maxValue = 1;
-                GetComPonent<Slider>("TiliSlider").minValue = 0;
-                GetComPonent<Slider>("TiliSlider").value = 1;
+                GetComponent<Slider>("TiliSlider").maxValue = 1;
+                GetComponent<Slider>("TiliSlider").minValue = 0;
+                GetComponent<Slider>("TiliSlider").value = 1;
                 //经验槽
-                var curLevelExp = DataManager.Instance.ExpDefine[User.Instance.currentNCaracterInfo.Level].Exp;
-                GetComPonent<Slider>("ExpSlider").maxValue = curLevelExp;
-                GetComPonent<Slider>("ExpSlider").minValue = 0;
-                GetComPonent<Slider>("ExpSlider").value = User.Instance.currentNCaracterInfo.Exp;
+                var curLevelExp = DataManager.Instance.ExpDefine[User.Instance.currentNCharacterInfo.Level].Exp;
+                GetComponent<Slider>("ExpSlider").maxValue = curLevelExp;
+                GetComponent<Slider>("ExpSlider").minValue = 0;
+                GetComponent<Slider>("ExpSlider").value = User.Instance.currentNCharacterInfo.Exp;
             }
         }
         /// <summary>
@@ -409,13 +409,13 @@ namespace HotFix_Project
         {
             // The new-message alert and the plain chat button are swapped, so only one of them is
             // visible.
-            GetComPonent<Button>("AMChuanYinBtn").gameObject.SetActive(true);
-            GetComPonent<Button>("ChatPanelButton").gameObject.SetActive(false);
+            GetComponent<Button>("AMChuanYinBtn").gameObject.SetActive(true);
+            GetComponent<Button>("ChatPanelButton").gameObject.SetActive(false);
         }
         private void OnHaveNewEMail()
         {
-            GetComPonent<Button>("AMailBtn").gameObject.SetActive(true);
-            GetComPonent<Button>("MailBtn").gameObject.SetActive(false);
+            GetComponent<Button>("AMailBtn").gameObject.SetActive(true);
+            GetComponent<Button>("MailBtn").gameObject.SetActive(false);
         }
 
         /// <summary>
@@ -423,7 +423,7 @@ namespace HotFix_Project
         /// </summary>
         public void OnTaskCompleted()
         {
-            Button btn = GetComPonent<Button>("TaskBtn");
+            Button btn = GetComponent<Button>("TaskBtn");
             btn.GetChildGameObject("NO").SetActive(true);
 
             // The marker fades between 1 and 0 over 1 s and loops back and forth forever. Its

@@ -15,7 +15,7 @@ namespace HotFix_Project
         #region 成员变量
 
         public GameObject UIGameObject;
-        public Text TitelText;
+        public Text TitleText;
         public Button ExitBtn;
         public Toggle ItemFormTog;
         public Toggle PropertiesFormTog;
@@ -50,7 +50,7 @@ namespace HotFix_Project
                 return;
             UIGameObject = uiGameObject;
 
-            TitelText = UIGameObject.GetChildComponent<Text>("TitelText");
+            TitleText = UIGameObject.GetChildComponent<Text>("TitelText");
             ExitBtn = UIGameObject.GetChildComponent<Button>("ExitBtn");
             ExitBtn.onClick.AddListener(() => Close());
             ItemFormTog = UIGameObject.GetChildComponent<Toggle>("ItemFormTog");
@@ -130,27 +130,27 @@ namespace HotFix_Project
             if (ItemFormTog.isOn)
             {
                 // The two characters are split by a newline so the title reads top to bottom.
-                TitelText.text = "物\n品";
+                TitleText.text = "物\n品";
             }
             else if (PropertiesFormTog.isOn)
             {
-                TitelText.text = "属\n性";
+                TitleText.text = "属\n性";
             }
             else if (TianFuFormTog.isOn)
             {
-                TitelText.text = "天\n赋";
+                TitleText.text = "天\n赋";
             }
             else if (SkillFormTog.isOn)
             {
-                TitelText.text = "技\n能";
+                TitleText.text = "技\n能";
             }
             else if (LianDanFormTog.isOn)
             {
-                TitelText.text = "炼\n丹";
+                TitleText.text = "炼\n丹";
             }
             else if (DuanZaoFormTog.isOn)
             {
-                TitelText.text = "锻\n造";
+                TitleText.text = "锻\n造";
             }
             // Only the panels of the active tab are refreshed. The bag refreshes for the talent
             // tab too, because it is visible there.

@@ -39,7 +39,7 @@ namespace HotFix_Project.Manager
 
             }
             //注册查看成就点数变化
-            StatusService.Instance.RegisterStatusNofity(StatusType.AchivementPoint, OnAchivementStatusNotify);
+            StatusService.Instance.RegisterStatusNotify(StatusType.AchivementPoint, OnAchivementStatusNotify);
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace HotFix_Project.Manager
             switch (status.Action)
             {
                 case StatusAction.Update:
-                    User.Instance.currentNCaracterInfo.achivementPoint = status.Value;
+                    User.Instance.currentNCharacterInfo.achivementPoint = status.Value;
                     if (OnAchivementUpdate != null)
                         OnAchivementUpdate();
                     break;

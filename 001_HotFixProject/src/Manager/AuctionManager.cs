@@ -30,7 +30,7 @@ namespace HotFix_Project.Manager
 
             // Only Add and Delete change the list, but the update event is raised for every
             // auction status.
-            StatusService.Instance.RegisterStatusNofity(StatusType.Auction, OnAuctionChange);
+            StatusService.Instance.RegisterStatusNotify(StatusType.Auction, OnAuctionChange);
         }
 
 

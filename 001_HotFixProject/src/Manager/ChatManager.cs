@@ -42,7 +42,7 @@ namespace HotFix_Project.Manager
         public LocalChannel displayChannel = LocalChannel.All;
         public LocalChannel sendChannel;
 
-        public Action OnHaveNewPricateChatMessage;
+        public Action OnHaveNewPrivateChatMessage;
         public Action OnPrivateChat;
         public Action UnPrivateChat;
         public Action OnHaveNewMessage;
@@ -130,11 +130,11 @@ namespace HotFix_Project.Manager
         /// 以指定对象开始私聊，切换到私聊频道
         /// </summary>
         /// <param name="targetUserId"></param>
-        /// <param name="targetCaracterName"></param>
-        internal void StartPrivateChat(string targetUserId, string targetCaracterName)
+        /// <param name="targetCharacterName"></param>
+        internal void StartPrivateChat(string targetUserId, string targetCharacterName)
         {
             PrivateID = targetUserId;
-            PrivateName = targetCaracterName;
+            PrivateName = targetCharacterName;
             sendChannel = LocalChannel.Private;
             OnChat?.Invoke();
         }
@@ -176,8 +176,8 @@ namespace HotFix_Project.Manager
                 OnChat?.Invoke();
                 OnHaveNewMessage?.Invoke();
                 // System messages also raise the private-message alert.
-                if (OnHaveNewPricateChatMessage != null && (channel == ChatChannel.Private || channel == ChatChannel.System))
-                    OnHaveNewPricateChatMessage();
+                if (OnHaveNewPrivateChatMessage != null && (channel == ChatChannel.Private || channel == ChatChannel.System))
+                    OnHaveNewPrivateChatMessage();
             }
         }
 

@@ -22,7 +22,7 @@ namespace HotFix_Project.Manager
             foreach (var info in nEmailInfos)
                 EMails[info.EmailDfid] = info;
             // Registered on every Init; repeated calls may register the handler more than once.
-            StatusService.Instance.RegisterStatusNofity(StatusType.Email, OnEmailStatusNotify);
+            StatusService.Instance.RegisterStatusNotify(StatusType.Email, OnEmailStatusNotify);
         }
 
         public void UpdateAllEmails(List<NEmailInfo> nEmailInfos)

@@ -9,21 +9,21 @@ namespace HotFix_Project.Manager
 {
     public class EquipManager : Singleton<EquipManager>
     {
-        public List<Item> equipedItems = new List<Item>();
+        public List<Item> equippedItems = new List<Item>();
         public Action UIEquipRefresh;
 
         public void Init(List<NCharacterEquip> nCharacterEquips)
         {
             // Equipped items come only from the server list; the list is cleared first so a
             // repeated Init leaves no leftovers.
-            equipedItems.Clear();
+            equippedItems.Clear();
             foreach (var ne in nCharacterEquips)
             {
                 Item item = new Item(ne);
-                equipedItems.Add(item);
+                equippedItems.Add(item);
             }
             //  放在负责装备物品的Manager 
-            StatusService.Instance.RegisterStatusNofity(StatusType.Equip, OnItemNotify);
+            StatusService.Instance.RegisterStatusNotify(StatusType.Equip, OnItemNotify);
         }
 
         private bool OnItemNotify(NStatue status)
@@ -43,14 +43,14 @@ namespace HotFix_Project.Manager
         {
             // Throws when itemDfid is not in ItemManager.Items, so item data must be loaded before
             // equip pushes arrive.
-            var equiped = equipedItems.Where(e => e.EquipDefine.Part == ItemManager.Instance.Items[itemDfid].EquipDefine.Part).FirstOrDefault();//获取已装备的装备 (Item)
+            var equipped = equippedItems.Where(e => e.EquipDefine.Part == ItemManager.Instance.Items[itemDfid].EquipDefine.Part).FirstOrDefault();//获取已装备的装备 (Item)
             // Only one item per part is kept; equipping replaces what was in that slot.
-            if (equiped != null)
-                equipedItems.Remove(equiped);
+            if (equipped != null)
+                equippedItems.Remove(equipped);
             // The equipped entry is a new Item with count 1, separate from the one held in
             // ItemManager.
             Item item = new Item(itemDfid, itemDefineId, 1, null);
-            equipedItems.Add(item);
+            equippedItems.Add(item);
             if (UIEquipRefresh != null)
                 UIEquipRefresh();
         }
@@ -58,10 +58,10 @@ namespace HotFix_Project.Manager
         public void UnEquipItem(string itemDfid, int itemDefineId)
         {
             // Matched by ItemDfid only; an unknown id does nothing and fires no refresh.
-            var equiped = equipedItems.Where(euipedItem => euipedItem.ItemDfid == itemDfid).FirstOrDefault();
-            if (equiped == null)
+            var equipped = equippedItems.Where(equippedItem => equippedItem.ItemDfid == itemDfid).FirstOrDefault();
+            if (equipped == null)
                 return;
-            equipedItems.Remove(equiped);
+            equippedItems.Remove(equipped);
             if (UIEquipRefresh != null)
                 UIEquipRefresh();
         }

@@ -25,7 +25,7 @@ namespace HotFix_Project.Manager
         /// <summary>
         /// 请求获取最新的好友列表
         /// </summary>
-        public void GetNewtesNFriendInfos()
+        public void GetNewestNFriendInfos()
         {
             FriendService.Instance.SendFriendListRequest();
         }

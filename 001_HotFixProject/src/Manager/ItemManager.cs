@@ -28,7 +28,7 @@ namespace HotFix_Project.Manager
                 this.Items.Add(newItem.ItemDfid, newItem);
             }
             // 向status中注册承接消息的回调方法
-            StatusService.Instance.RegisterStatusNofity(StatusType.Item, OnItemNotify);
+            StatusService.Instance.RegisterStatusNotify(StatusType.Item, OnItemNotify);
 
             Main.OnFixedUpdate -= Update; // 防止重复注册问题
             Main.OnFixedUpdate += Update;

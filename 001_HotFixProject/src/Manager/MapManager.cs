@@ -43,7 +43,7 @@ namespace HotFix_Project.Manager
         public int CurrentMapAltarId;
 
         //上一次发送坐标到服务器需要10秒
-        float LastSyncCharacterMapPostion=10;
+        float SyncCharacterMapTimer=10;
         /// <summary>
         /// Start at -1 so the first comparison against real map and block ids differs; they hold
         /// ints even though typed as float.
@@ -71,21 +71,21 @@ namespace HotFix_Project.Manager
             Camera=GameObject.Find("Camera").GetComponent<Camera>(); 
             // The prefabs load asynchronously; PlayerEnterMap instantiates them, so it must not
             // run before both Completed callbacks have fired.
-            Addressables.LoadAssetAsync<GameObject>("MapBlock").Completed += (handel) =>
+            Addressables.LoadAssetAsync<GameObject>("MapBlock").Completed += (handle) =>
             {
-                MapBlockPrefab = handel.Result;
+                MapBlockPrefab = handle.Result;
             };
-            Addressables.LoadAssetAsync<GameObject>("Player").Completed += (handel) =>
+            Addressables.LoadAssetAsync<GameObject>("Player").Completed += (handle) =>
             {
-                PlayerPrefab = handel.Result;
+                PlayerPrefab = handle.Result;
             };
 
             // Removing first keeps exactly one subscription even if Init runs again.
             Main.OnFixedUpdate -= Update; 
             Main.OnFixedUpdate += Update;
 
-            StatusService.Instance.RegisterStatusNofity(StatusType.MapObjectMonster, OnMapItemChange);
-            StatusService.Instance.RegisterStatusNofity(StatusType.MapMonster, OnMapMonsterChange);
+            StatusService.Instance.RegisterStatusNotify(StatusType.MapObjectMonster, OnMapItemChange);
+            StatusService.Instance.RegisterStatusNotify(StatusType.MapMonster, OnMapMonsterChange);
 
             BattleService.Instance.OnBattleFinished += OnBattleFinished;
             //监听任务改变刷新世界
@@ -156,19 +156,19 @@ namespace HotFix_Project.Manager
                 // Matches on map id parsed from Dfid, block id from defineId and item id from
                 // Value; only the first match is removed, so one Delete takes out one of several
                 // identical items.
-                var staitusItem = Singleton<User>.Instance.currentNCaracterInfo.MapItems.Where(e=>
+                var statusItem = Singleton<User>.Instance.currentNCharacterInfo.MapItems.Where(e=>
                     e.MapDefineId==int.Parse(status.Dfid) && e.MapBlockId==status.defineId && e.ItemInfo.itemDefineId == status.Value
                 ).FirstOrDefault();
-                if(staitusItem!=null)
+                if(statusItem!=null)
                 {
-                    Singleton<User>.Instance.currentNCaracterInfo.MapItems.Remove(staitusItem);
+                    Singleton<User>.Instance.currentNCharacterInfo.MapItems.Remove(statusItem);
                     RefreshCurrentBlock();
                 }
                 
             }
             else if (status.Action == StatusAction.Add)
             {
-                Singleton<User>.Instance.currentNCaracterInfo.MapItems.Add(new NMapItemInfo
+                Singleton<User>.Instance.currentNCharacterInfo.MapItems.Add(new NMapItemInfo
                 {
                     MapDefineId = int.Parse(status.Dfid),
                     MapBlockId = status.defineId,
@@ -196,10 +196,10 @@ namespace HotFix_Project.Manager
                 // Here defineId is used as the map key and Dfid as the monster id; a map key with
                 // no list throws on the indexer.
                 int key = status.defineId;
-                var statueMapMonster=MapMonsters[key].Where(e=>e.MonsterId==int.Parse(status.Dfid)).FirstOrDefault();
-                if(statueMapMonster != null)
+                var statusMapMonster=MapMonsters[key].Where(e=>e.MonsterId==int.Parse(status.Dfid)).FirstOrDefault();
+                if(statusMapMonster != null)
                 {
-                    MapMonsters[key].Remove(statueMapMonster);
+                    MapMonsters[key].Remove(statusMapMonster);
                     RefreshCurrentBlock();
                 }
             }
@@ -259,7 +259,7 @@ namespace HotFix_Project.Manager
             //清除上一张地图的地图块
             ClearMap();
             //实例化新地图
-            int mapId = Singleton<User>.Instance.currentNCaracterInfo.mapId;
+            int mapId = Singleton<User>.Instance.currentNCharacterInfo.mapId;
             MapDefine mapDefine = DataManager.Instance.MapDefine[mapId];
             //记录当前地图数据
             CurrentMapDefine = mapDefine;
@@ -312,9 +312,9 @@ namespace HotFix_Project.Manager
                 {
                     // The effect is added asynchronously; its sorting order is set from the block
                     // depth once it exists.
-                    Addressables.InstantiateAsync("MapBlockTransferEffect", mapBlock.transform, false, true).Completed += (handel) =>
+                    Addressables.InstantiateAsync("MapBlockTransferEffect", mapBlock.transform, false, true).Completed += (handle) =>
                     {
-                        handel.Result.GetComponent<Renderer>().sortingOrder = blockInfo.Depth;
+                        handle.Result.GetComponent<Renderer>().sortingOrder = blockInfo.Depth;
                     };
                 }
                 MapBlocks[mapBlock] = blockInfo;
@@ -322,7 +322,7 @@ namespace HotFix_Project.Manager
             //实例化人物
             GameObject playerPrefab = GameObject.Instantiate(PlayerPrefab, MapManagerObj.transform,false);
             Player = new Player(playerPrefab);
-            string playerIcon = CommonUtiles.GetHeadImageName(Singleton<User>.Instance.currentNCaracterInfo.Class, Singleton<User>.Instance.currentNCaracterInfo.Gender);
+            string playerIcon = CommonUtiles.GetHeadImageName(Singleton<User>.Instance.currentNCharacterInfo.Class, Singleton<User>.Instance.currentNCharacterInfo.Gender);
             Player.SetPlayerIcon(CommonUtiles.GetSprite(playerIcon));
 
             // If no block has mapBlockId, FirstOrDefault gives a pair with a null Key and the next
@@ -403,7 +403,7 @@ namespace HotFix_Project.Manager
             if (CurrentMapDefine.ID == mapId)
                 return false;
             //角色地图数据先改
-            Singleton<User>.Instance.currentNCaracterInfo.mapId = mapId;
+            Singleton<User>.Instance.currentNCharacterInfo.mapId = mapId;
             PlayerEnterMap(blockId);
             return true;
         }
@@ -468,7 +468,7 @@ namespace HotFix_Project.Manager
                 // from the block clicked.
                 Singleton<UIManager>.Instance.Show<UIMessageBox>().SetMessageBox("提示","您要前往"+mapDefine.Name+"吗？",MessageBoxType.Confirm,"是",()=> {
                     //人物去了具体的地图
-                    Singleton<User>.Instance.currentNCaracterInfo.mapId = currentMapBlockInfo.TransferMapDefineId;
+                    Singleton<User>.Instance.currentNCharacterInfo.mapId = currentMapBlockInfo.TransferMapDefineId;
                     PlayerEnterMap(currentMapBlockInfo.TransferMapBlockId);
                 }, "否");
 
@@ -495,7 +495,7 @@ namespace HotFix_Project.Manager
                 //物品的
                 List<ItemDefine> Itemdefines = new List<ItemDefine>();
                 //在当前地图中的,在当前User的MapItems中选取mapid=mapid && blockid=blockid
-                foreach (var item in Singleton<User>.Instance.currentNCaracterInfo.MapItems.Where(e=>e.MapDefineId==CurrentMapDefine.ID && e.MapBlockId==currentMapBlockInfo.ID))
+                foreach (var item in Singleton<User>.Instance.currentNCharacterInfo.MapItems.Where(e=>e.MapDefineId==CurrentMapDefine.ID && e.MapBlockId==currentMapBlockInfo.ID))
                 {
                     var itemdefine = DataManager.Instance.ItemDefines[item.ItemInfo.itemDefineId];
                     Itemdefines.Add(itemdefine);
@@ -568,8 +568,8 @@ namespace HotFix_Project.Manager
             // Starts at 10, so the first sync can happen on the first frame that has a selected
             // block; after a send the next one waits more than 10 seconds of accumulated frame
             // time.
-            LastSyncCharacterMapPostion += Time.deltaTime;
-            if (CurrentSelectMapBlock != null && LastSyncCharacterMapPostion > 10)
+            SyncCharacterMapTimer += Time.deltaTime;
+            if (CurrentSelectMapBlock != null && SyncCharacterMapTimer > 10)
             {
                 MapBlockInfo mapBlockInfo = null;
                 if(MapBlocks.TryGetValue(CurrentSelectMapBlock, out mapBlockInfo))
@@ -578,16 +578,16 @@ namespace HotFix_Project.Manager
                     if (CurrentMapDefine.ID != LastSyncMapId || mapBlockInfo.ID != LastSyncBlockId)
                     {
                         MapService.Instance.SendCharacterMapMoveRequest(CurrentMapDefine.ID, mapBlockInfo.ID);
-                        LastSyncCharacterMapPostion = 0;
+                        SyncCharacterMapTimer = 0;
                         //给passmapid中添加记录
-                        if (Singleton<User>.Instance.currentNCaracterInfo.passMapIds== null)
-                            Singleton<User>.Instance.currentNCaracterInfo.passMapIds = new List<int>().ToArray();
+                        if (Singleton<User>.Instance.currentNCharacterInfo.passMapIds== null)
+                            Singleton<User>.Instance.currentNCharacterInfo.passMapIds = new List<int>().ToArray();
                         // passMapIds is an array, so it is copied to a list, appended and written
                         // back; the same map id is appended again on every qualifying sync, so
                         // duplicates are kept.
-                        List<int> passMapids = Singleton<User>.Instance.currentNCaracterInfo.passMapIds.ToList();
+                        List<int> passMapids = Singleton<User>.Instance.currentNCharacterInfo.passMapIds.ToList();
                         passMapids.Add(CurrentMapDefine.ID);
-                        Singleton<User>.Instance.currentNCaracterInfo.passMapIds= passMapids.ToArray();
+                        Singleton<User>.Instance.currentNCharacterInfo.passMapIds= passMapids.ToArray();
                         LastSyncMapId = CurrentMapDefine.ID;
                         LastSyncBlockId = mapBlockInfo.ID;
                     }
@@ -676,7 +676,7 @@ namespace HotFix_Project.Manager
                 existPrescriptions.Add(item);
             }
             // Registers again on every call, so the handler may run more than once per notice.
-            StatusService.Instance.RegisterStatusNofity(StatusType.Prescription, OnPrescriptionNotify);
+            StatusService.Instance.RegisterStatusNotify(StatusType.Prescription, OnPrescriptionNotify);
         }
 
         private bool OnPrescriptionNotify(NStatue status)

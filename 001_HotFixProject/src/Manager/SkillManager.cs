@@ -29,7 +29,7 @@ namespace HotFix_Project.Manager
 
             // Init registers OnSkillNotify again on every call, so the handler is never
             // unregistered here.
-            StatusService.Instance.RegisterStatusNofity(StatusType.Skill, OnSkillNotify);
+            StatusService.Instance.RegisterStatusNotify(StatusType.Skill, OnSkillNotify);
         }
 
         bool OnSkillNotify(NStatue status)

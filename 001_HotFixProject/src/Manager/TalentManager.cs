@@ -13,21 +13,21 @@ namespace HotFix_Project.Manager
     /// </summary>
     public class TalentManager:Singleton<TalentManager>
     {
-        public List<Item> equipedTalents=new List<Item>();
+        public List<Item> equippedTalents=new List<Item>();
         public Action UITalentRefresh;
 
         public void Init(List<NCharacterTalent> nCharacterTalents)
         {
             // Clearing first makes a repeated Init replace the list rather than append to it.
-            equipedTalents.Clear();
+            equippedTalents.Clear();
 
             foreach (var item in nCharacterTalents)
             {
                 Item talent = new Item(item);
-                equipedTalents.Add(talent);
+                equippedTalents.Add(talent);
             }
 
-            StatusService.Instance.RegisterStatusNofity(StatusType.Talent, OnTalentNotify);
+            StatusService.Instance.RegisterStatusNotify(StatusType.Talent, OnTalentNotify);
         }
 
         bool OnTalentNotify(NStatue status)
@@ -48,10 +48,10 @@ namespace HotFix_Project.Manager
         private void UnEquipTalent(string itemDfid,int defineId)
         {
             // Only the first match is removed, so duplicates added by Init would stay.
-            var talent=equipedTalents.Where(e=>e.ItemDfid==itemDfid && e.ItemDefineId==defineId).FirstOrDefault();
+            var talent=equippedTalents.Where(e=>e.ItemDfid==itemDfid && e.ItemDefineId==defineId).FirstOrDefault();
             if(talent!=null)
             {
-                equipedTalents.Remove(talent);
+                equippedTalents.Remove(talent);
             }
 
             // The refresh fires even when nothing was removed.
@@ -62,7 +62,7 @@ namespace HotFix_Project.Manager
         private void EquipTalent(string itemDfid, int defineId)
         {
             //检测是否已经装备了
-            var talent = equipedTalents.Where(e => e.ItemDfid == itemDfid && e.ItemDefineId== defineId).FirstOrDefault();
+            var talent = equippedTalents.Where(e => e.ItemDfid == itemDfid && e.ItemDefineId== defineId).FirstOrDefault();
             // An equip push for a talent already held is ignored and does not refresh the UI,
             // which prevents duplicate entries.
             if (talent != null)
@@ -74,7 +74,7 @@ namespace HotFix_Project.Manager
             var item = new Item(itemDfid, defineId, 1, null);
             // A new entry gets count 1 and a null last argument, since the push carries only the
             // ids.
-            equipedTalents.Add(item);
+            equippedTalents.Add(item);
             if (UITalentRefresh != null)
                 UITalentRefresh();
         }

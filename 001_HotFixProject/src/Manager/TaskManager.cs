@@ -23,7 +23,7 @@ namespace HotFix_Project.Manager
             // The caller's list is stored by reference, so later pushes mutate that same list.
             NTaskInfos = nTaskInfos;
 
-            StatusService.Instance.RegisterStatusNofity(StatusType.Task, OnTaskNotify);
+            StatusService.Instance.RegisterStatusNotify(StatusType.Task, OnTaskNotify);
         }
 
         bool OnTaskNotify(NStatue status)

@@ -19,7 +19,7 @@ namespace HotFix_Project.Model
         public NUserInfo nUserInfo;
         public List<NCharacterInfo> nCharacterInfos;
 
-        public NCharacterInfo currentNCaracterInfo;
+        public NCharacterInfo currentNCharacterInfo;
 
         public NTeamInfo nTeamInfo;
 
@@ -34,14 +34,14 @@ namespace HotFix_Project.Model
 
             //角色属于玩家，真正的数值是玩家身上的，角色附加后才会变化
             //玩家属性面板提升
-            Services.StatusService.Instance.RegisterStatusNofity(StatusType.Money, OnMoneyNotify);
+            Services.StatusService.Instance.RegisterStatusNotify(StatusType.Money, OnMoneyNotify);
 
             //角色属性提升
-            Services.StatusService.Instance.RegisterStatusNofity(StatusType.Properties, OnPropertiesNotify);
+            Services.StatusService.Instance.RegisterStatusNotify(StatusType.Properties, OnPropertiesNotify);
 
 
             //境界提升
-            Services.StatusService.Instance.RegisterStatusNofity(StatusType.Level, OnExpNotify);
+            Services.StatusService.Instance.RegisterStatusNotify(StatusType.Level, OnExpNotify);
 
 
         }
@@ -51,7 +51,7 @@ namespace HotFix_Project.Model
             if (status.Action == StatusAction.Update)
             {
                 // The character's level and the status defineId both act as keys into ExpDefine.
-                var currentLevelName = DataManager.Instance.ExpDefine[currentNCaracterInfo.Level].LevelName;
+                var currentLevelName = DataManager.Instance.ExpDefine[currentNCharacterInfo.Level].LevelName;
                 var nextLevelName = DataManager.Instance.ExpDefine[status.defineId].LevelName;
 
                 //如果是突破(突破是提升到下一重境界才算突破，确实奇怪，应该在前一个境界就算突破) //状态定义改变,得加1
@@ -92,11 +92,11 @@ namespace HotFix_Project.Model
                 }
                 // Exp and level are written only after the messages above have compared them with
                 // the old level.
-                currentNCaracterInfo.Exp = status.Value;
-                currentNCaracterInfo.Level = status.defineId;
+                currentNCharacterInfo.Exp = status.Value;
+                currentNCharacterInfo.Level = status.defineId;
                 if (status.Properties != null)
                 {
-                    this.currentNCaracterInfo.Properties = status.Properties;
+                    this.currentNCharacterInfo.Properties = status.Properties;
                     if (OnStatusChange != null)
                         OnStatusChange();
                 }
@@ -116,13 +116,13 @@ namespace HotFix_Project.Model
 
 
 
-        public void SetupCurrentNCaracterInfo(NCharacterInfo nCaracterInfo)
+        public void SetupCurrentNCharacterInfo(NCharacterInfo nCharacterInfo)
         {
-            this.currentNCaracterInfo = nCaracterInfo;
+            this.currentNCharacterInfo = nCharacterInfo;
         }
         internal void AddGold(int value)
         {
-            currentNCaracterInfo.Gold += value;
+            currentNCharacterInfo.Gold += value;
         }
         private bool OnMoneyNotify(NStatue status)
         {
@@ -143,7 +143,7 @@ namespace HotFix_Project.Model
             {
                 // Metadata must be a JSON array of numbers; each number is narrowed to float.
                 var properties = LitJson.JsonMapper.ToObject<double[]>(status.Metadata);
-                currentNCaracterInfo.Properties = properties.Select(e => (float)e).ToArray();
+                currentNCharacterInfo.Properties = properties.Select(e => (float)e).ToArray();
                 if (OnStatusChange != null)
                     OnStatusChange();
             }

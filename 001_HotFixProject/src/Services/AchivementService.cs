@@ -27,13 +27,13 @@ namespace HotFix_Project.Services
             Debug.Log("AchivmentService.Init()");
         }
 
-        public void SendFinishAchivementRequest(string achivmentDfid)
+        public void SendFinishAchivementRequest(string achivementDfid)
         {
-            Debug.LogFormat("SendFinishAchivementRequest::achivmentDfid :{0} ", achivmentDfid);
+            Debug.LogFormat("SendFinishAchivementRequest::achivmentDfid :{0} ", achivementDfid);
             NetMessage message = new NetMessage();
             message.Request = new NetMessageRequest();
             message.Request.finishAchivement = new FinishAchivementRequest();
-            message.Request.finishAchivement.AchivementDfid = achivmentDfid;
+            message.Request.finishAchivement.AchivementDfid = achivementDfid;
             NetClient.Instance.SendMessage(message);
         }
 

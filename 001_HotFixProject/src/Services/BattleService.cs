@@ -241,10 +241,10 @@ namespace HotFix_Project.Services
                 Singleton<MapManager>.Instance.AutoAttackMonster = response.IsStart;
                 if (response.IsStart)
                     UIManager.Instance.Show<UITips>().SetContent(string.Format("开启自动摄妖，摄妖香剩余时间{0}秒",
-                        User.Instance.currentNCaracterInfo.Properties[82]),1.2f);
+                        User.Instance.currentNCharacterInfo.Properties[82]),1.2f);
                 else
                     UIManager.Instance.Show<UITips>().SetContent(string.Format("关闭自动摄妖，摄妖香剩余时间{0}秒",
-                        User.Instance.currentNCaracterInfo.Properties[82]), 1.2f);
+                        User.Instance.currentNCharacterInfo.Properties[82]), 1.2f);
             }
             else if(!string.IsNullOrEmpty(response.Errormsg))
             {

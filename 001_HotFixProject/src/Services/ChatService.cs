@@ -36,8 +36,8 @@ namespace HotFix_Project.Services
             message.Request.Chat.Message.Channel = channel;
             // The sender id and name come from the current character, so a character must be
             // selected before chatting.
-            message.Request.Chat.Message.FromId = User.Instance.currentNCaracterInfo.characterId;
-            message.Request.Chat.Message.FromName = User.Instance.currentNCaracterInfo.Name;
+            message.Request.Chat.Message.FromId = User.Instance.currentNCharacterInfo.characterId;
+            message.Request.Chat.Message.FromName = User.Instance.currentNCharacterInfo.Name;
             message.Request.Chat.Message.ToId = toId;
             message.Request.Chat.Message.ToName = toName;
             message.Request.Chat.Message.Message = content;

@@ -24,7 +24,7 @@ namespace HotFix_Project.Services
         {
             Debug.Log("StatusService.Init()");
         }
-        public void RegisterStatusNofity(StatusType function,StatusNotifyHandler action )
+        public void RegisterStatusNotify(StatusType function,StatusNotifyHandler action )
         {
             // A delegate already registered for any type is ignored, so registering the same
             // method for a second type has no effect.

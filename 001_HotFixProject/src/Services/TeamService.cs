@@ -42,7 +42,7 @@ namespace HotFix_Project.Services
             // The sender's id and name are taken from the current character, so a character must
             // be selected before any invite is sent.
             message.Request.teamInviteReq.FromUserId = User.Instance.userId;
-            message.Request.teamInviteReq.FromName = User.Instance.currentNCaracterInfo.Name;
+            message.Request.teamInviteReq.FromName = User.Instance.currentNCharacterInfo.Name;
             message.Request.teamInviteReq.ToUserId = targetUserId;
             NetClient.Instance.SendMessage(message);
         }
@@ -129,7 +129,7 @@ namespace HotFix_Project.Services
             {
                 UIManager.Instance.Show<UITips>().SetContent(message.Response.teamLeave.Errormsg);
             }
-            else if (message.Response.teamLeave.characterId == User.Instance.currentNCaracterInfo.characterId)
+            else if (message.Response.teamLeave.characterId == User.Instance.currentNCharacterInfo.characterId)
             {
                 UIManager.Instance.Show<UITips>().SetContent("你离开了队伍");
                 // Passing null clears the team held by TeamManager.

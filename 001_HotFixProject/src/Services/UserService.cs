@@ -228,19 +228,19 @@ namespace HotFix_Project.Services
             {
                 // The current character must be set before the managers below, because each one
                 // reads its data from it.
-                User.Instance.SetupCurrentNCaracterInfo(userCreateCharacter.nCharacterInfo);
-                ItemManager.Instance.Init(User.Instance.currentNCaracterInfo.Items);
-                BagManager.Instance.Init(User.Instance.currentNCaracterInfo);
-                EquipManager.Instance.Init(User.Instance.currentNCaracterInfo.Equips);
-                TalentManager.Instance.Init(User.Instance.currentNCaracterInfo.Talents);
-                PrescriptionManager.Instance.Init(User.Instance.currentNCaracterInfo.Prescriptions);
-                TaskManager.Instance.Init(User.Instance.currentNCaracterInfo.Tasks);
-                SkillManager.Instance.Init(User.Instance.currentNCaracterInfo.Skills);
-                AchivementManager.Instance.Init(User.Instance.currentNCaracterInfo.Achivements);
-                EMailManager.Instance.Init(User.Instance.currentNCaracterInfo.Emails);
-                AuctionManager.Instance.Init(User.Instance.currentNCaracterInfo.Auctions);
-                MapManager.Instance.Init(User.Instance.currentNCaracterInfo.MapMonsters);
-                FriendManager.Instance.Init(User.Instance.currentNCaracterInfo.Friends);
+                User.Instance.SetupCurrentNCharacterInfo(userCreateCharacter.nCharacterInfo);
+                ItemManager.Instance.Init(User.Instance.currentNCharacterInfo.Items);
+                BagManager.Instance.Init(User.Instance.currentNCharacterInfo);
+                EquipManager.Instance.Init(User.Instance.currentNCharacterInfo.Equips);
+                TalentManager.Instance.Init(User.Instance.currentNCharacterInfo.Talents);
+                PrescriptionManager.Instance.Init(User.Instance.currentNCharacterInfo.Prescriptions);
+                TaskManager.Instance.Init(User.Instance.currentNCharacterInfo.Tasks);
+                SkillManager.Instance.Init(User.Instance.currentNCharacterInfo.Skills);
+                AchivementManager.Instance.Init(User.Instance.currentNCharacterInfo.Achivements);
+                EMailManager.Instance.Init(User.Instance.currentNCharacterInfo.Emails);
+                AuctionManager.Instance.Init(User.Instance.currentNCharacterInfo.Auctions);
+                MapManager.Instance.Init(User.Instance.currentNCharacterInfo.MapMonsters);
+                FriendManager.Instance.Init(User.Instance.currentNCharacterInfo.Friends);
 
             }
             if (OnSelectCharacterEnterGameResult != null)
@@ -262,13 +262,13 @@ namespace HotFix_Project.Services
             // is released to the loader after 10 seconds.
             if(message.Response.levelBreak.Result == Result.Success)
             {
-                GameObject breakSucessObj = Addressables.InstantiateAsync("突破成功特效").WaitForCompletion();
-                MyHelpClass.DFStartCoroutine(10f, (l) => Addressables.ReleaseInstance(breakSucessObj));
+                GameObject breakEffectObj = Addressables.InstantiateAsync("突破成功特效").WaitForCompletion();
+                MyHelpClass.DFStartCoroutine(10f, (l) => Addressables.ReleaseInstance(breakEffectObj));
             }
             else if(message.Response.levelBreak.Result == Result.Failed)
             {
-                GameObject breakSucessObj = Addressables.InstantiateAsync("突破失败特效").WaitForCompletion();
-                MyHelpClass.DFStartCoroutine(10f, (l) => Addressables.ReleaseInstance(breakSucessObj));
+                GameObject breakEffectObj = Addressables.InstantiateAsync("突破失败特效").WaitForCompletion();
+                MyHelpClass.DFStartCoroutine(10f, (l) => Addressables.ReleaseInstance(breakEffectObj));
             }
         }
 

@@ -60,7 +60,7 @@ namespace HotFix_Project.UI
             {
                 // Character properties are indexed by the PropertyType value and truncated to int,
                 // so fractional bonuses are dropped.
-                _bonusSkillProficiency += (int)Singleton<User>.Instance.currentNCaracterInfo.Properties[(int)PropertyType.SpecialIncreaseExp];
+                _bonusSkillProficiency += (int)Singleton<User>.Instance.currentNCharacterInfo.Properties[(int)PropertyType.SpecialIncreaseExp];
             }
             // HurtType.NONE and any type without a case add no type bonus.
             switch (skill.SkillDefine.HurtType)
@@ -69,19 +69,19 @@ namespace HotFix_Project.UI
 
                     break;
                 case HurtType.ALL:
-                    _bonusSkillProficiency += (int)Singleton<User>.Instance.currentNCaracterInfo.Properties[(int)PropertyType.ExtraIncreaseExpForAll];
+                    _bonusSkillProficiency += (int)Singleton<User>.Instance.currentNCharacterInfo.Properties[(int)PropertyType.ExtraIncreaseExpForAll];
                     break;
                 case HurtType.LIGHT:
-                    _bonusSkillProficiency += (int)Singleton<User>.Instance.currentNCaracterInfo.Properties[(int)PropertyType.ExtraIncreaseExpForHoly];
+                    _bonusSkillProficiency += (int)Singleton<User>.Instance.currentNCharacterInfo.Properties[(int)PropertyType.ExtraIncreaseExpForHoly];
                     break;
                 case HurtType.DARKNESS:
-                    _bonusSkillProficiency += (int)Singleton<User>.Instance.currentNCaracterInfo.Properties[(int)PropertyType.ExtraIncreaseExpForDarkness];
+                    _bonusSkillProficiency += (int)Singleton<User>.Instance.currentNCharacterInfo.Properties[(int)PropertyType.ExtraIncreaseExpForDarkness];
                     break;
                 case HurtType.PHYSIC:
-                    _bonusSkillProficiency += (int)Singleton<User>.Instance.currentNCaracterInfo.Properties[(int)PropertyType.ExtraIncreaseExpForPhysic];
+                    _bonusSkillProficiency += (int)Singleton<User>.Instance.currentNCharacterInfo.Properties[(int)PropertyType.ExtraIncreaseExpForPhysic];
                     break;
                 case HurtType.FIRE:
-                    _bonusSkillProficiency += (int)Singleton<User>.Instance.currentNCaracterInfo.Properties[(int)PropertyType.ExtraIncreaseExpForFire];
+                    _bonusSkillProficiency += (int)Singleton<User>.Instance.currentNCharacterInfo.Properties[(int)PropertyType.ExtraIncreaseExpForFire];
                     break;
 
             }
@@ -124,7 +124,7 @@ namespace HotFix_Project.UI
         public GameObject UIGameObject;           
         public Button CloseButton;         
         public Button ContinueButton;           
-        public Button RretreatButton;         
+        public Button RetreatButton;         
         public Text AltarCurrentWaveAwardItemCountText;  
         public Text WaveText;  
 
@@ -138,11 +138,11 @@ namespace HotFix_Project.UI
             CloseButton = MyHelpClass.GetChildComponent<Button>(uiObj, "CloseButton");
             // Closing the panel counts as retreating, so the server always gets an answer to the
             // wave prompt.
-            CloseButton.onClick.AddListener(OnRretreat);
+            CloseButton.onClick.AddListener(OnRetreat);
             ContinueButton = MyHelpClass.GetChildComponent<Button>(uiObj, "ContinueButton");
             ContinueButton.onClick.AddListener(OnContinue);
-            RretreatButton = MyHelpClass.GetChildComponent<Button>(uiObj, "RretreatButton");
-            RretreatButton.onClick.AddListener(OnRretreat);
+            RetreatButton = MyHelpClass.GetChildComponent<Button>(uiObj, "RretreatButton");
+            RetreatButton.onClick.AddListener(OnRetreat);
 
             AltarCurrentWaveAwardItemCountText = MyHelpClass.GetChildComponent<Text>(uiObj, "AltarCurrentWaveAwardItemCountText");
             ItemIcon = MyHelpClass.GetChildComponent<Image>(uiObj, "ItemIcon");
@@ -158,7 +158,7 @@ namespace HotFix_Project.UI
 
             Close();
         }
-        private void OnRretreat()//选择退出祭坛战斗
+        private void OnRetreat()//选择退出祭坛战斗
         {
             Singleton<BattleService>.Instance.SendBattleAltarStartRequest(false);
             Close();

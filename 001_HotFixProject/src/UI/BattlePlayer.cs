@@ -91,7 +91,7 @@ namespace HotFix_Project.UI
             BattlePlayerSpeedBar.Show();
             // The "me" mark appears only on the hero whose id matches the logged-in character;
             // NPCs never get it.
-            if (BattlePlayerInfo.IsCharacter && BattlePlayerInfo.PlayerId == Singleton<User>.Instance.currentNCaracterInfo.characterId)
+            if (BattlePlayerInfo.IsCharacter && BattlePlayerInfo.PlayerId == Singleton<User>.Instance.currentNCharacterInfo.characterId)
             {
                 BattlePlayerSpeedBar.ShowImageShowMe();
             }

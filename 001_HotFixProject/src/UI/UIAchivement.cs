@@ -21,13 +21,13 @@ namespace HotFix_Project.UI
         public Button PlotBtn;
         public Button GameMethodBtn;
         public Button SocialContactBtn;
-        public Text AllAchivmentPoint;
+        public Text AllAchivementPoint;
         public GameObject AchivementItemContent;
         public GameObject AchivementItemPrefab;
 
         private List<Achivement> showAchivements;
         private Dictionary<GameObject, UIAchivementItem> UIAchivementItems = new Dictionary<GameObject, UIAchivementItem>();
-        bool isFristRefresh = true;
+        bool isFirstRefresh = true;
         public override void Init(GameObject uiGameObject)
         {
             if (UIGameObject != null) return;
@@ -51,7 +51,7 @@ namespace HotFix_Project.UI
 
 
 
-            AllAchivmentPoint = MyHelpClass.GetChildComponent<Text>(UIGameObject, "AllAchivmentPoint");
+            AllAchivementPoint = MyHelpClass.GetChildComponent<Text>(UIGameObject, "AllAchivmentPoint");
             AchivementItemContent = MyHelpClass.GetChildGameObject(UIGameObject, "AchivementItemContent");
             AchivementItemPrefab = MyHelpClass.GetChildGameObject(UIGameObject, "AchivementItemPrefab");
             AchivementItemPrefab.SetActive(false);
@@ -71,7 +71,7 @@ namespace HotFix_Project.UI
         {
             // Throws if the manager has no list for this category.
             showAchivements = AchivementManager.Instance.AchivementDic[achiveType];
-            isFristRefresh = false;
+            isFirstRefresh = false;
             RefreshUI();
         }
 
@@ -82,10 +82,10 @@ namespace HotFix_Project.UI
             if (UIGameObject == null || !UIGameObject.activeSelf) return;
             // The first redraw shows the Item category when no category button has been pressed
             // yet.
-            if (isFristRefresh)
+            if (isFirstRefresh)
             {
                 showAchivements = AchivementManager.Instance.AchivementDic[AchiveType.Item];
-                isFristRefresh = false;
+                isFirstRefresh = false;
             }
 
             foreach (var item in UIAchivementItems.Keys)
@@ -93,7 +93,7 @@ namespace HotFix_Project.UI
                 GameObject.Destroy(item);
             }
             UIAchivementItems.Clear();
-            AllAchivmentPoint.text = User.Instance.currentNCaracterInfo.achivementPoint.ToString();
+            AllAchivementPoint.text = User.Instance.currentNCharacterInfo.achivementPoint.ToString();
 
             //先显示未完成的成就，再显示已完成的
             var unAchivements = new List<Achivement>();

@@ -13,7 +13,7 @@ namespace HotFix_Project.UI
     public class UIAchivementItem
     {
         public GameObject UIGameObject;
-        public Text TiltleText;
+        public Text TitleText;
         public Text AchivementDescriptionText;
         public Slider JinDuSlider;
         public Text JinDuText;
@@ -31,7 +31,7 @@ namespace HotFix_Project.UI
             if (UIGameObject != null) return;
             this.UIGameObject = uiGameObject;
 
-            TiltleText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "TiltleText");
+            TitleText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "TiltleText");
             AchivementDescriptionText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "AchivementDescriptionText");
             JinDuSlider = MyHelpClass.GetChildComponent<Slider>(UIGameObject, "JinDuSlider");
             JinDuText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "JinDuText");
@@ -47,7 +47,7 @@ namespace HotFix_Project.UI
 
 
             this.Achivement = achivement;
-            TiltleText.text = achivement.Define.Name;
+            TitleText.text = achivement.Define.Name;
 
             AchivementDescriptionText.text = achivement.Define.Description;
             AchivementPointText.text = achivement.Define.AwardPoint.ToString();

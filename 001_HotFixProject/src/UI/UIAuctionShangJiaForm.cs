@@ -107,10 +107,10 @@ namespace HotFix_Project.UI
             WeiShangJiaContent = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "WeiShangJiaContent");
             WeiShangJiaItemPrefab = MyHelpClass.GetChildGameObject(UIGameObject, "WeiShangJiaItemPrefab");
             WeiShangJiaItemPrefab.SetActive(false);
-            float scrollWith = WeiShangJiaScrollView.GetComponent<RectTransform>().rect.width;
+            float scrollWidth = WeiShangJiaScrollView.GetComponent<RectTransform>().rect.width;
             // Fits six cells across after 70 units of padding and spacing, e.g. a width of 670
             // gives (670 - 70) / 6 = 100 per square cell.
-            float cellSize = (scrollWith - 70) / 6;
+            float cellSize = (scrollWidth - 70) / 6;
             WeiShangJiaContent.GetComponent<GridLayoutGroup>().cellSize = new Vector2(cellSize, cellSize);
 
             YiShangJiaContent = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "YiShangJiaContent");
@@ -214,12 +214,12 @@ namespace HotFix_Project.UI
             // The currency is resolved by matching the option's display text to an item name; if
             // no name matches, nothing is sent and no message is shown.
             string name = MoneySelectDropdown.options[MoneySelectDropdown.value].text;
-            ItemDefine moneydefine = Singleton<DataManager>.Instance.ItemDefines.Values.Where(e => e.Name.Equals(name)).FirstOrDefault();
-            if (moneydefine == null)
+            ItemDefine moneyDefine = Singleton<DataManager>.Instance.ItemDefines.Values.Where(e => e.Name.Equals(name)).FirstOrDefault();
+            if (moneyDefine == null)
             {
                 return;
             }
-            Singleton<AuctionService>.Instance.SendAddAuctionRequest(SelectItem.ItemDfid, itemCount, moneydefine.ID, moneyCount);
+            Singleton<AuctionService>.Instance.SendAddAuctionRequest(SelectItem.ItemDfid, itemCount, moneyDefine.ID, moneyCount);
             // The selection is cleared right after sending; the lists themselves change only when
             // RefreshUI runs again.
             SetSelectItemData(null);

@@ -119,9 +119,9 @@ namespace HotFix_Project.UI
                 else
                     this.BluePlayers[pi.PlayerId] = this.PlayerPos[index];
             }
-            foreach (var ei in GetCuurentPlayerEnemyTeam())
+            foreach (var ei in GetCurrentPlayerEnemyTeam())
             {
-                int index = GetCuurentPlayerEnemyTeam().IndexOf(ei);
+                int index = GetCurrentPlayerEnemyTeam().IndexOf(ei);
                 this.EnemyPos[index].InitPlayerInfo(ei);
                 if (ei.IsRed)
                     this.RedPlayers[ei.PlayerId] = this.EnemyPos[index];
@@ -194,11 +194,11 @@ namespace HotFix_Project.UI
         /// 获取当前用户的敌人队伍
         /// </summary>
         /// <returns></returns>
-        private List<BattlePlayerInfo> GetCuurentPlayerEnemyTeam()
+        private List<BattlePlayerInfo> GetCurrentPlayerEnemyTeam()
         {
             // The user's side is found by looking for their character among the blue infos. If it
             // is absent, the user is treated as red and the enemy as blue.
-            var battlePlayerInfo = this.BattleInfo.BlueBattlePlayerInfos.Where(e => e.IsCharacter).Where(e => e.PlayerId == Singleton<HotFix_Project.Model.User>.Instance.currentNCaracterInfo.characterId).FirstOrDefault();
+            var battlePlayerInfo = this.BattleInfo.BlueBattlePlayerInfos.Where(e => e.IsCharacter).Where(e => e.PlayerId == Singleton<HotFix_Project.Model.User>.Instance.currentNCharacterInfo.characterId).FirstOrDefault();
             if (battlePlayerInfo == null)
                 return this.BattleInfo.BlueBattlePlayerInfos;
             else
@@ -210,8 +210,8 @@ namespace HotFix_Project.UI
         /// <returns></returns>
         private List<BattlePlayerInfo> GetCurrentPlayerTeam()
         {
-            // This mirrors GetCuurentPlayerEnemyTeam, so the two always return opposite lists.
-            var battlePlayerInfo = this.BattleInfo.BlueBattlePlayerInfos.Where(e => e.IsCharacter).Where(e => e.PlayerId == Singleton<HotFix_Project.Model.User>.Instance.currentNCaracterInfo.characterId).FirstOrDefault();
+            // This mirrors GetCurrentPlayerEnemyTeam, so the two always return opposite lists.
+            var battlePlayerInfo = this.BattleInfo.BlueBattlePlayerInfos.Where(e => e.IsCharacter).Where(e => e.PlayerId == Singleton<HotFix_Project.Model.User>.Instance.currentNCharacterInfo.characterId).FirstOrDefault();
             if (battlePlayerInfo == null)
                 return this.BattleInfo.RedBattlePlayerInfos;
             else
@@ -337,7 +337,7 @@ namespace HotFix_Project.UI
                 return;
             // Path length comes from the server. The bar slots read it on their own Update.
             battlePlayer.BattlePlayerInfo.CurrentPathLength = speedInfo.CurrentPathLength;
-            if (battlePlayer.BattlePlayerInfo.IsCharacter && battlePlayer.BattlePlayerInfo.PlayerId == Singleton<HotFix_Project.Model.User>.Instance.currentNCaracterInfo.characterId)
+            if (battlePlayer.BattlePlayerInfo.IsCharacter && battlePlayer.BattlePlayerInfo.PlayerId == Singleton<HotFix_Project.Model.User>.Instance.currentNCharacterInfo.characterId)
             {
                 // Auto-attack fires only for the user's own character, at most once every 0.5
                 // seconds. It uses real time, so Time.timeScale has no effect on the interval.
@@ -386,11 +386,11 @@ namespace HotFix_Project.UI
         {
             if (this.BattleInfo == null)
                 return;
-            var skillDifine = Singleton<DataManager>.Instance.SkillDefine[response.SkillDefineId];
-            var animationTime = skillDifine.AnimationTime;
+            var skillDefine = Singleton<DataManager>.Instance.SkillDefine[response.SkillDefineId];
+            var animationTime = skillDefine.AnimationTime;
             if (response.IsCharacter)
             {
-                if (Singleton<HotFix_Project.Model.User>.Instance.currentNCaracterInfo.characterId == response.SkillOwnerId)
+                if (Singleton<HotFix_Project.Model.User>.Instance.currentNCharacterInfo.characterId == response.SkillOwnerId)
                 {
                     // The response carries the skill's SkillDfid, which matches the button holding
                     // that skill so its own discharge effect plays.
@@ -457,7 +457,7 @@ namespace HotFix_Project.UI
 
         public BattlePlayer GetCurrentCharacterBattlePlayer()
         {
-            var temp = this.AllPos.Where(e => e.BattlePlayerInfo != null).Where(e => e.BattlePlayerInfo.IsCharacter && e.BattlePlayerInfo.PlayerId == Singleton<HotFix_Project.Model.User>.Instance.currentNCaracterInfo.characterId).FirstOrDefault();
+            var temp = this.AllPos.Where(e => e.BattlePlayerInfo != null).Where(e => e.BattlePlayerInfo.IsCharacter && e.BattlePlayerInfo.PlayerId == Singleton<HotFix_Project.Model.User>.Instance.currentNCharacterInfo.characterId).FirstOrDefault();
             return temp;
         }
 
@@ -513,7 +513,7 @@ namespace HotFix_Project.UI
         /// <summary>
         /// 伤害数字
         /// </summary>
-        List<GameObject> DamageTextPoll = new List<GameObject>();
+        List<GameObject> DamageTextPool = new List<GameObject>();
 
         /// <summary>
         /// A new text is built only when the pool is empty. It is created inactive under the window
@@ -521,7 +521,7 @@ namespace HotFix_Project.UI
         /// </summary>
         public GameObject GetDamageTextObj()
         {
-            if (DamageTextPoll.Count == 0)
+            if (DamageTextPool.Count == 0)
             {
                 var go = GameObject.Instantiate(DamageTextPro);
                 go.transform.SetParent(this.UIGameObject.transform, false);
@@ -530,8 +530,8 @@ namespace HotFix_Project.UI
             }
             else
             {
-                var go = DamageTextPoll.First();
-                DamageTextPoll.Remove(go);
+                var go = DamageTextPool.First();
+                DamageTextPool.Remove(go);
                 return go;
             }
         }
@@ -540,7 +540,7 @@ namespace HotFix_Project.UI
             // Texts are deactivated before pooling, so a reused one starts hidden until the caller
             // shows it.
             go.SetActive(false);
-            DamageTextPoll.Add(go);
+            DamageTextPool.Add(go);
         }
     }
 }

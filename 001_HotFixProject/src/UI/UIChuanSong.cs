@@ -94,7 +94,7 @@ namespace HotFix_Project.UI
 
             foreach (var mapId in mapIds)//只显示已通过的地图
             {
-                if (User.Instance.currentNCaracterInfo.passMapIds == null || !User.Instance.currentNCaracterInfo.passMapIds.Contains(mapId)) continue;
+                if (User.Instance.currentNCharacterInfo.passMapIds == null || !User.Instance.currentNCharacterInfo.passMapIds.Contains(mapId)) continue;
                 // IndexOf returns the first position, so a map id listed twice always gets the
                 // block of its first entry.
                 int index = mapIds.IndexOf(mapId);//返回第一次出现的下标(mapId)

@@ -162,7 +162,7 @@ namespace HotFix_Project.UI
 
             //初始化界面数据
             MyIcon.sprite = CommonUtiles.GetSprite("道仙女Icon");
-            MyNameText.text = Singleton<User>.Instance.currentNCaracterInfo.Name;
+            MyNameText.text = Singleton<User>.Instance.currentNCharacterInfo.Name;
             // The NPC icon and name come from the quest's TaskTargetID, which must exist in
             // NpcDefine.
             OthersIcon.sprite = CommonUtiles.GetSprite(Singleton<DataManager>.Instance.NpcDefine[newTaskDenfine.TaskTargetID].Icon);

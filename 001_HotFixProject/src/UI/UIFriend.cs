@@ -65,8 +65,8 @@ namespace HotFix_Project.UI
 
             SendMessageButton.onClick.AddListener(OnSendMessageButtonClick);
 
-            ChatManager.Instance.OnHaveNewPricateChatMessage -= OnHaveNewPrivateMessage;
-            ChatManager.Instance.OnHaveNewPricateChatMessage += OnHaveNewPrivateMessage;
+            ChatManager.Instance.OnHaveNewPrivateChatMessage -= OnHaveNewPrivateMessage;
+            ChatManager.Instance.OnHaveNewPrivateChatMessage += OnHaveNewPrivateMessage;
 
             FriendManager.Instance.OnFriendRefresh -= RefreshUI;
             FriendManager.Instance.OnFriendRefresh += RefreshUI;
@@ -233,10 +233,10 @@ namespace HotFix_Project.UI
                 //头像
                 if(chatMessage.FromNCharacterInfo != null)
                 {
-                    Image playerIocn = chatItemGO.GetChildComponent<Image>("PlayerIocn");
+                    Image playerIcon = chatItemGO.GetChildComponent<Image>("PlayerIocn");
                     string tempStr = CommonUtiles.GetClassStr(chatMessage.FromNCharacterInfo.Class);
                     tempStr += chatMessage.FromNCharacterInfo.Gender == Gender.Man ? "男头像Icon" : "女头像Icon";
-                    playerIocn.sprite = CommonUtiles.GetSprite(tempStr);
+                    playerIcon.sprite = CommonUtiles.GetSprite(tempStr);
                 }
 
                 //聊天消息

@@ -54,9 +54,9 @@ namespace HotFix_Project.UI
             AwardItemPrefab = MyHelpClass.GetChildGameObject(RightPanel, "AwardItemPrefab");
             AwardItemPrefab.SetActive(false);
             GetMailAwardBtn = MyHelpClass.GetChildComponent<Button>(RightPanel, "GetMailAwardBtn");
-            GetMailAwardBtn.onClick.AddListener(GetSelecteEMailAward);
+            GetMailAwardBtn.onClick.AddListener(GetSelectedEMailAward);
             DeleteMailBtn = MyHelpClass.GetChildComponent<Button>(RightPanel, "DeleteMailBtn");
-            DeleteMailBtn.onClick.AddListener(DeleteSelecteEMail);
+            DeleteMailBtn.onClick.AddListener(DeleteSelectedEMail);
             // Removing before adding keeps exactly one RefreshUI subscription even if this handler
             // was registered before.
             EMailManager.Instance.OnEMailUpdate -= RefreshUI;
@@ -78,12 +78,12 @@ namespace HotFix_Project.UI
         {
             EmailService.Instance.SendEmailActionRequest(EmailAction.GetAttachment);
         }
-        void DeleteSelecteEMail()
+        void DeleteSelectedEMail()
         {
             if (SelectedNEmailInfo == null) return;
             EmailService.Instance.SendEmailActionRequest(EmailAction.Delete,SelectedNEmailInfo.EmailDfid);
         }
-        void GetSelecteEMailAward()
+        void GetSelectedEMailAward()
         {
             if (SelectedNEmailInfo == null) return;
             EmailService.Instance.SendEmailActionRequest(EmailAction.Gain, SelectedNEmailInfo.EmailDfid);

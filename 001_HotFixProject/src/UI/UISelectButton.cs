@@ -38,7 +38,7 @@ namespace HotFix_Project.UI
             UIGameObject = uiGameObject;
             // A click anywhere on the window's root layer (outside a button) closes it; a button
             // click runs its own action first. Either close raises OnCloseAction.
-            UIGameObject.AddComponent<EventTriggerListener>().onClick += OnSeleteButtonLayerClick;
+            UIGameObject.AddComponent<EventTriggerListener>().onClick += OnSelectButtonLayerClick;
             TaskGroup = MyHelpClass.GetChildGameObject(UIGameObject, "TaskGroup");
             TaskGroup.AddComponent<UI2DanchoredPosition>();
             BagGroup = MyHelpClass.GetChildGameObject(UIGameObject, "BagGroup");
@@ -170,7 +170,7 @@ namespace HotFix_Project.UI
             return sb.ToString();
         }
 
-        void OnSeleteButtonLayerClick(GameObject gameObject)
+        void OnSelectButtonLayerClick(GameObject gameObject)
         {
             Close();
         }

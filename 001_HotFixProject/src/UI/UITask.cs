@@ -29,7 +29,7 @@ namespace HotFix_Project.UI
         public GameObject TaskItemPrefab;
 
         public GameObject RightTaskInfo;
-        public Text TaskDescriptiponText;
+        public Text TaskDescriptionText;
         public Text TipsContent;
         public Transform AllTaskAwardContent;
         public GameObject TaskAwardPrefab;
@@ -84,7 +84,7 @@ namespace HotFix_Project.UI
 
             RightTaskInfo = MyHelpClass.GetChildGameObject(UIGameObject, "RightTaskInfo");
             RightTaskInfo.gameObject.SetActive(false);
-            TaskDescriptiponText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "TaskDescriptiponText");
+            TaskDescriptionText = MyHelpClass.GetChildComponent<Text>(UIGameObject, "TaskDescriptiponText");
             TipsContent = MyHelpClass.GetChildComponent<Text>(UIGameObject, "TipsContent");
             AllTaskAwardContent = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "AllTaskAwardContent");
             TaskAwardPrefab = MyHelpClass.GetChildGameObject(UIGameObject, "TaskAwardPrefab");
@@ -163,7 +163,7 @@ namespace HotFix_Project.UI
                 UITaskListItems.Add(taskObj);
             }
 
-            NewTaskDenfine defalutSelected = null;
+            NewTaskDenfine defaultSelected = null;
 
             // The default pick is drawn from the group shown, and the last unfinished quest in the
             // list wins.
@@ -171,13 +171,13 @@ namespace HotFix_Project.UI
             {
                 if (TaskManager.Instance.GetNTaskInfoByDefineId(item) != null && TaskManager.Instance.GetNTaskInfoByDefineId(item).Status == TaskStatus.Unfinished)
                 {
-                    DataManager.Instance.NewTaskDenfine.TryGetValue(item, out defalutSelected);
+                    DataManager.Instance.NewTaskDenfine.TryGetValue(item, out defaultSelected);
                 }
             }
 
-            if (defalutSelected != null)
+            if (defaultSelected != null)
             {
-                OnTaskSelected(defalutSelected);
+                OnTaskSelected(defaultSelected);
             }
             else
             {
@@ -220,7 +220,7 @@ namespace HotFix_Project.UI
             }
             UITaskAwardItems.Clear();
             SelectedTaskDefine = define;
-            TaskDescriptiponText.text = DataManager.Instance.NewDailogAndTaskContentDefine[define.TaskContentID].Content;
+            TaskDescriptionText.text = DataManager.Instance.NewDailogAndTaskContentDefine[define.TaskContentID].Content;
             string tipText = "";
             if (define.TaskConditionType == TaskConditionType.Talk)
             {
@@ -260,14 +260,14 @@ namespace HotFix_Project.UI
             if (!string.IsNullOrEmpty(define.TaskRewardItems))
             {
                 // TaskRewardItems uses the same id,count pair layout as TaskTargetNumber.
-                List<int> TaskAwardITems = define.TaskRewardItems.Split(',').Where(e => !string.IsNullOrEmpty(e)).Select(e => int.Parse(e)).ToList();
-                for (int i = 0; i < TaskAwardITems.Count; i += 2)
+                List<int> TaskAwardItems = define.TaskRewardItems.Split(',').Where(e => !string.IsNullOrEmpty(e)).Select(e => int.Parse(e)).ToList();
+                for (int i = 0; i < TaskAwardItems.Count; i += 2)
                 {
 
-                    var temp = DataManager.Instance.ItemDefines[TaskAwardITems[i]];
+                    var temp = DataManager.Instance.ItemDefines[TaskAwardItems[i]];
                     GameObject wujianItem = GameObject.Instantiate(TaskAwardPrefab, AllTaskAwardContent, false);
-                    MyHelpClass.GetChildComponent<Image>(wujianItem, "ItemIcon").sprite = CommonUtiles.GetSprite(DataManager.Instance.ItemDefines[TaskAwardITems[i]].Icon);
-                    MyHelpClass.GetChildComponent<Text>(wujianItem, "ItemCount").text = TaskAwardITems[i + 1].ToString();
+                    MyHelpClass.GetChildComponent<Image>(wujianItem, "ItemIcon").sprite = CommonUtiles.GetSprite(DataManager.Instance.ItemDefines[TaskAwardItems[i]].Icon);
+                    MyHelpClass.GetChildComponent<Text>(wujianItem, "ItemCount").text = TaskAwardItems[i + 1].ToString();
                     // Holding a reward opens the item popup and letting go closes it. The reward
                     // item is built with an empty first argument and the define id.
                     EventTriggerListener.Get(wujianItem).onPress = (GameObject obj) =>

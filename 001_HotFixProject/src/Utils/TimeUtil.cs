@@ -30,7 +30,7 @@ namespace HotFix_Project.Utils
         /// <summary>
         /// 将时间戳转换为本地时间
         /// </summary>
-        public static DateTime ToLocalTimeTime(this long unix, bool allowZero = false)
+        public static DateTime ToLocalDateTime(this long unix, bool allowZero = false)
         {
             // Zero and negative stamps are rejected unless allowZero is set; with allowZero, 0
             // becomes the epoch shown in local time.
@@ -45,7 +45,7 @@ namespace HotFix_Project.Utils
         /// <summary>
         /// 将时间戳转换为本地时间
         /// </summary>
-        public static DateTime ToLocalTimeTime(this long unix)
+        public static DateTime ToLocalDateTime(this long unix)
         {
             // No range check here: any value FromUnixTimeSeconds accepts is converted, and values
             // outside its range throw.
@@ -59,7 +59,7 @@ namespace HotFix_Project.Utils
         public static long ToUnixTimestamp(this DateTime dt)
         {
             // Same local-time reading as GetTimestamp, so a DateTime built from the result of
-            // ToLocalTimeTime round-trips to the same whole second.
+            // ToLocalDateTime round-trips to the same whole second.
             var dateTimeOffset = new DateTimeOffset(dt);
             return dateTimeOffset.ToUnixTimeSeconds();
         }

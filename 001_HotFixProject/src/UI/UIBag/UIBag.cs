@@ -150,14 +150,14 @@ namespace HotFix_Project.UI.UIBag
             // The "all" toggle has no entry in the map and so shows every item unfiltered.
             if (toggleNameMapItemType.ContainsKey(currentToggleName))
             {
-                ItemType cuurentType = toggleNameMapItemType[currentToggleName];
+                ItemType currentType = toggleNameMapItemType[currentToggleName];
                 currentBagItems = allBagItems.Where(bagItem =>
                 {
                     // Items whose define id is not in the data table are dropped from a filtered
                     // tab rather than throwing.
                     if (!Singleton<DataManager>.Instance.ItemDefines.ContainsKey(bagItem.ItemDefineId))
                         return false;
-                    return Singleton<DataManager>.Instance.ItemDefines[bagItem.ItemDefineId].Type == cuurentType;
+                    return Singleton<DataManager>.Instance.ItemDefines[bagItem.ItemDefineId].Type == currentType;
                 }).ToList();
             }
             else

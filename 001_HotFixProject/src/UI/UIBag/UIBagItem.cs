@@ -182,7 +182,7 @@ namespace HotFix_Project.UI.UIBag
 
                         // The level is checked when the button is pressed, against the level
                         // requirement worked out when the menu was opened.
-                        if (User.Instance.currentNCaracterInfo.Level >= equipLevel)
+                        if (User.Instance.currentNCharacterInfo.Level >= equipLevel)
                         {
                             ItemService.Instance.EquipItem(bagItem.ItemDfid, true);
                         }
@@ -215,7 +215,7 @@ namespace HotFix_Project.UI.UIBag
                         {
                             // Use is blocked in the client when the character's level is below the
                             // define's level.
-                            if (User.Instance.currentNCaracterInfo.Level < itemDefine.Level)
+                            if (User.Instance.currentNCharacterInfo.Level < itemDefine.Level)
                             {
                                 UIManager.Instance.Show<UITips>().SetContent("无法使用，境界不足");
                             }

@@ -65,12 +65,12 @@ namespace HotFix_Project.UI.UIEquip
         public void RefreshUI()
         {
             if (UIGameObject == null) return;
-            PlayerNameText.text = User.Instance.currentNCaracterInfo.Name;
+            PlayerNameText.text = User.Instance.currentNCharacterInfo.Name;
 
             foreach (var item in partMapUIEquipItem.Values)
                 item.Remove();
 
-            var equipItems = EquipManager.Instance.equipedItems;
+            var equipItems = EquipManager.Instance.equippedItems;
             foreach (var EquipItem in equipItems)
             {
                 // Throws if an equipped item's part has no slot in uiObjNameMapEquipParts.

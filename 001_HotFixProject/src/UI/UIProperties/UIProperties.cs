@@ -27,7 +27,7 @@ namespace HotFix_Project.UI.UIProperties
         public void RefreshUI()
         {
             if (UIGameObject == null) return;
-            var info = User.Instance.currentNCaracterInfo;
+            var info = User.Instance.currentNCharacterInfo;
             StringBuilder sb = new StringBuilder();
             // ExpDefine is keyed by level, as in UIMain.
             sb.AppendLine(info.Name + "  " + DataManager.Instance.ExpDefine[info.Level].LevelName);

@@ -210,7 +210,7 @@ namespace HotFix_Project.UI.UISkill
             // The detail panel and the four equipped slots are redrawn at once. Only the tab list
             // below is spread over frames.
             RefreshSelectedSkillUI();
-            RefreshEquipedSkill();
+            RefreshEquippedSkill();
             //清除UI界面之前的信息
             #region
             foreach (var go in UISkillList.Keys)
@@ -374,7 +374,7 @@ namespace HotFix_Project.UI.UISkill
         /// <summary>
         /// 刷新已装备技能列表
         /// </summary>
-        public void RefreshEquipedSkill()
+        public void RefreshEquippedSkill()
         {
             // Only the first four equipped skills are shown, because there are exactly four slot
             // objects. They are sorted by SkillDfid so each skill keeps a stable slot across
@@ -642,26 +642,26 @@ namespace HotFix_Project.UI.UISkill
                 int skillProficiencyN1;
                 if (skill.SkillDefine.IsActive && skill.SkillDefine.SkillType == SkillType.Default)
                 {
-                    skillProficiencyLexical = skillProficiencyLexical + (int)User.Instance.currentNCaracterInfo.Properties[55];
+                    skillProficiencyLexical = skillProficiencyLexical + (int)User.Instance.currentNCharacterInfo.Properties[55];
                 }
                 switch (skill.SkillDefine.HurtType)
                 {
                     case HurtType.Physic:
                         break;
                     case HurtType.Magic:
-                        skillProficiencyLexical = skillProficiencyLexical + (int)User.Instance.currentNCaracterInfo.Properties[52];
+                        skillProficiencyLexical = skillProficiencyLexical + (int)User.Instance.currentNCharacterInfo.Properties[52];
                         break;
                     case HurtType.Fire:
-                        skillProficiencyLexical = skillProficiencyLexical + (int)User.Instance.currentNCaracterInfo.Properties[51];
+                        skillProficiencyLexical = skillProficiencyLexical + (int)User.Instance.currentNCharacterInfo.Properties[51];
                         break;
                     case HurtType.Ice:
-                        skillProficiencyLexical = skillProficiencyLexical + (int)User.Instance.currentNCaracterInfo.Properties[50];
+                        skillProficiencyLexical = skillProficiencyLexical + (int)User.Instance.currentNCharacterInfo.Properties[50];
                         break;
                     case HurtType.Thunder:
-                        skillProficiencyLexical = skillProficiencyLexical + (int)User.Instance.currentNCaracterInfo.Properties[48];
+                        skillProficiencyLexical = skillProficiencyLexical + (int)User.Instance.currentNCharacterInfo.Properties[48];
                         break;
                     case HurtType.Poison:
-                        skillProficiencyLexical = skillProficiencyLexical + (int)User.Instance.currentNCaracterInfo.Properties[49];
+                        skillProficiencyLexical = skillProficiencyLexical + (int)User.Instance.currentNCharacterInfo.Properties[49];
                         break;
                     default:
                         break;

@@ -40,13 +40,13 @@ namespace HotFix_Project.UI.UITalent
             // locked.
             foreach (var UITalentItem in uiTalentItems)
                 UITalentItem.ClearItemData();
-            if (TalentManager.Instance.equipedTalents.Count == 0) return;
-            List<HotFix_Project.Model.Item> equipedTalents = TalentManager.Instance.equipedTalents;
+            if (TalentManager.Instance.equippedTalents.Count == 0) return;
+            List<HotFix_Project.Model.Item> equippedTalents = TalentManager.Instance.equippedTalents;
             int index;
             // Assumes no more than 42 equipped talents; more would index past the slot list.
-            for (index = 0; index < equipedTalents.Count; index++)
+            for (index = 0; index < equippedTalents.Count; index++)
             {
-                uiTalentItems[index].SetItemData(equipedTalents[index]);
+                uiTalentItems[index].SetItemData(equippedTalents[index]);
             }
             // After the clear above, this pass repeats work already done for the unused slots.
             for (; index < uiTalentItems.Count; index++)

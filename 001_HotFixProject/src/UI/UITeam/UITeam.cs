@@ -83,7 +83,7 @@ namespace HotFix_Project.UI.UITeam
         {           
             // Clicking your own row offers "leave"; clicking another member offers "kick". Both
             // send the same leave request carrying the clicked member's id.
-            string showBtn = memberInfo.characterId == Singleton<Model.User>.Instance.currentNCaracterInfo.characterId ? "离队" : "踢出队伍";
+            string showBtn = memberInfo.characterId == Singleton<Model.User>.Instance.currentNCharacterInfo.characterId ? "离队" : "踢出队伍";
             Singleton<UI.UIManager>.Instance.Show<UISelectButton>().SetShowBtn(showBtn, 
             ()=> { Singleton<TeamService>.Instance.SendTeamLeaveRequest(Singleton<Model.User>.Instance.nTeamInfo.Id, memberInfo.characterId); }
             , ShowBtnType.Bag);
