@@ -235,20 +235,20 @@ namespace HotFix_Project.UI
                 MyHelpClass.GetChildComponent<Image>(moneyItem, "MoneyItemIcon").sprite = CommonUtiles.GetSprite(moneyItemDefine.Icon);
 
                 //按下显示货币信息，松开关闭
-                var trigger2 = EventTriggerListener.Get(moneyItem);
-                trigger2.onPress = (obj) =>
+                var moneyTrigger = EventTriggerListener.Get(moneyItem);
+                moneyTrigger.onPress = (obj) =>
                 {
                     Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(new Item("",moneyItemDefine.ID,1,null));
                 };
-                trigger2.onRelease = (obj) =>
+                moneyTrigger.onRelease = (obj) =>
                 {
                     Singleton<UIManager>.Instance.Close<UIItemInfo>();
                 };
 
                 Button buyButton = MyHelpClass.GetChildComponent<Button>(go, "BuyButton");
                 //判断该拍卖是否在自己的拍卖列表中（对应dfid），是则隐藏购买按钮
-                bool isBuyed=Singleton<AuctionManager>.Instance.NAuctionInfos.Where(e => e.AuctionDfid == info.AuctionDfid).FirstOrDefault()!=null;
-                if (isBuyed)
+                bool isOwnAuction=Singleton<AuctionManager>.Instance.NAuctionInfos.Where(e => e.AuctionDfid == info.AuctionDfid).FirstOrDefault()!=null;
+                if (isOwnAuction)
                 {
                     buyButton.gameObject.SetActive(false);
                 }

@@ -49,20 +49,20 @@ namespace HotFix_Project.UI
             // Both position parents use the same ten child names. PlayerPos and EnemyPos therefore
             // each hold ten slots, and slot i lines up with entry i of the matching side's info
             // list.
-            List<string> posstrs = new List<string>() { "Pos1", "Pos2", "Pos3", "Pos4", "Pos5", "Pos1-2", "Pos2-2", "Pos3-2", "Pos4-2", "Pos5-2" };
-            var temp = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "PlayerPosPanrent");
-            var temp1 = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "EnemyPosPanrent");
-            foreach (var pos in posstrs)
+            List<string> posNames = new List<string>() { "Pos1", "Pos2", "Pos3", "Pos4", "Pos5", "Pos1-2", "Pos2-2", "Pos3-2", "Pos4-2", "Pos5-2" };
+            var playerPosParent = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "PlayerPosPanrent");
+            var enemyPosParent = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "EnemyPosPanrent");
+            foreach (var pos in posNames)
             {
-                GameObject go = MyHelpClass.GetChildComponent<Transform>(temp.gameObject, pos).gameObject;
-                BattlePlayer battlePlayers = new BattlePlayer();
-                battlePlayers.Init(go, this);
-                this.PlayerPos.Add(battlePlayers);
+                GameObject go = MyHelpClass.GetChildComponent<Transform>(playerPosParent.gameObject, pos).gameObject;
+                BattlePlayer playerSlot = new BattlePlayer();
+                playerSlot.Init(go, this);
+                this.PlayerPos.Add(playerSlot);
 
-                GameObject go1 = MyHelpClass.GetChildComponent<Transform>(temp1.gameObject, pos).gameObject;
-                BattlePlayer battlePlayers1 = new BattlePlayer();
-                battlePlayers1.Init(go1, this);
-                this.EnemyPos.Add(battlePlayers1);
+                GameObject enemyGo = MyHelpClass.GetChildComponent<Transform>(enemyPosParent.gameObject, pos).gameObject;
+                BattlePlayer enemySlot = new BattlePlayer();
+                enemySlot.Init(enemyGo, this);
+                this.EnemyPos.Add(enemySlot);
 
             }
             // AllPos lists the player slots first, then the enemy slots. Selection and per-frame
@@ -74,9 +74,9 @@ namespace HotFix_Project.UI
             // four entries.
             for (int i = 1; i <= 4; i++)
             {
-                GameObject go1 = MyHelpClass.GetChildComponent<Transform>(this.UIGameObject, string.Format("SkillButton{0}", i)).gameObject;
+                GameObject skillButtonGo = MyHelpClass.GetChildComponent<Transform>(this.UIGameObject, string.Format("SkillButton{0}", i)).gameObject;
                 BattlePlayerSkill battlePlayerSkill = new BattlePlayerSkill();
-                battlePlayerSkill.Init(go1, this);
+                battlePlayerSkill.Init(skillButtonGo, this);
                 this.PlayerSkills.Add(battlePlayerSkill);
             }
             AltarCurrentWaveAwardPanel = new AltarCurrentWaveAwardPanel();
@@ -101,10 +101,10 @@ namespace HotFix_Project.UI
             this.FinishMask.SetActive(false);
             SheYaoButton.gameObject.SetActive(Singleton<MapManager>.Instance.AutoAttackMonster);
             this.BattleInfo = Singleton<BattleManager>.Instance.battleInfo;
-            foreach (var sb in this.PlayerPos)
-                sb.Clear();
-            foreach (var sb in this.EnemyPos)
-                sb.Clear();
+            foreach (var slot in this.PlayerPos)
+                slot.Clear();
+            foreach (var slot in this.EnemyPos)
+                slot.Clear();
             RedPlayers.Clear();
             BluePlayers.Clear();
             foreach (var pi in GetCurrentPlayerTeam())
@@ -128,9 +128,9 @@ namespace HotFix_Project.UI
                 else
                     this.BluePlayers[ei.PlayerId] = this.EnemyPos[index];
             }
-            foreach (var sb in this.PlayerSkills)
+            foreach (var skill in this.PlayerSkills)
             {
-                sb.Clear();
+                skill.Clear();
             }
             // Equipped skills (skillEquiped == 1) fill the buttons in dictionary enumeration
             // order, starting at button 0.
@@ -268,9 +268,9 @@ namespace HotFix_Project.UI
                     AltarFinalAwardPanel.Show(battleFinish, () => {
                         if (BattleInfo == null)
                         {
-                            foreach (var sb in this.AllPos)
+                            foreach (var slot in this.AllPos)
                             {
-                                sb.Clear();
+                                slot.Clear();
                             }
                             Close();
                         }
@@ -312,13 +312,13 @@ namespace HotFix_Project.UI
             // Per-frame work is skipped until Init has run and while no battle is active.
             if (this.UIGameObject == null || this.BattleInfo == null)
                 return;
-            foreach (var sb in this.AllPos)
+            foreach (var slot in this.AllPos)
             {
-                sb.Update();
+                slot.Update();
             }
-            foreach (var sb in this.PlayerSkills)
+            foreach (var skill in this.PlayerSkills)
             {
-                sb.Update();
+                skill.Update();
             }
         }
 
@@ -379,8 +379,8 @@ namespace HotFix_Project.UI
         public bool IsRed(BattlePlayer battlePlayer)
         {
             // AllPos must contain the given slot, and that slot must hold player info.
-            var temp = this.AllPos.Where(e => e == battlePlayer).FirstOrDefault();
-            return temp.BattlePlayerInfo.IsRed;
+            var slot = this.AllPos.Where(e => e == battlePlayer).FirstOrDefault();
+            return slot.BattlePlayerInfo.IsRed;
         }
         public void DischargeSkill(DischargeSkillResponse response)
         {
@@ -451,14 +451,12 @@ namespace HotFix_Project.UI
         {
             // The lookup matches on both side and id, because the same PlayerId can appear on red
             // and blue.
-            var temp = this.AllPos.Where(e => e.BattlePlayerInfo != null).Where(e => e.BattlePlayerInfo.IsRed == isRed).Where(e => e.BattlePlayerInfo.PlayerId == playerId).FirstOrDefault();
-            return temp;
+            return this.AllPos.Where(e => e.BattlePlayerInfo != null).Where(e => e.BattlePlayerInfo.IsRed == isRed).Where(e => e.BattlePlayerInfo.PlayerId == playerId).FirstOrDefault();
         }
 
         public BattlePlayer GetCurrentCharacterBattlePlayer()
         {
-            var temp = this.AllPos.Where(e => e.BattlePlayerInfo != null).Where(e => e.BattlePlayerInfo.IsCharacter && e.BattlePlayerInfo.PlayerId == Singleton<HotFix_Project.Model.User>.Instance.currentNCharacterInfo.characterId).FirstOrDefault();
-            return temp;
+            return this.AllPos.Where(e => e.BattlePlayerInfo != null).Where(e => e.BattlePlayerInfo.IsCharacter && e.BattlePlayerInfo.PlayerId == Singleton<HotFix_Project.Model.User>.Instance.currentNCharacterInfo.characterId).FirstOrDefault();
         }
 
         internal void BuffDamage(BuffDamageInfoResponse response)

@@ -234,7 +234,7 @@ namespace HotFix_Project.UI
             if (SelectedShiTouItem == null) return;
 
             // 灰色处理
-            List<GameObject> availableItem = new List<GameObject>();
+            List<GameObject> unavailableItems = new List<GameObject>();
             // Each material fits only certain gear qualities, and every gear entry outside that
             // set is greyed. For example, ShenZhuShuang leaves only Green gear active,
             // ChengZhangGuo only White, and ZiXiangShi every quality except White. A material type
@@ -242,41 +242,41 @@ namespace HotFix_Project.UI
             switch (SelectedShiTouItem.ItemDefine.SecondType)
             {
                 case ItemSecondType.ShenZhuShuang:
-                    availableItem = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.White && e.Value.NItemMetadata.ItemQuality != ItemQuality.Green).Select(e => e.Key).ToList();
+                    unavailableItems = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.White && e.Value.NItemMetadata.ItemQuality != ItemQuality.Green).Select(e => e.Key).ToList();
                     break;
                 case ItemSecondType.GuDingShi:
-                    availableItem = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.White && e.Value.NItemMetadata.ItemQuality != ItemQuality.Blue).Select(e => e.Key).ToList();
+                    unavailableItems = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.White && e.Value.NItemMetadata.ItemQuality != ItemQuality.Blue).Select(e => e.Key).ToList();
                     break;
                 case ItemSecondType.ShenZhuShi:
-                    availableItem = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.White && e.Value.NItemMetadata.ItemQuality != ItemQuality.Purple).Select(e => e.Key).ToList();
+                    unavailableItems = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.White && e.Value.NItemMetadata.ItemQuality != ItemQuality.Purple).Select(e => e.Key).ToList();
                     break;
                 case ItemSecondType.GuQiangJing:
-                    availableItem = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.White && e.Value.NItemMetadata.ItemQuality != ItemQuality.Orange).Select(e => e.Key).ToList();
+                    unavailableItems = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.White && e.Value.NItemMetadata.ItemQuality != ItemQuality.Orange).Select(e => e.Key).ToList();
                     break;
                 case ItemSecondType.TaiGuShi:
-                    availableItem = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.White && e.Value.NItemMetadata.ItemQuality != ItemQuality.Gold).Select(e => e.Key).ToList();
+                    unavailableItems = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.White && e.Value.NItemMetadata.ItemQuality != ItemQuality.Gold).Select(e => e.Key).ToList();
                     break;
                 case ItemSecondType.ChengZhangGuo:
-                    availableItem = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.White).Select(e => e.Key).ToList();
+                    unavailableItems = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.White).Select(e => e.Key).ToList();
                     break;
                 case ItemSecondType.ZiXiangShi:
-                    availableItem = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality == ItemQuality.White).Select(e => e.Key).ToList();
+                    unavailableItems = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality == ItemQuality.White).Select(e => e.Key).ToList();
                     break;
                 case ItemSecondType.YouFeiHong:
-                    availableItem = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.Green).Select(e => e.Key).ToList();
+                    unavailableItems = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.Green).Select(e => e.Key).ToList();
                     break;
                 case ItemSecondType.YuanYeShi:
-                    availableItem = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.Blue).Select(e => e.Key).ToList();
+                    unavailableItems = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.Blue).Select(e => e.Key).ToList();
                     break;
                 case ItemSecondType.ZuoMuShi:
-                    availableItem = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.Purple).Select(e => e.Key).ToList();
+                    unavailableItems = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.Purple).Select(e => e.Key).ToList();
                     break;
                 case ItemSecondType.BianYiZhu:
-                    availableItem = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.Gold).Select(e => e.Key).ToList();
+                    unavailableItems = EquipItemList.Where(e => e.Value.NItemMetadata.ItemQuality != ItemQuality.Gold).Select(e => e.Key).ToList();
                     break;
             }
 
-            foreach (var item in availableItem)
+            foreach (var item in unavailableItems)
             {
                 EventTriggerListener.Get(item).onClick = null;
                 // Greyed entries are tinted to 0.4 of full brightness on both the frame and the
@@ -301,13 +301,13 @@ namespace HotFix_Project.UI
             if (SelectedEquipItem == null) return;
 
             // 灰色处理
-            List<GameObject> availableItem = new List<GameObject>();
+            List<GameObject> unavailableItems = new List<GameObject>();
             switch (SelectedEquipItem.NItemMetadata.ItemQuality)
             {
                 // Unknown quality is treated the same as White.
                 case ItemQuality.Unknown:
                 case ItemQuality.White:
-                    availableItem = ShiTouItemList.Where(e => e.Value.ItemDefine.SecondType != ItemSecondType.ShenZhuShuang &&
+                    unavailableItems = ShiTouItemList.Where(e => e.Value.ItemDefine.SecondType != ItemSecondType.ShenZhuShuang &&
                     e.Value.ItemDefine.SecondType != ItemSecondType.GuDingShi &&
                     e.Value.ItemDefine.SecondType != ItemSecondType.ShenZhuShi &&
                     e.Value.ItemDefine.SecondType != ItemSecondType.GuQiangJing &&
@@ -315,32 +315,32 @@ namespace HotFix_Project.UI
                     e.Value.ItemDefine.SecondType != ItemSecondType.ChengZhangGuo).Select(e => e.Key).ToList();
                     break;
                 case ItemQuality.Green:
-                    availableItem = ShiTouItemList.Where(e => e.Value.ItemDefine.SecondType != ItemSecondType.ShenZhuShuang &&
+                    unavailableItems = ShiTouItemList.Where(e => e.Value.ItemDefine.SecondType != ItemSecondType.ShenZhuShuang &&
                         e.Value.ItemDefine.SecondType != ItemSecondType.YouFeiHong &&
                         e.Value.ItemDefine.SecondType != ItemSecondType.ZiXiangShi).Select(e => e.Key).ToList();
                     break;
                 case ItemQuality.Blue:
-                    availableItem = ShiTouItemList.Where(e => e.Value.ItemDefine.SecondType != ItemSecondType.GuDingShi &&
+                    unavailableItems = ShiTouItemList.Where(e => e.Value.ItemDefine.SecondType != ItemSecondType.GuDingShi &&
                         e.Value.ItemDefine.SecondType != ItemSecondType.YuanYeShi &&
                         e.Value.ItemDefine.SecondType != ItemSecondType.ZiXiangShi).Select(e => e.Key).ToList();
                     break;
                 case ItemQuality.Purple:
-                    availableItem = ShiTouItemList.Where(e => e.Value.ItemDefine.SecondType != ItemSecondType.ShenZhuShi &&
+                    unavailableItems = ShiTouItemList.Where(e => e.Value.ItemDefine.SecondType != ItemSecondType.ShenZhuShi &&
                         e.Value.ItemDefine.SecondType != ItemSecondType.ZuoMuShi &&
                         e.Value.ItemDefine.SecondType != ItemSecondType.ZiXiangShi).Select(e => e.Key).ToList();
                     break;
                 case ItemQuality.Orange:
-                    availableItem = ShiTouItemList.Where(e => e.Value.ItemDefine.SecondType != ItemSecondType.GuQiangJing &&
+                    unavailableItems = ShiTouItemList.Where(e => e.Value.ItemDefine.SecondType != ItemSecondType.GuQiangJing &&
                         e.Value.ItemDefine.SecondType != ItemSecondType.ZiXiangShi).Select(e => e.Key).ToList();
                     break;
                 case ItemQuality.Gold:
-                    availableItem = ShiTouItemList.Where(e => e.Value.ItemDefine.SecondType != ItemSecondType.BianYiZhu &&
+                    unavailableItems = ShiTouItemList.Where(e => e.Value.ItemDefine.SecondType != ItemSecondType.BianYiZhu &&
                         e.Value.ItemDefine.SecondType != ItemSecondType.TaiGuShi &&
                         e.Value.ItemDefine.SecondType != ItemSecondType.ZiXiangShi).Select(e => e.Key).ToList();
                     break;
             }
 
-            foreach (var item in availableItem)
+            foreach (var item in unavailableItems)
             {
                 EventTriggerListener.Get(item).onClick = null;
                 item.GetComponent<Image>().color = new Color(0.4f, 0.4f, 0.4f);
@@ -383,7 +383,7 @@ namespace HotFix_Project.UI
             EquipName.text = $"{RichText.GetColorText(CommonUtiles.GetItemQualityColor(itemQuality), item.ItemDefine.Name)}";
             EquipQualityName.text = "品质:"+RichText.GetColorText(CommonUtiles.GetItemQualityColor(itemQuality), CommonUtiles.GetItemQualityName(itemQuality)) ;
             // 词条
-            foreach (var item2 in EquipAffixNames) item2.text = "";
+            foreach (var affixText in EquipAffixNames) affixText.text = "";
             if (item.NItemMetadata!=null && item.NItemMetadata.Affixs !=null && item.NItemMetadata.Affixs.Count()>0)
             {
                 for (int i = 0; i < item.NItemMetadata.Affixs.Count(); i++)
@@ -391,10 +391,10 @@ namespace HotFix_Project.UI
                     NAffixMetadata affix = item.NItemMetadata.Affixs[i];
                     AffixDefine affixDefine = Singleton<DataManager>.Instance.AffixDefines[affix.Id];
                     String affixContext = $"{affixDefine.AffixLevel}·{affixDefine.Name} {affixDefine.Description}";
-                    // For Type 1 affixes the value is inserted before each "%" in the text. For
+                    // For percent affixes the value is inserted before each "%" in the text. For
                     // example, "…+%" with Number 12 becomes "…+12%". Other types append the number
                     // at the end, so "…+" with 30 becomes "…+30".
-                    if (affixDefine.Type == 1)
+                    if (affixDefine.Type == (int)AffixType.Percent)
                     {
                         affixContext = affixContext.Replace("%", affix.Number.ToString() + "%");
                     }

@@ -127,22 +127,22 @@ namespace HotFix_Project.UI
                 DOTween.To((v) => canvasGroup.alpha = v, 0, 1, 0.3f);
 
                 //头像
-                string tempStr = CommonUtiles.GetClassStr(nFriendInfo.NCharacterInfo.Class);
-                tempStr += nFriendInfo.NCharacterInfo.Gender == Gender.Man ? "男头像Icon" : "女头像Icon";
+                string headIconName = CommonUtiles.GetClassStr(nFriendInfo.NCharacterInfo.Class);
+                headIconName += nFriendInfo.NCharacterInfo.Gender == Gender.Man ? "男头像Icon" : "女头像Icon";
                 Image playerIcon = friendItemGo.GetChildComponent<Image>("PlayerIcon");
-                playerIcon.sprite = CommonUtiles.GetSprite(tempStr);
+                playerIcon.sprite = CommonUtiles.GetSprite(headIconName);
 
                 //名字
                 Text nameText = friendItemGo.GetChildComponent<Text>("NameText");
                 nameText.text = nFriendInfo.NCharacterInfo.Name;
 
                 //境界
-                string wuxingName = Singleton<DataManager>.Instance.ExpDefine.Values
+                string levelName = Singleton<DataManager>.Instance.ExpDefine.Values
                     .Where(e => e.Level == nFriendInfo.NCharacterInfo.Level)
                     .FirstOrDefault()
                     .LevelName;
                 Text levelText = friendItemGo.GetChildComponent<Text>("LevelText");
-                levelText.text = "境界：" + wuxingName ;
+                levelText.text = "境界：" + levelName ;
 
                 //在线
                 Image isOnLineIcon = friendItemGo.GetChildComponent<Image>("IsOnLineIcon");
@@ -234,9 +234,9 @@ namespace HotFix_Project.UI
                 if(chatMessage.FromNCharacterInfo != null)
                 {
                     Image playerIcon = chatItemGO.GetChildComponent<Image>("PlayerIocn");
-                    string tempStr = CommonUtiles.GetClassStr(chatMessage.FromNCharacterInfo.Class);
-                    tempStr += chatMessage.FromNCharacterInfo.Gender == Gender.Man ? "男头像Icon" : "女头像Icon";
-                    playerIcon.sprite = CommonUtiles.GetSprite(tempStr);
+                    string headIconName = CommonUtiles.GetClassStr(chatMessage.FromNCharacterInfo.Class);
+                    headIconName += chatMessage.FromNCharacterInfo.Gender == Gender.Man ? "男头像Icon" : "女头像Icon";
+                    playerIcon.sprite = CommonUtiles.GetSprite(headIconName);
                 }
 
                 //聊天消息

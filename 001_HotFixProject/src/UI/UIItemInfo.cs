@@ -119,20 +119,20 @@ namespace HotFix_Project.UI
             }
 
             // 词条
-            foreach (var item2 in AffixInfoItemTextPros)  item2.transform.parent.gameObject.SetActive(false);             
+            foreach (var affixText in AffixInfoItemTextPros)  affixText.transform.parent.gameObject.SetActive(false);             
             if (item.NItemMetadata?.Affixs?.Count() > 0)
             {
                 for (int i = 0; i < item.NItemMetadata.Affixs.Count(); i++)
                 {
-                    NAffixMetadata temp = item.NItemMetadata.Affixs[i];
-                    AffixDefine affixDefine = Singleton<DataManager>.Instance.AffixDefines[temp.Id];
-                    string tempStr = string.Format("{0}·{1} {2}", affixDefine.AffixLevel, affixDefine.Name, affixDefine.Description);
+                    NAffixMetadata affix = item.NItemMetadata.Affixs[i];
+                    AffixDefine affixDefine = Singleton<DataManager>.Instance.AffixDefines[affix.Id];
+                    string affixLine = string.Format("{0}·{1} {2}", affixDefine.AffixLevel, affixDefine.Name, affixDefine.Description);
                     // For a percent affix the number is put in front of every "%" in the text; for
                     // other types it is added to the end.
                     if (affixDefine.Type == (int)AffixType.Percent)
-                        tempStr = tempStr.Replace("%", temp.Number.ToString() + "%");
-                    else tempStr += temp.Number.ToString();
-                    AffixInfoItemTextPros[i].text = tempStr;
+                        affixLine = affixLine.Replace("%", affix.Number.ToString() + "%");
+                    else affixLine += affix.Number.ToString();
+                    AffixInfoItemTextPros[i].text = affixLine;
                     AffixInfoItemTextPros[i].transform.parent.gameObject.SetActive(true);
                 }
             }
@@ -149,14 +149,14 @@ namespace HotFix_Project.UI
 
             Canvas canvas = GameObject.Find("Canvas").GetComponent<Canvas>();
             Camera cam= canvas.GetComponent<Camera>();
-            RectTransform cs = canvas.transform as RectTransform;
+            RectTransform canvasRect = canvas.transform as RectTransform;
 
             // 将屏幕坐标转成相对位置
-            Vector2 fromV2 = Vector2.zero;
+            Vector2 localPos = Vector2.zero;
             if (RenderMode.ScreenSpaceCamera == canvas.renderMode)
-                RectTransformUtility.ScreenPointToLocalPointInRectangle(cs, Input.mousePosition, canvas.worldCamera, out fromV2);
+                RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, Input.mousePosition, canvas.worldCamera, out localPos);
             else if (canvas.renderMode== RenderMode.ScreenSpaceOverlay)
-                RectTransformUtility.ScreenPointToLocalPointInRectangle(cs, Input.mousePosition, cam, out fromV2);
+                RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, Input.mousePosition, cam, out localPos);
             else
             {
                 Debug.Log("请选择正确的相机模式!");
@@ -168,33 +168,33 @@ namespace HotFix_Project.UI
             // When the mouse is right of centre the tooltip goes to the left of it, 50 units from
             // the cursor, and otherwise 50 units to its right, which keeps it on the wider side of
             // the screen.
-            if (fromV2.x > 0)
+            if (localPos.x > 0)
             {
-                fromV2.x = fromV2.x - selfRT.rect.width- 50;
+                localPos.x = localPos.x - selfRT.rect.width- 50;
             }
             else
             {
-                fromV2.x = fromV2.x + 50;
+                localPos.x = localPos.x + 50;
             }
             //加入屏幕位置限制
-            if (fromV2.x < -(Screen.width / 2))
+            if (localPos.x < -(Screen.width / 2))
             {
-                fromV2.x = -(Screen.width / 2);
+                localPos.x = -(Screen.width / 2);
             }
-            else if (fromV2.x + selfRT.rect.width > Screen.width / 2)
+            else if (localPos.x + selfRT.rect.width > Screen.width / 2)
             {
-                fromV2.x = Screen.width / 2-  selfRT.rect.width;
+                localPos.x = Screen.width / 2-  selfRT.rect.width;
             }
-            if (fromV2.y < -(Screen.height / 2))
+            if (localPos.y < -(Screen.height / 2))
             {
-                fromV2.y = -(Screen.height / 2);
+                localPos.y = -(Screen.height / 2);
             }
-            else if (fromV2.y + selfRT.rect.height > Screen.height / 2)
+            else if (localPos.y + selfRT.rect.height > Screen.height / 2)
             {
-                fromV2.y = Screen.height /2 - selfRT.rect.height;
+                localPos.y = Screen.height /2 - selfRT.rect.height;
             }
             //赋值位置
-            selfRT.anchoredPosition = fromV2;
+            selfRT.anchoredPosition = localPos;
         }
     }
 }

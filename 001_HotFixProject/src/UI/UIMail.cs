@@ -217,8 +217,8 @@ namespace HotFix_Project.UI
             UIGameObject = obj;
             UIMail = uIMail;
             UIGameObject.AddComponent<EventTriggerListener>();
-            EventTriggerListener.Get(UIGameObject).onPress = ((GameObject p) => onEnter());
-            EventTriggerListener.Get(UIGameObject).onRelease = ((GameObject p) => OnExit());
+            EventTriggerListener.Get(UIGameObject).onPress = ((GameObject p) => OnPress());
+            EventTriggerListener.Get(UIGameObject).onRelease = ((GameObject p) => OnRelease());
             ItemIcon = MyHelpClass.GetChildComponent<Image>(UIGameObject, "ItemIcon");
             AwardCount= MyHelpClass.GetChildComponent<Text>(UIGameObject, "AwardCount");
             UIGameObject.SetActive(true);
@@ -238,13 +238,13 @@ namespace HotFix_Project.UI
         {
             UnityEngine.Object.Destroy(UIGameObject);
         }
-        public void onEnter()
+        public void OnPress()
         {
             NItemInfo nItemInfo = new NItemInfo() { Count = NEmailItemInfo.Count, itemDefineId = NEmailItemInfo.ItemDefineId, nItemMetadata = NEmailItemInfo.nItemMetadata };
             Item item = new Item(nItemInfo);
             Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(item);
         }
-        public void OnExit()
+        public void OnRelease()
         {
             Singleton<UIManager>.Instance.Close<UIItemInfo>();
         }

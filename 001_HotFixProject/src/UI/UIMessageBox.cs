@@ -103,13 +103,13 @@ namespace HotFix_Project.UI
                 // The death penalty is 1% of the experience value for the current level's define,
                 // capped at the experience the character has. For example, 2500 gives 25, but a
                 // character holding 10 loses only 10.
-                double AwardExp = Singleton<DataManager>.Instance.ExpDefine[Singleton<Model.User>.Instance.currentNCharacterInfo.Level].Exp * 0.01f;
-                if (AwardExp >= Singleton<Model.User>.Instance.currentNCharacterInfo.Exp)
-                    AwardExp = Singleton<Model.User>.Instance.currentNCharacterInfo.Exp;
+                double lostExp = Singleton<DataManager>.Instance.ExpDefine[Singleton<Model.User>.Instance.currentNCharacterInfo.Level].Exp * 0.01f;
+                if (lostExp >= Singleton<Model.User>.Instance.currentNCharacterInfo.Exp)
+                    lostExp = Singleton<Model.User>.Instance.currentNCharacterInfo.Exp;
                 // The value is truncated to an int, so a penalty below 1 shows only the advice
                 // text.
-                if ((int)AwardExp > 0)
-                    AwardExpText.text = string.Format("死亡丢失{0}经验，请提升实力再来挑战吧", (int)AwardExp);
+                if ((int)lostExp > 0)
+                    AwardExpText.text = string.Format("死亡丢失{0}经验，请提升实力再来挑战吧", (int)lostExp);
                 else
                     AwardExpText.text = "请提升实力再来挑战吧";
             }

@@ -228,12 +228,12 @@ namespace HotFix_Project.UI.UIBag
         private void CreateOneSlot()
         {
             //创建物品格子
-            GameObject goSlime = GameObject.Instantiate(ItemPrefab);
+            GameObject itemGo = GameObject.Instantiate(ItemPrefab);
             //设置父亲为物体
-            goSlime.transform.SetParent(ItemContent.transform, false);
+            itemGo.transform.SetParent(ItemContent.transform, false);
 
             UIBagItem uiBagItem = new UIBagItem();
-            uiBagItem.Init(goSlime);
+            uiBagItem.Init(itemGo);
             uiBagItems.Add(uiBagItem);
         }
 

@@ -37,7 +37,7 @@ namespace HotFix_Project.UI.UIBag
         CanvasGroup canvasGroup;
 
 
-        EventTriggerListener EventTriggerListener;
+        EventTriggerListener eventTriggerListener;
 
 
         public void Init(GameObject uiGameObject)
@@ -53,7 +53,7 @@ namespace HotFix_Project.UI.UIBag
 
             // The listener reference is taken before the component is added, so clicks are wired
             // to the object this Get call returns.
-            EventTriggerListener = EventTriggerListener.Get(UIGameObject);
+            eventTriggerListener = EventTriggerListener.Get(UIGameObject);
             
             UIGameObject.AddComponent<EventTriggerListener>();
 
@@ -110,20 +110,20 @@ namespace HotFix_Project.UI.UIBag
 
                 // Handlers are assigned, not added, so rebinding a slot replaces the old ones
                 // instead of stacking them.
-                EventTriggerListener.onClick = (GameObject obj) =>
+                eventTriggerListener.onClick = (GameObject obj) =>
                 {
                     OnClick();
                 };
 
-                EventTriggerListener.onPress = (GameObject obj) =>
+                eventTriggerListener.onPress = (GameObject obj) =>
                 {
                     OnPress();
                 };
 
                 // The press and release handlers drive the details popup, which stays open only
                 // while the slot is held.
-                EventTriggerListener.interval = 0.1f;
-                EventTriggerListener.onRelease = (GameObject obj) =>
+                eventTriggerListener.interval = 0.1f;
+                eventTriggerListener.onRelease = (GameObject obj) =>
                 {
                     OnRelease();
                 };
@@ -167,10 +167,10 @@ namespace HotFix_Project.UI.UIBag
                     int equipLevel = item.ItemDefine.Level;
                     if (item.NItemMetadata != null && item.NItemMetadata.Affixs != null)
                     {
-                        // Affix id 32 lowers the level needed to equip; for example a level 10
+                        // The PG affix lowers the level needed to equip; for example a level 10
                         // item with an affix number of 3 needs level 7, and the result never drops
                         // below 1.
-                        var levelAffix = item.NItemMetadata.Affixs.Where(e => e.Id == 32).FirstOrDefault();
+                        var levelAffix = item.NItemMetadata.Affixs.Where(e => e.Id == (int)Enum.AffixType.PG).FirstOrDefault();
                         if (levelAffix != null)
                             equipLevel -= (int)levelAffix.Number;
                     }

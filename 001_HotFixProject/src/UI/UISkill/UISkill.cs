@@ -591,9 +591,9 @@ namespace HotFix_Project.UI.UISkill
                 //显示技能名称
                 Text skillNameText = MyHelpClass.GetChildComponent<Text>(SkillInfoPanel, "SkillNameText");
                 //显示技能五行
-                Text skillType = MyHelpClass.GetChildComponent<Text>(SkillInfoPanel, "SkillWuXing");
+                Text skillWuXingText = MyHelpClass.GetChildComponent<Text>(SkillInfoPanel, "SkillWuXing");
                 //显示技能类型
-                Text skillFrom = MyHelpClass.GetChildComponent<Text>(SkillInfoPanel, "SkillType");
+                Text skillTypeText = MyHelpClass.GetChildComponent<Text>(SkillInfoPanel, "SkillType");
                 //显示技能等级
                 Text skillLevel = MyHelpClass.GetChildComponent<Text>(SkillInfoPanel, "SkillLevel");
                 //显示技能描述
@@ -608,29 +608,29 @@ namespace HotFix_Project.UI.UISkill
                 {
                     // Physic and Magic skills show an empty element line. Any HurtType not listed
                     // leaves the previous skill's text in place.
-                    case HurtType.Physic: skillType.text = ""; break;
-                    case HurtType.Magic: skillType.text = ""; break;
-                    case HurtType.Fire: skillType.text = $"五行：火"; break;
-                    case HurtType.Ice: skillType.text = $"五行：冰"; break;
-                    case HurtType.Thunder: skillType.text = $"五行：雷"; break;
-                    case HurtType.Poison: skillType.text = $"五行：毒"; break;
+                    case HurtType.Physic: skillWuXingText.text = ""; break;
+                    case HurtType.Magic: skillWuXingText.text = ""; break;
+                    case HurtType.Fire: skillWuXingText.text = $"五行：火"; break;
+                    case HurtType.Ice: skillWuXingText.text = $"五行：冰"; break;
+                    case HurtType.Thunder: skillWuXingText.text = $"五行：雷"; break;
+                    case HurtType.Poison: skillWuXingText.text = $"五行：毒"; break;
                     default: break;
                 }
                 if (!skill.SkillDefine.IsActive)
                 {
-                    skillFrom.text = $"类型：被动技能";
+                    skillTypeText.text = $"类型：被动技能";
                 }
                 else if (skill.SkillDefine.SkillType == SkillType.Buff)
                 {
-                    skillFrom.text = $"类型：增益技能";
+                    skillTypeText.text = $"类型：增益技能";
                 }
                 else if (skill.SkillDefine.SkillType == SkillType.Default)
                 {
-                    skillFrom.text = $"类型：主动技能";
+                    skillTypeText.text = $"类型：主动技能";
                 }
                 else
                 {
-                    skillFrom.text = $"类型：主动技能";
+                    skillTypeText.text = $"类型：主动技能";
                 }
                 //显示技能等级
 
@@ -830,15 +830,15 @@ namespace HotFix_Project.UI.UISkill
                 string[] buffArray = skill.SkillDefine.SkillBuffs.Split('|').Where(e => !string.IsNullOrEmpty(e)).ToArray();
                 foreach (string buff in buffArray)
                 {
-                    double[] numArray = buff.Split(',').Where(e => !string.IsNullOrEmpty(e)).Select(e => double.Parse(e, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-                    if (numArray.Length < 3)
+                    double[] buffValues = buff.Split(',').Where(e => !string.IsNullOrEmpty(e)).Select(e => double.Parse(e, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    if (buffValues.Length < 3)
                     {
                         Debug.LogErrorFormat("技能Buff有问题 SkillId={0}", skill.SkillDefine.ID);
                         continue;
                     }
-                    int BuffID = (int)numArray[0];
-                    double BuffPercent = numArray[1];
-                    double LevelBonusPercentValue = numArray[2];
+                    int BuffID = (int)buffValues[0];
+                    double BuffPercent = buffValues[1];
+                    double LevelBonusPercentValue = buffValues[2];
                     // Both the buff percent and the buff number scale with proficiency. For
                     // example, a percent of 10 with 0.5 per level at proficiency 4 gives 12.
                     BuffPercent = BuffPercent + proficiencyNumber * LevelBonusPercentValue;
@@ -849,23 +849,23 @@ namespace HotFix_Project.UI.UISkill
                     BuffPercents.Add(BuffPercent);
                 }
             }
-            string old = skill.SkillDefine.Description;
+            string description = skill.SkillDefine.Description;
 
-            old = old.Replace("{SkillNumber}", System.Math.Round(SkillNumber, 0, System.MidpointRounding.AwayFromZero).ToString());//四舍五入
-            old = old.Replace("{SkillTargetNumber}", TargetNumber.ToString());
+            description = description.Replace("{SkillNumber}", System.Math.Round(SkillNumber, 0, System.MidpointRounding.AwayFromZero).ToString());//四舍五入
+            description = description.Replace("{SkillTargetNumber}", TargetNumber.ToString());
             for (int i = 0; i < BuffNumbers.Count; i++)
             {
                 // Placeholders are numbered from 1 in the order of the valid buff entries. A
                 // skipped entry therefore moves every later one down by one number.
                 string BuffNumberFlag = "{BuffNumber" + (i + 1).ToString() + "}";
-                old = old.Replace(BuffNumberFlag, BuffNumbers[i].ToString());
+                description = description.Replace(BuffNumberFlag, BuffNumbers[i].ToString());
             }
             for (int i = 0; i < BuffPercents.Count; i++)
             {
                 string BuffPercentFlag = "{BuffPercent" + (i + 1).ToString() + "}";
-                old = old.Replace(BuffPercentFlag, BuffPercents[i].ToString());
+                description = description.Replace(BuffPercentFlag, BuffPercents[i].ToString());
             }
-            return old;
+            return description;
         }
     }
 }

@@ -24,9 +24,9 @@ namespace HotFix_Project.UI.UITalent
             for (int i = 0;i < 42;i++)
             {
                 GameObject obj = MyHelpClass.GetChildGameObject(UIGameObject, string.Format("Talent1 ({0})", i));
-                UITalentItem UITalentItem = new UITalentItem();
-                UITalentItem.Init(obj);
-                uiTalentItems.Add(UITalentItem);
+                UITalentItem talentItem = new UITalentItem();
+                talentItem.Init(obj);
+                uiTalentItems.Add(talentItem);
             }
 
             TalentManager.Instance.UITalentRefresh-= RefreshUI;
@@ -38,8 +38,8 @@ namespace HotFix_Project.UI.UITalent
             if (UIGameObject == null) return;
             // Every slot is cleared first, so an empty equipped list leaves all slots shown as
             // locked.
-            foreach (var UITalentItem in uiTalentItems)
-                UITalentItem.ClearItemData();
+            foreach (var talentItem in uiTalentItems)
+                talentItem.ClearItemData();
             if (TalentManager.Instance.equippedTalents.Count == 0) return;
             List<HotFix_Project.Model.Item> equippedTalents = TalentManager.Instance.equippedTalents;
             int index;
