@@ -12,8 +12,8 @@ namespace HotFix_Project
 
         public static string GetHeadImageName(CharacterClass characterClass, Gender gender)
         {
-            CreateHeroDefine CharacterClasstrItem = Singleton<DataManager>.Instance.CreateHeros.Values.Where(e => e.Sex == (int)gender).Where(e => e.Profession == (int)characterClass).FirstOrDefault();
-            return CharacterClasstrItem == null ? "" : CharacterClasstrItem.Icon;
+            CreateHeroDefine heroDefine = Singleton<DataManager>.Instance.CreateHeros.Values.Where(e => e.Sex == (int)gender).Where(e => e.Profession == (int)characterClass).FirstOrDefault();
+            return heroDefine == null ? "" : heroDefine.Icon;
         }
 
         public static string GetClassStr(CharacterClass characterClass)
@@ -85,43 +85,43 @@ namespace HotFix_Project
 
         public static string GetItemQualityName(ItemQuality quality)
         {
-            string color = "";
+            string qualityName = "";
             switch (quality)
             {
                 case ItemQuality.None:
                 case ItemQuality.下品:
 
-                    color = "普通";
+                    qualityName = "普通";
                     break;
                 case ItemQuality.下品玄器:
-                    color = "精良";
+                    qualityName = "精良";
                     break;
 
                 case ItemQuality.极品:
                     //紫
-                    color = "稀有";
+                    qualityName = "稀有";
                     break;
 
                 case ItemQuality.下品传说:
                     // 土槽色
-                    color = "罕见";
+                    qualityName = "罕见";
                     break;
 
                 case ItemQuality.天品传说:
                     //橙
-                    color = "绝世";
+                    qualityName = "绝世";
                     break;
 
                 case ItemQuality.天品至尊:
                     //红色
-                    color = "超凡";
+                    qualityName = "超凡";
                     break;
         
                 default:
-                    color = "普通";
+                    qualityName = "普通";
                     break;
             }
-            return color;
+            return qualityName;
         }
 
         public static Vector3 StringToVector3(string str)

@@ -100,12 +100,10 @@ namespace HotFix_Project
                 {
                     // The asset text must be a JSON object whose keys parse as integers; each
                     // value is re-serialized and mapped to T one entry at a time.
-                    Dictionary<int, JsonData> temp = JsonMapper.ToObject<Dictionary<int, JsonData>>(handle.Result.text);
-                    foreach (int id in temp.Keys)
+                    Dictionary<int, JsonData> rows = JsonMapper.ToObject<Dictionary<int, JsonData>>(handle.Result.text);
+                    foreach (int id in rows.Keys)
                     {
-                        JsonData v = temp[id];
-                        T define = JsonMapper.ToObject<T>(v.ToJson());
-                        defines[id] = define;
+                        defines[id] = JsonMapper.ToObject<T>(rows[id].ToJson());
                     }
 
                     //用于当所有表数据加载完成后，将加载完成标志位置为true

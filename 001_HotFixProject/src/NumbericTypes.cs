@@ -2,8 +2,7 @@ namespace HotFix_Project
 {
     /// <summary>
     /// Indexes into NCharacterInfo.Properties. The numbers follow HotFix_Project.Enum.AffixType
-    /// (SM, ZQ, CURRENT_SM, CURRENT_ZQ, GJ_SJ); 82 is also the literal BattleService reads as the
-    /// incense time left.
+    /// (SM, ZQ, CURRENT_SM, CURRENT_ZQ, GJ_SJ).
     /// </summary>
     public enum NumbericTypes
     {

@@ -49,17 +49,15 @@ namespace HotFix_Project
 
             EnterGameButton = MyHelpClass.GetChildComponent<Button>(UIGameObject, "EnterGameButton");
 
-            var object1 = Addressables.InstantiateAsync("Lizi1", UIGameObject.transform).WaitForCompletion();
-            var object2 = Addressables.InstantiateAsync("Lizi2", UIGameObject.transform, false, true).WaitForCompletion();
-            var object3 = Addressables.InstantiateAsync("ImageAndAnimations", UIGameObject.transform.GetChild(0).transform).WaitForCompletion();
+            Addressables.InstantiateAsync("Lizi1", UIGameObject.transform).WaitForCompletion();
+            Addressables.InstantiateAsync("Lizi2", UIGameObject.transform, false, true).WaitForCompletion();
+            Addressables.InstantiateAsync("ImageAndAnimations", UIGameObject.transform.GetChild(0).transform).WaitForCompletion();
 
             ServerListDropdown = AllComponents["ServerList"] as Dropdown;
             ServerListDropdown.options.Clear();
 
-            Dropdown.OptionData data = new Dropdown.OptionData("测试服务器");
-            Dropdown.OptionData data1 = new Dropdown.OptionData("开发服务器");
-            ServerListDropdown.options.Add(data);
-            ServerListDropdown.options.Add(data1);
+            ServerListDropdown.options.Add(new Dropdown.OptionData("测试服务器"));
+            ServerListDropdown.options.Add(new Dropdown.OptionData("开发服务器"));
 
 
             RegistButton.onClick.AddListener(() => Singleton<UIManager>.Instance.Show<UIRegist>());

@@ -199,9 +199,9 @@ namespace HotFix_Project.Manager
             // Example: 30 messages and takeCount 20 give beginpos 10, so the last 20 are returned.
             int beginpos = Messages[(int)displayChannel].Count - takeCount;
             beginpos = beginpos < 0 ? 0 : beginpos;
-            // This is a length, not an end index; it always reaches the last message.
-            int endpos = Messages[(int)displayChannel].Count - beginpos;
-            return Messages[(int)displayChannel].GetRange(beginpos, endpos);
+            // The count always reaches the last message.
+            int count = Messages[(int)displayChannel].Count - beginpos;
+            return Messages[(int)displayChannel].GetRange(beginpos, count);
         }
         /// <summary>
         /// 获取私聊消息

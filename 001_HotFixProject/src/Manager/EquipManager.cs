@@ -23,10 +23,10 @@ namespace HotFix_Project.Manager
                 equippedItems.Add(item);
             }
             //  放在负责装备物品的Manager 
-            StatusService.Instance.RegisterStatusNotify(StatusType.Equip, OnItemNotify);
+            StatusService.Instance.RegisterStatusNotify(StatusType.Equip, OnEquipNotify);
         }
 
-        private bool OnItemNotify(NStatue status)
+        private bool OnEquipNotify(NStatue status)
         { 
             if (status.Action == StatusAction.Update)
             {

@@ -320,8 +320,8 @@ namespace HotFix_Project.Manager
                 MapBlocks[mapBlock] = blockInfo;
             }
             //实例化人物
-            GameObject playerPrefab = GameObject.Instantiate(PlayerPrefab, MapManagerObj.transform,false);
-            Player = new Player(playerPrefab);
+            GameObject playerObject = GameObject.Instantiate(PlayerPrefab, MapManagerObj.transform,false);
+            Player = new Player(playerObject);
             string playerIcon = CommonUtiles.GetHeadImageName(Singleton<User>.Instance.currentNCharacterInfo.Class, Singleton<User>.Instance.currentNCharacterInfo.Gender);
             Player.SetPlayerIcon(CommonUtiles.GetSprite(playerIcon));
 
@@ -683,9 +683,9 @@ namespace HotFix_Project.Manager
         {
             if(status.Action==StatusAction.Add)
             {
-                var itemDefine = status.Dfid;
+                var itemDfid = status.Dfid;
                 // Dfid is used as the key into the item dictionary; a missing id throws.
-                Item item = Singleton<ItemManager>.Instance.Items[itemDefine];
+                Item item = Singleton<ItemManager>.Instance.Items[itemDfid];
                 existPrescriptions.Add(item);
             }
             // The refresh runs for every prescription notice, not only Add.

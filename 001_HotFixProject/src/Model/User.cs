@@ -57,8 +57,6 @@ namespace HotFix_Project.Model
                 //如果是突破(突破是提升到下一重境界才算突破，确实奇怪，应该在前一个境界就算突破) //状态定义改变,得加1
                 if (!currentLevelName.Equals(nextLevelName))
                 {
-                    var name = DataManager.Instance.ExpDefine[status.defineId].LevelName;
-
                     // The level just before the new one decides whether this counts as a
                     // breakthrough or a plain level-up.
                     if (DataManager.Instance.ExpDefine[status.defineId - 1].IsBreach) //观察到突破的是下下重境界? ->状态定义改变,得减1
@@ -66,7 +64,7 @@ namespace HotFix_Project.Model
 
                         MyHelpClass.UniRxTimer(3, (l) =>
                         {
-                            UIManager.Instance.Show<UIMessageBox>().SetMessageBox("境界突破", $"恭喜境界突破至{name}", MessageBoxType.Information);
+                            UIManager.Instance.Show<UIMessageBox>().SetMessageBox("境界突破", $"恭喜境界突破至{nextLevelName}", MessageBoxType.Information);
                         });
                     }
 
@@ -81,12 +79,12 @@ namespace HotFix_Project.Model
                         {
                             OnLevelUpAction = ()=> 
                             {
-                                UIManager.Instance.Show<UIMessageBox>().SetMessageBox("境界提升", $"恭喜境界提升至{name}", MessageBoxType.Information);
+                                UIManager.Instance.Show<UIMessageBox>().SetMessageBox("境界提升", $"恭喜境界提升至{nextLevelName}", MessageBoxType.Information);
                             };
                         }
                         else
                         {
-                            UIManager.Instance.Show<UIMessageBox>().SetMessageBox("境界提升", $"恭喜境界提升至{name}", MessageBoxType.Information);
+                            UIManager.Instance.Show<UIMessageBox>().SetMessageBox("境界提升", $"恭喜境界提升至{nextLevelName}", MessageBoxType.Information);
                         }
                     }
                 }

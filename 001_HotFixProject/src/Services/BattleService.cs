@@ -219,13 +219,13 @@ namespace HotFix_Project.Services
 
         #endregion
         #region 自动摄妖
-        internal void SendAutoAttackMonsterRequest(bool is_start)
+        internal void SendAutoAttackMonsterRequest(bool isStart)
         {
-            Debug.LogFormat("SendAutoAttackMonsterRequest " + is_start);
+            Debug.LogFormat("SendAutoAttackMonsterRequest " + isStart);
             NetMessage message = new NetMessage();
             message.Request = new NetMessageRequest();
             message.Request.autoAttackMonsterRequest = new AutoAttackMonsterRequest();
-            message.Request.autoAttackMonsterRequest.IsStart = is_start;
+            message.Request.autoAttackMonsterRequest.IsStart = isStart;
             NetClient.Instance.SendMessage(message);
         }
 
@@ -236,15 +236,15 @@ namespace HotFix_Project.Services
             // previous state as it was.
             if (response.Result == Result.Success)
             {
-                // The tip text reports property 82 of the current character as the remaining
-                // seconds, in both the on and off branches.
+                // The tip text reports the current character's AttackMonsterLeftTime as the
+                // remaining seconds, in both the on and off branches.
                 Singleton<MapManager>.Instance.AutoAttackMonster = response.IsStart;
                 if (response.IsStart)
                     UIManager.Instance.Show<UITips>().SetContent(string.Format("开启自动摄妖，摄妖香剩余时间{0}秒",
-                        User.Instance.currentNCharacterInfo.Properties[82]),1.2f);
+                        User.Instance.currentNCharacterInfo.Properties[(int)NumbericTypes.AttackMonsterLeftTime]),1.2f);
                 else
                     UIManager.Instance.Show<UITips>().SetContent(string.Format("关闭自动摄妖，摄妖香剩余时间{0}秒",
-                        User.Instance.currentNCharacterInfo.Properties[82]), 1.2f);
+                        User.Instance.currentNCharacterInfo.Properties[(int)NumbericTypes.AttackMonsterLeftTime]), 1.2f);
             }
             else if(!string.IsNullOrEmpty(response.Errormsg))
             {

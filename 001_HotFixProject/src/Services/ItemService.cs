@@ -19,9 +19,9 @@ namespace HotFix_Project.Services
 	{
 		#region 装备物品
 		public delegate void OnResponseDelegate(Result result, string msg);
-		public event OnResponseDelegate OnEquipItemResult;//装备穿上脱下15.5
-        public event OnResponseDelegate OnItemUseResult;//使用物品15.5
-        public event OnResponseDelegate OnItemCompoundResult;//炼制丹药15.5
+		public event OnResponseDelegate OnEquipItemResult;//装备穿上脱下
+        public event OnResponseDelegate OnItemUseResult;//使用物品
+        public event OnResponseDelegate OnItemCompoundResult;//炼制丹药
         /// <summary>
         /// Gather callbacks are keyed "mapId-mapBlockId", so a second gather on the same block
         /// before its reply replaces the first callback.

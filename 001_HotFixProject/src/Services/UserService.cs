@@ -115,13 +115,13 @@ namespace HotFix_Project.Services
         }
         private void OnUserLoginResponse(object sender, NetMessage netMessage)
         {
-            UserLoginResponse loginResponses = netMessage.Response.userLogin;
-            if (loginResponses == null) return;
-            Debug.LogFormat("OnUserLoginResponse::{0}  ", JsonMapper.ToJson(loginResponses));
-            if (loginResponses.Result == Result.Success)
+            UserLoginResponse loginResponse = netMessage.Response.userLogin;
+            if (loginResponse == null) return;
+            Debug.LogFormat("OnUserLoginResponse::{0}  ", JsonMapper.ToJson(loginResponse));
+            if (loginResponse.Result == Result.Success)
             {
-                Debug.LogFormat("登录成功 userId:{0}", loginResponses.NUserInfo.userId);
-                User.Instance.SetupUserInfo(loginResponses.NUserInfo);
+                Debug.LogFormat("登录成功 userId:{0}", loginResponse.NUserInfo.userId);
+                User.Instance.SetupUserInfo(loginResponse.NUserInfo);
                 // The pong time is reset before the thread starts, so a stale value from an
                 // earlier session cannot trip the timeout at once.
                 lastPongTime = Singleton<CommonUtiles>.Instance.GetTimeStamp();
@@ -141,7 +141,7 @@ namespace HotFix_Project.Services
             // success.
             if (OnLoginResult != null)
             {
-                OnLoginResult(loginResponses.Result, loginResponses.Errormsg);
+                OnLoginResult(loginResponse.Result, loginResponse.Errormsg);
             }
         }
 
@@ -160,17 +160,17 @@ namespace HotFix_Project.Services
 
         private void OnUserRegistResponse(object sender, NetMessage netMessage)
         {
-            UserRegisterResponse registerResponses = netMessage.Response.userRegister;
-            if (registerResponses == null) return;
+            UserRegisterResponse registerResponse = netMessage.Response.userRegister;
+            if (registerResponse == null) return;
             Debug.LogFormat("OnUserRegistResponse:{0}", JsonMapper.ToJson(netMessage));
 
-            if (registerResponses.Result == Result.Success)
+            if (registerResponse.Result == Result.Success)
             {
                 Debug.LogFormat("注册成功");
             }
             if (OnRegistResult != null)
             {
-                OnRegistResult(registerResponses.Result, registerResponses.Errormsg);
+                OnRegistResult(registerResponse.Result, registerResponse.Errormsg);
             }
         }
 
@@ -219,16 +219,16 @@ namespace HotFix_Project.Services
 
         private void OnSelectCharacterEnterGameResponse(object sender, NetMessage netMessage)
         {
-            SelectCharacterEnterGameResponse userCreateCharacter = netMessage.Response.selectCharacterEnterGame;
-            if (userCreateCharacter == null) return;
+            SelectCharacterEnterGameResponse response = netMessage.Response.selectCharacterEnterGame;
+            if (response == null) return;
             // A failed selection carries no character info, so its id is read only when present.
-            Debug.LogFormat("OnSelectCharacterEnterGameResponse:: {0}", userCreateCharacter.nCharacterInfo?.characterId);
+            Debug.LogFormat("OnSelectCharacterEnterGameResponse:: {0}", response.nCharacterInfo?.characterId);
 
-            if (userCreateCharacter.Result == Result.Success)
+            if (response.Result == Result.Success)
             {
                 // The current character must be set before the managers below, because each one
                 // reads its data from it.
-                User.Instance.SetupCurrentNCharacterInfo(userCreateCharacter.nCharacterInfo);
+                User.Instance.SetupCurrentNCharacterInfo(response.nCharacterInfo);
                 ItemManager.Instance.Init(User.Instance.currentNCharacterInfo.Items);
                 BagManager.Instance.Init(User.Instance.currentNCharacterInfo);
                 EquipManager.Instance.Init(User.Instance.currentNCharacterInfo.Equips);
@@ -245,7 +245,7 @@ namespace HotFix_Project.Services
             }
             if (OnSelectCharacterEnterGameResult != null)
             {
-                OnSelectCharacterEnterGameResult(userCreateCharacter.Result, userCreateCharacter.Errormsg);
+                OnSelectCharacterEnterGameResult(response.Result, response.Errormsg);
             }
         }
         public void SendLevelBreakRequest()
