@@ -107,10 +107,10 @@ namespace HotFix_Project.UI
             {
                 // Looks up the item for every bag entry by ItemDfid; an id absent from
                 // ItemManager.Items throws KeyNotFoundException.
-                Item mapitem = Singleton<ItemManager>.Instance.Items[item.ItemDfid];
-                if (mapitem.ItemDefine.Type == ItemType.地图)
+                Item mapItem = Singleton<ItemManager>.Instance.Items[item.ItemDfid];
+                if (mapItem.ItemDefine.Type == ItemType.地图)
                 {
-                    mapItems.Add(mapitem);
+                    mapItems.Add(mapItem);
                 }
             }
             foreach (var mapItem in mapItems)
@@ -147,10 +147,10 @@ namespace HotFix_Project.UI
             SelectedAlienMapName.text=SelectedMapItem.ItemDefine.Name;
             // The selected icon gets the same hold-for-details behaviour; clicking it clears the
             // selection.
-            EventTriggerListener listener2 = EventTriggerListener.Get(SelectedAlienMapItemIcon.gameObject);
-            listener2.onPress = (GameObject obj) => Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(SelectedMapItem);
-            listener2.onRelease = (GameObject obj) => Singleton<UIManager>.Instance.Close<UIItemInfo>();
-            listener2.onClick = (GameObject obj) => UnSelectMapItem();
+            EventTriggerListener iconListener = EventTriggerListener.Get(SelectedAlienMapItemIcon.gameObject);
+            iconListener.onPress = (GameObject obj) => Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(SelectedMapItem);
+            iconListener.onRelease = (GameObject obj) => Singleton<UIManager>.Instance.Close<UIItemInfo>();
+            iconListener.onClick = (GameObject obj) => UnSelectMapItem();
         }
 
         private void UnSelectMapItem()
@@ -160,10 +160,10 @@ namespace HotFix_Project.UI
             SelectedAlienMapName.text = "";
             // Handlers are cleared so the hidden icon cannot show details for, or act on, an item
             // no longer selected.
-            EventTriggerListener listener2 = EventTriggerListener.Get(SelectedAlienMapItemIcon.gameObject);
-            listener2.onPress = null;
-            listener2.onRelease = null;
-            listener2.onClick = null;
+            EventTriggerListener iconListener = EventTriggerListener.Get(SelectedAlienMapItemIcon.gameObject);
+            iconListener.onPress = null;
+            iconListener.onRelease = null;
+            iconListener.onClick = null;
         }
     }
 }

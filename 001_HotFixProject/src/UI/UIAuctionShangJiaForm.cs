@@ -161,17 +161,17 @@ namespace HotFix_Project.UI
                 ItemType itemType = toggleNameMapItemType[currentToggleName];
                 foreach (var item in Singleton<BagManager>.Instance.bagItems)
                 {
-                    Model.Item mitem = Singleton<ItemManager>.Instance.Items[item.ItemDfid];
-                    if (mitem.ItemDefine.IsDeal && mitem.ItemDefine.Type == itemType)
-                        items.Add(mitem);
+                    Model.Item bagItem = Singleton<ItemManager>.Instance.Items[item.ItemDfid];
+                    if (bagItem.ItemDefine.IsDeal && bagItem.ItemDefine.Type == itemType)
+                        items.Add(bagItem);
                 }
             }
             else
             {
                 foreach (var item in Singleton<BagManager>.Instance.bagItems)
                 {
-                    Model.Item mitem = Singleton<ItemManager>.Instance.Items[item.ItemDfid];
-                    if (mitem.ItemDefine.IsDeal) items.Add(mitem);
+                    Model.Item bagItem = Singleton<ItemManager>.Instance.Items[item.ItemDfid];
+                    if (bagItem.ItemDefine.IsDeal) items.Add(bagItem);
                 }
             }
             // Sorted by definition id so items of the same kind sit together and the order stays

@@ -47,13 +47,13 @@ namespace HotFix_Project.UI
             //分解物品
             foreach (BagItem item in Singleton<BagManager>.Instance.bagItems)
             {
-                Item itemTemp = Singleton<ItemManager>.Instance.Items[item.ItemDfid];
-                if (itemTemp.ItemDefine.Type != ItemType.Equip)
+                Item bagItem = Singleton<ItemManager>.Instance.Items[item.ItemDfid];
+                if (bagItem.ItemDefine.Type != ItemType.Equip)
                     continue;
-                int temp = (int)itemTemp.NItemMetadata.ItemQuality;
-                if (Toggles[temp - 1].isOn)
+                int quality = (int)bagItem.NItemMetadata.ItemQuality;
+                if (Toggles[quality - 1].isOn)
                 {
-                    itemDfidList.Add(itemTemp.ItemDfid);
+                    itemDfidList.Add(bagItem.ItemDfid);
                 }
             }
             // No request is sent for an empty selection; a tip is shown instead, and the window

@@ -264,7 +264,7 @@ namespace HotFix_Project.UI
                 for (int i = 0; i < TaskAwardItems.Count; i += 2)
                 {
 
-                    var temp = DataManager.Instance.ItemDefines[TaskAwardItems[i]];
+                    var awardDefine = DataManager.Instance.ItemDefines[TaskAwardItems[i]];
                     GameObject wujianItem = GameObject.Instantiate(TaskAwardPrefab, AllTaskAwardContent, false);
                     MyHelpClass.GetChildComponent<Image>(wujianItem, "ItemIcon").sprite = CommonUtiles.GetSprite(DataManager.Instance.ItemDefines[TaskAwardItems[i]].Icon);
                     MyHelpClass.GetChildComponent<Text>(wujianItem, "ItemCount").text = TaskAwardItems[i + 1].ToString();
@@ -272,7 +272,7 @@ namespace HotFix_Project.UI
                     // item is built with an empty first argument and the define id.
                     EventTriggerListener.Get(wujianItem).onPress = (GameObject obj) =>
                     {
-                        Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(new Model.Item("",temp.ID));
+                        Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(new Model.Item("",awardDefine.ID));
                     };
                     EventTriggerListener.Get(wujianItem).onRelease = (GameObject obj) =>
                     {
@@ -331,12 +331,12 @@ namespace HotFix_Project.UI
             UIAwardPanelAwardItems.Clear();
             foreach (var item in awardItemInfos)
             {
-                HotFix_Project.Model.Item temp = new Model.Item(item);
+                HotFix_Project.Model.Item awardItem = new Model.Item(item);
                 GameObject awardObj = GameObject.Instantiate(AwardPanelItemPrefab, AwardPanelContent, false);
-                MyHelpClass.GetChildComponent<Image>(awardObj, "ItemIcon").sprite = CommonUtiles.GetSprite(temp.ItemDefine.Icon);
+                MyHelpClass.GetChildComponent<Image>(awardObj, "ItemIcon").sprite = CommonUtiles.GetSprite(awardItem.ItemDefine.Icon);
                 EventTriggerListener.Get(awardObj).onPress = (GameObject obj) =>
                 {
-                    Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(temp);
+                    Singleton<UIManager>.Instance.Show<UIItemInfo>().SetItemData(awardItem);
                 };
                 EventTriggerListener.Get(awardObj).onRelease = (GameObject obj) =>
                 {

@@ -160,13 +160,13 @@ namespace HotFix_Project.UI.UIMainFormDown
                     NewTaskDenfine newTaskDenfine = TaskManager.Instance.GetNpcDialogTask(NpcDefine.ID);
                     uISelectButton.SetNextBtn("任务", delegate
                     {
-                        string con = DataManager.Instance.NewDailogAndTaskContentDefine[newTaskDenfine.SubmitTaskDialogID].SubmitTaskDialogContent;
-                        UIManager.Instance.Show<UIDialogue>().DoDialogue(npcIcon, NpcDefine.Name, con, delegate
+                        string dialogContent = DataManager.Instance.NewDailogAndTaskContentDefine[newTaskDenfine.SubmitTaskDialogID].SubmitTaskDialogContent;
+                        UIManager.Instance.Show<UIDialogue>().DoDialogue(npcIcon, NpcDefine.Name, dialogContent, delegate
                         {
-                            NTaskInfo nt = TaskManager.Instance.GetNTaskInfoByDefineId(newTaskDenfine.ID);
-                            // GetNTaskInfoByDefineId must return a task, otherwise nt.TaskDfid
+                            NTaskInfo taskInfo = TaskManager.Instance.GetNTaskInfoByDefineId(newTaskDenfine.ID);
+                            // GetNTaskInfoByDefineId must return a task, otherwise taskInfo.TaskDfid
                             // throws.
-                            TaskService.Instance.SendTaskTalkNpc(nt.TaskDfid, NpcDefine.ID);
+                            TaskService.Instance.SendTaskTalkNpc(taskInfo.TaskDfid, NpcDefine.ID);
                         }, null, null, null);
                     });
                 }
@@ -186,7 +186,7 @@ namespace HotFix_Project.UI.UIMainFormDown
             Sprite itemIcon = CommonUtiles.GetSprite(ItemDefine.Icon);
             // The name is copied before the request so the gather-success tip can use it in its
             // callback.
-            string s = ItemDefine.Name;
+            string itemName = ItemDefine.Name;
             UIManager.Instance.Show<UISelectButton>().SetShowBtn("采集", delegate
             {
                 // The gather request names the current map and block, and on success the block is
@@ -194,7 +194,7 @@ namespace HotFix_Project.UI.UIMainFormDown
                 ItemService.Instance.SendMapItemGatherRequest(MapManager.Instance.GetCurrentMapId(),MapManager.Instance.GetCurrentMapBlockId(),ItemDefine.ID,delegate
                 { 
                     MapManager.Instance.RefreshCurrentBlock();
-                    UIManager.Instance.Show<UITips>().SetContent("获取了" + s, 1.2f, null);
+                    UIManager.Instance.Show<UITips>().SetContent("获取了" + itemName, 1.2f, null);
                 });
             }, ShowBtnType.Task);
             UIManager.Instance.Show<UISelectButton>().SetNextBtn("查看", delegate
@@ -213,10 +213,10 @@ namespace HotFix_Project.UI.UIMainFormDown
             // entry, including an unlisted one, is started by its MonsterId.
             UIManager.Instance.Show<UISelectButton>().SetNextBtn("战斗", delegate
             {
-                NpcDefine TmpnpcDefine = null;
-                if(DataManager.Instance.NpcDefine.TryGetValue(NMapMonsterInfo.NpcDefineId,out TmpnpcDefine))
+                NpcDefine monsterNpcDefine = null;
+                if(DataManager.Instance.NpcDefine.TryGetValue(NMapMonsterInfo.NpcDefineId,out monsterNpcDefine))
                 {
-                    if(TmpnpcDefine.NpcType == NpcType.NpcTypeMonster)
+                    if(monsterNpcDefine.NpcType == NpcType.NpcTypeMonster)
                     {
                         BattleService.Instance.SendBattleCreateRequest(NMapMonsterInfo.NpcDefineId,-1,-1);
                         // CurrentBattleNpc is set on both paths, so it always holds the

@@ -139,8 +139,8 @@ namespace HotFix_Project.UI.UISkill
             float width = SkillItemScrollView.GetComponent<RectTransform>().rect.width;
             // Five square cells fit across the list, with 80 units of width kept for padding and
             // spacing. For example, a width of 580 gives cells of (580 - 80) / 5 = 100 by 100.
-            float v = (width - 80) / 5.0f;
-            SkillItemContent.GetComponent<GridLayoutGroup>().cellSize = new Vector2(v, v);
+            float cellWidth = (width - 80) / 5.0f;
+            SkillItemContent.GetComponent<GridLayoutGroup>().cellSize = new Vector2(cellWidth, cellWidth);
             SkillItemPrefab = MyHelpClass.GetChildComponent<Transform>(UIGameObject, "SkillItemPrefab").gameObject;
             SkillItemPrefab.SetActive(false);
             #endregion
@@ -775,8 +775,8 @@ namespace HotFix_Project.UI.UISkill
                 SelectedImage.gameObject.SetActive(false);
             }
             //找到亮条
-            Image SelectedImage1 = MyHelpClass.GetChildComponent<Image>(fuZhouGo, "SelectedImage");
-            SelectedImage1.gameObject.SetActive(true);
+            Image selectedImage = MyHelpClass.GetChildComponent<Image>(fuZhouGo, "SelectedImage");
+            selectedImage.gameObject.SetActive(true);
 
             // Clicking a sealed or empty slot only selects it. An open slot holding a talisman
             // also offers to take the talisman out.
