@@ -107,21 +107,23 @@ namespace HotFix_Project.UI
                 slot.Clear();
             RedPlayers.Clear();
             BluePlayers.Clear();
-            foreach (var pi in GetCurrentPlayerTeam())
+            var playerTeam = GetCurrentPlayerTeam();
+            foreach (var pi in playerTeam)
             {
                 // A slot is chosen by the info's position in the side list, not by PlayerId. The
                 // red and blue dictionaries then map ids to those same slots for lookups from
                 // speed, skill and damage messages.
-                int index = GetCurrentPlayerTeam().IndexOf(pi);
+                int index = playerTeam.IndexOf(pi);
                 this.PlayerPos[index].InitPlayerInfo(pi);
                 if (pi.IsRed)
                     this.RedPlayers[pi.PlayerId] = this.PlayerPos[index];
                 else
                     this.BluePlayers[pi.PlayerId] = this.PlayerPos[index];
             }
-            foreach (var ei in GetCurrentPlayerEnemyTeam())
+            var enemyTeam = GetCurrentPlayerEnemyTeam();
+            foreach (var ei in enemyTeam)
             {
-                int index = GetCurrentPlayerEnemyTeam().IndexOf(ei);
+                int index = enemyTeam.IndexOf(ei);
                 this.EnemyPos[index].InitPlayerInfo(ei);
                 if (ei.IsRed)
                     this.RedPlayers[ei.PlayerId] = this.EnemyPos[index];
